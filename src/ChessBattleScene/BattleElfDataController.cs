@@ -73,7 +73,7 @@ namespace ChessBattleScene
 				// Easy AI drops the entries at list positions 3, 4 and 5 of the combined red list,
 				// which needs at least 6 entries. Indices are then renumbered so they stay
 				// contiguous.
-				if (team == Team.Red && simulatePvPData.aiLevel == AiLevel.Easy)
+				if (team == Team.Red && simulatePvPData.aiLevel == AILevel.Practice)
 				{
 					List<BattleElfData> datalist = new List<BattleElfData> (redTeamElfData);
 					datalist.RemoveAt (3);
@@ -240,7 +240,7 @@ namespace ChessBattleScene
 			return (PositionData)data.position.Clone();
 		}
 		
-		public ElfData GetBaseElfDataByIndex(Team team, int index)
+		public Common.Elf_Chess.ElfData GetBaseElfDataByIndex(Team team, int index)
 		{
 			BattleElfData data = GetElfDataByIndex(team, index);
 			if (data == null)

@@ -5,7 +5,6 @@ using Common.Datacache;
 using Common.Stage;
 using System.Linq;
 using Common.Network;
-using Common.Unlock;
 using Base;
 using Common.Story;
 using Common.Level;
@@ -44,7 +43,7 @@ namespace ChessBattleScene
 			if (IsAnyPvPMode () == true) {
 				return true;
 			}
-			StageData stageData = GetCurrentStageData ();
+			Common.Stage.StageData stageData = GetCurrentStageData ();
 			return stageData.computerCanMove;
 		}
 
@@ -53,7 +52,7 @@ namespace ChessBattleScene
 			if (IsAnyPvPMode () == true) {
 				return true;
 			}
-			StageData stageData = GetCurrentStageData ();
+			Common.Stage.StageData stageData = GetCurrentStageData ();
 			return stageData.playerCanPunch;
 		}
 
@@ -62,7 +61,7 @@ namespace ChessBattleScene
 			if (IsAnyPvPMode () == true) {
 				return true;
 			}
-			StageData stageData = GetCurrentStageData ();
+			Common.Stage.StageData stageData = GetCurrentStageData ();
 			return stageData.playerCanJump;
 		}
 
@@ -71,7 +70,7 @@ namespace ChessBattleScene
 			if (IsAnyPvPMode () == true) {
 				return true;
 			}
-			StageData stageData = GetCurrentStageData ();
+			Common.Stage.StageData stageData = GetCurrentStageData ();
 			return stageData.playerCanMove;
 		}
 
@@ -84,7 +83,7 @@ namespace ChessBattleScene
 				return null;
 			}
 
-			StageData stageData = GetCurrentStageData ();
+			Common.Stage.StageData stageData = GetCurrentStageData ();
 			return stageData.simulatePvPSetting;
 		}
 
@@ -95,7 +94,7 @@ namespace ChessBattleScene
 
 		public bool IsPvEMode ()
 		{
-			if (datacache.battleData.battleMode == BattleMode.Story) {
+			if (datacache.battleData.battleMode == BattleMode.PvE) {
 				return true;
 			}
 			return false;
@@ -121,7 +120,7 @@ namespace ChessBattleScene
 				return false;
 			}
 
-			StageData stageData = GetCurrentStageData ();
+			Common.Stage.StageData stageData = GetCurrentStageData ();
 			if (stageData.simulatePvPSetting == null) {
 				return false;
 			}
@@ -188,11 +187,11 @@ namespace ChessBattleScene
 			return datacache.battleData.pveBattleData.stage;
 		}
 
-		public StageData GetCurrentStageData ()
+		public Common.Stage.StageData GetCurrentStageData ()
 		{
 			int stage = GetStoryModeStage ();
 			int chapter = GetStoryModeChapter ();
-			StageData data = StageDataController.GetInstance ().GetStageData (chapter, stage);
+			Common.Stage.StageData data = StageDataController.GetInstance ().GetStageData (chapter, stage);
 			return data;
 		}
 
@@ -268,25 +267,25 @@ namespace ChessBattleScene
 
 		public bool IsStageAutoShowTip ()
 		{
-			StageData data = GetCurrentStageData ();
+			Common.Stage.StageData data = GetCurrentStageData ();
 			return data.autoShowTip;
 		}
 
 		public string GetStageTipTitle ()
 		{
-			StageData data = GetCurrentStageData ();
+			Common.Stage.StageData data = GetCurrentStageData ();
 			return data.tipData.title;
 		}
 
 		public string GetStageOpTitle ()
 		{
-			StageData data = GetCurrentStageData ();
+			Common.Stage.StageData data = GetCurrentStageData ();
 			return data.tipData.opTitle;
 		}
 
 		public string GetStageHintTitle ()
 		{
-			StageData data = GetCurrentStageData ();
+			Common.Stage.StageData data = GetCurrentStageData ();
 			return data.tipData.hintTitle;
 		}
 
@@ -296,7 +295,7 @@ namespace ChessBattleScene
 		/// </summary>
 		public string GetStageOpText ()
 		{
-			StageData data = GetCurrentStageData ();
+			Common.Stage.StageData data = GetCurrentStageData ();
 			string[] items = data.tipData.opText;
 
 			string text = string.Empty;
@@ -308,7 +307,7 @@ namespace ChessBattleScene
 
 		public string GetStageHintText ()
 		{
-			StageData data = GetCurrentStageData ();
+			Common.Stage.StageData data = GetCurrentStageData ();
 			string[] items = data.tipData.hintText;
 
 			string text = string.Empty;
@@ -350,7 +349,7 @@ namespace ChessBattleScene
 		{
 			int chapter = datacache.battleData.pveBattleData.chapter;
 			int stage = datacache.battleData.pveBattleData.stage;
-			StageData stageData = StageDataController.GetInstance ().GetStageData (chapter, stage);
+			Common.Stage.StageData stageData = StageDataController.GetInstance ().GetStageData (chapter, stage);
 			if (stageData == null) {
 				SetRedTeamElfWithRandom ();
 				return;
@@ -378,7 +377,7 @@ namespace ChessBattleScene
 		{
 			int chapter = datacache.battleData.pveBattleData.chapter;
 			int stage = datacache.battleData.pveBattleData.stage;
-			StageData stageData = StageDataController.GetInstance ().GetStageData (chapter, stage);
+			Common.Stage.StageData stageData = StageDataController.GetInstance ().GetStageData (chapter, stage);
 			if (stageData == null) {
 				SetBlueTeamElfWithRandom ();
 				return;
@@ -787,7 +786,7 @@ namespace ChessBattleScene
 			datacache.battleData.redTeamElf [3].position = new PositionData (3, 4);
 
 
-			StageData stageData = GetCurrentStageData ();
+			Common.Stage.StageData stageData = GetCurrentStageData ();
 			stageData.startStoryData = new StageStoryData ();
 			stageData.startStoryData.text = new string[0];
 			stageData.playerCanJump = true;

@@ -56,9 +56,9 @@ namespace ChessBattleScene.BattleMenu
             List<PositionData> restPositionList;
             List<PositionData> elfPositionList;
             RestDeckMenu restDeckMenu;
-            if(team == Team.Red)
+            if(team == Team.Blue)
             {
-                kingPosition = elfGroup.GetRedKingPosition();
+                kingPosition = elfGroup.GetBlueKingPosition();
                 allianceList = elfGroup.GetAllBlueTeamElf();
                 enemyList = elfGroup.GetAllRedTeamElf();
                 restPositionList = elfGroup.GetAllBlueTeamElfPosition();
@@ -67,7 +67,7 @@ namespace ChessBattleScene.BattleMenu
             }
             else
             {
-                kingPosition = elfGroup.GetBlueKingPosition();
+                kingPosition = elfGroup.GetRedKingPosition();
                 allianceList = elfGroup.GetAllRedTeamElf();
                 enemyList = elfGroup.GetAllBlueTeamElf();
                 restPositionList = elfGroup.GetAllRedTeamElfPosition();
@@ -650,13 +650,13 @@ namespace ChessBattleScene.BattleMenu
                 int posY = allianceSafeRangeList[i][randomIndex].y;
                 if (team == Team.Red)
                 {
-                    // For Red, landing on row 5 or 6 adds a large bonus that grows with strength.
-                    // For example, life 4 and attack 2 on row 6 add 999 + 20 = 1019. Any other row
+                    // For Red, landing on row 1 or 0 adds a large bonus that grows with strength.
+                    // For example, life 4 and attack 2 on row 0 add 999 + 20 = 1019. Any other row
                     // subtracts twice its y, so lower rows score higher.
-                    if(posY == 5)
+                    if(posY == 1)
                     {
                         value += 500 + 2*(currentLife+3*attack);
-                    }else if(posY == 6)
+                    }else if(posY == 0)
                     {
                         value += 999 + 2*(currentLife+3*attack);
                     }else
@@ -664,14 +664,14 @@ namespace ChessBattleScene.BattleMenu
                         value -= posY * 2;
                     }
                 }
-                // Blue mirrors Red: rows 1 and 0 get the bonus, and other rows lose (6 - y) * 2.
+                // Blue mirrors Red: rows 5 and 6 get the bonus, and other rows lose (6 - y) * 2.
                 if (team == Team.Blue)
                 {
-                    if (posY == 1)
+                    if (posY == 5)
                     {
                         value += 500 + 2 * (currentLife + 3 * attack);
                     }
-                    else if (posY == 0)
+                    else if (posY == 6)
                     {
                         value += 999 + 2 * (currentLife + 3 * attack);
                     }

@@ -308,7 +308,7 @@ namespace ChessBattleScene.BattleMenu
 
             this.index = battleElfData.index;
 
-            ElfData data = ElfDataController.GetInstance().GetElfData(battleElfData.typeId);
+            Common.Elf_Chess.ElfData data = ElfDataController.GetInstance().GetElfData(battleElfData.typeId);
             Sprite sprite = Common.AssetsBundleManager.ElfAssetsBundle.GetBundle().LoadAsset<Sprite>(data.imagePath);
 
             this.elfIcon.GetComponent<Image>().sprite = sprite;
@@ -699,7 +699,7 @@ namespace ChessBattleScene.BattleMenu
         public SkillTrigger GetSkillTrigger()
         {
             int typeId = GetTypeId();
-            ElfData data = ElfDataController.GetInstance().GetElfData(typeId);
+            Common.Elf_Chess.ElfData data = ElfDataController.GetInstance().GetElfData(typeId);
 
             return data.skillTrigger;
         }
@@ -710,7 +710,7 @@ namespace ChessBattleScene.BattleMenu
         public string GetSkillFuncName()
         {
             int typeId = GetTypeId();
-            ElfData data = ElfDataController.GetInstance().GetElfData(typeId);
+            Common.Elf_Chess.ElfData data = ElfDataController.GetInstance().GetElfData(typeId);
 
             return data.skillFunc;
         }

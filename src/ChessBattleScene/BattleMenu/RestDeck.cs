@@ -89,9 +89,9 @@ namespace ChessBattleScene.BattleMenu
                 MainController.GetInstance().battleMenu.StopAllRoundTimer();
             }
 
-            // Only the red side's client sends the GoBack operation, so a move is transmitted once
-            // even though both teams run this method.
-            if (DataController.GetInstance().IsAnyPvPMode() && MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == Team.Red)
+            // Only the local blue side's placements are sent, so a replayed red placement is not echoed
+            // back even though both teams run this method.
+            if (DataController.GetInstance().IsAnyPvPMode() && MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == Team.Blue)
             {
                 Elf Elf = storedElfObj.GetComponent<Elf>();
                 int elfIndex = Elf.GetIndex();

@@ -82,9 +82,9 @@ namespace ChessBattleScene.BattleMenu
             // Unscaled time so the countdown keeps going while timeScale is 0.
             currentTime += Time.unscaledDeltaTime;
             int diff = 30 - Mathf.FloorToInt(currentTime);
-            // The warning shows once per turn, only for red on its own turn; IsActive stops it
+            // The warning shows once per turn, only for blue on its own turn; IsActive stops it
             // restarting every frame of the tenth second.
-            if (diff == 10 && timerTeam == Team.Red && MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == timerTeam)
+            if (diff == 10 && timerTeam == Team.Blue && MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == timerTeam)
             {
                 if (!MainController.GetInstance().timeAlertMenu.IsActive())
                 {
@@ -99,8 +99,8 @@ namespace ChessBattleScene.BattleMenu
                 number.GetComponent<Text>().text = "0";
                 // Short hold on "0" before the loss is applied.
                 yield return new WaitForSecondsRealtime(0.5f);
-                // Only the local red side acts on its own timeout; the blue timer just stops.
-                if (MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == timerTeam && timerTeam == Team.Red)
+                // Only the local blue side acts on its own timeout; the red timer just stops.
+                if (MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == timerTeam && timerTeam == Team.Blue)
                 {
                     MainController.GetInstance().timeAlertMenu.Deactive();
                     MainController.GetInstance().battleMenu.CloseAllButton();
@@ -127,7 +127,7 @@ namespace ChessBattleScene.BattleMenu
             currentTime += Time.unscaledDeltaTime;
             int diff = 30 - Mathf.FloorToInt(currentTime);
 
-            if (diff == 10 && timerTeam == Team.Red && MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == timerTeam)
+            if (diff == 10 && timerTeam == Team.Blue && MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == timerTeam)
             {
                 if (!MainController.GetInstance().timeAlertMenu.IsActive())
                 {
@@ -149,8 +149,8 @@ namespace ChessBattleScene.BattleMenu
                     yield return new WaitForEndOfFrame();
                     yield return CountForPvP();
                 }
-                // Red's own timeout shows the abstain result and cancels the match.
-                if (MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == timerTeam && timerTeam == Team.Red)
+                // Blue's own timeout shows the abstain result and cancels the match.
+                if (MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == timerTeam && timerTeam == Team.Blue)
                 {
                     MainController.GetInstance().timeAlertMenu.Deactive();
                     ChessBattleScene.PvPInfoMenu.PvPInfoMenuController pvpInfo = MainController.GetInstance().pvpInfoMenu;

@@ -58,16 +58,16 @@ namespace ChessBattleScene.BattleStartMenu
         /// </summary>
         public void Refresh()
         {
-            if (Common.Datacache.DataController.GetInstance().IsAnyPvPMode())
+            if (DataController.GetInstance().IsAnyPvPMode())
             {
                 pveBlock.SetActive(false);
                 pvpBlock.SetActive(true);
-                redName.GetComponent<UnityEngine.UI.Text>().text = Common.Datacache.DataController.GetInstance().GetRedTeamName();
-                blueName.GetComponent<UnityEngine.UI.Text>().text = Common.Datacache.DataController.GetInstance().GetBlueTeamName();
-                redLevel.GetComponent<UnityEngine.UI.Text>().text = Common.Datacache.DataController.GetInstance().GetRedTeamLevelName();
-                blueLevel.GetComponent<UnityEngine.UI.Text>().text = Common.Datacache.DataController.GetInstance().GetBlueTeamLevelName();
-                redScore.GetComponent<UnityEngine.UI.Text>().text = Common.Datacache.DataController.GetInstance().GetRedTeamScore().ToString();
-                blueScore.GetComponent<UnityEngine.UI.Text>().text = Common.Datacache.DataController.GetInstance().GetBlueTeamScore().ToString();
+                redName.GetComponent<UnityEngine.UI.Text>().text = DataController.GetInstance().GetRedTeamName();
+                blueName.GetComponent<UnityEngine.UI.Text>().text = DataController.GetInstance().GetBlueTeamName();
+                redLevel.GetComponent<UnityEngine.UI.Text>().text = DataController.GetInstance().GetRedTeamLevelName();
+                blueLevel.GetComponent<UnityEngine.UI.Text>().text = DataController.GetInstance().GetBlueTeamLevelName();
+                redScore.GetComponent<UnityEngine.UI.Text>().text = DataController.GetInstance().GetRedTeamScore().ToString();
+                blueScore.GetComponent<UnityEngine.UI.Text>().text = DataController.GetInstance().GetBlueTeamScore().ToString();
                 pvpWinConditionTitle.SetActive(true);
                 pvpWinConditionMode.SetActive(true);
             }
@@ -75,8 +75,8 @@ namespace ChessBattleScene.BattleStartMenu
             {
                 pveBlock.SetActive(true);
                 pvpBlock.SetActive(false);
-                int chapter = Common.Datacache.DataController.GetInstance().GetStoryModeChapter();
-                int stage = Common.Datacache.DataController.GetInstance().GetStoryModeStage();
+                int chapter = DataController.GetInstance().GetStoryModeChapter();
+                int stage = DataController.GetInstance().GetStoryModeStage();
 
                 pveTitle.GetComponent<UnityEngine.UI.Text>().text = StoryDataController.GetInstance().GetChapterTitle(chapter);
                 pveDescription.GetComponent<UnityEngine.UI.Text>().text = StoryDataController.GetInstance().GetStageTitle(chapter, stage);

@@ -22,5 +22,6 @@ namespace ChessBattleScene.PvPInfoMenu
         BlueTeamDisconnectInBattle,     //戰鬥過程中，藍方超時放棄對戰(藍方無信號)
         BattleDataErrorForVictory,      //戰鬥辨敗判斷時，發生資料錯誤
         BattleDataErrorForCancel,       //戰鬥前連線階段，發生資料錯誤
+        None,
     }
 }

@@ -2,7 +2,6 @@ using ChessBattleScene.BattleMenu;
 using Common.Datacache;
 using Common.Stage;
 using Common.Tool;
-using Common.ValueObj;
 using PrepareScene;
 using System;
 using UnityEngine;

@@ -67,7 +67,7 @@ namespace Common.Error {
 		/// Freezes game time before showing; only CloseError or the retry button set the time scale
 		/// back to 1.
 		/// </summary>
-		public void ShowError(int status, MonoBehaviour callbackCaller, RetryFunction retryCallback) {
+		public void ShowError(int status, MonoBehaviour callbackCaller = null, RetryFunction retryCallback = null) {
 			Time.timeScale = 0;
 			errorOccur = true;
 			Active();

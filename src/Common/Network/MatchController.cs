@@ -1445,9 +1445,9 @@ namespace Common.Network
                     continue;
                 }
 
-                // Only a move, attack or riposte counts as a real operation; None or any other
+                // Only a move, jump or go-back counts as a real operation; None or any other
                 // value keeps the wait going.
-                if (opponentOperation.actionId != (int)MatchOperationActionID.MoveAction && opponentOperation.actionId != (int)MatchOperationActionID.Attack && opponentOperation.actionId != (int)MatchOperationActionID.Riposte)
+                if (opponentOperation.actionId != (int)MatchOperationActionID.Move && opponentOperation.actionId != (int)MatchOperationActionID.Jump && opponentOperation.actionId != (int)MatchOperationActionID.GoBack)
                 {
                     yield return new WaitForEndOfFrame();
                     continue;

@@ -22,5 +22,6 @@ namespace Common.Network
         WaitOpponentSendOperation, // To use local operation data to simulate first
         WaitOpponentLaunchOperationFinished, // Use opponent operation data to launch operation and calculate updated result
         GameOver,
+        BattlePreloadFinished = BattleStart, // both sides have preloaded once the battle starts
     }
 }

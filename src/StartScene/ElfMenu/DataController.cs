@@ -40,7 +40,7 @@ namespace StartScene.ElfMenu{
         /// </summary>
         public void LoadData()
         {
-            AllElfData allElf = datacache.gameData.allElf;
+            Common.Datacache.AllElfData allElf = datacache.gameData.allElf;
             int[] playList = datacache.GetElfPlayList();
 
             playSlots = new List<SlotData>();

@@ -218,7 +218,7 @@ namespace StartScene.FriendMenu
                     continue;
                 }
 
-                ElfData elfData = ElfDataController.GetInstance().GetElfData(playElfID);
+                Common.Elf_Chess.ElfData elfData = ElfDataController.GetInstance().GetElfData(playElfID);
 
                 if(elfData == null)
                 {

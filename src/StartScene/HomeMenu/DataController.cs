@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using Struct;
-using Common.Manager;
-using Common.API;
 using Common.Datacache;
 using Common.Tool;
 using Common.Elf_Chess;

@@ -9,7 +9,6 @@ using StartScene.HomeMenu.PvACheckMenu;
 using StartScene.HomeMenu.PvEMenu;
 using StartScene.HomeMenu.PvPCheckMenu;
 using StartScene.HomeMenu.RewardMenu;
-using Common.AI;
 using Common.Level;
 
 namespace StartScene.HomeMenu

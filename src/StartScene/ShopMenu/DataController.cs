@@ -264,7 +264,7 @@ namespace StartScene.ShopMenu
         public void PurchaseThreePigGift()
         {
             // 檢查沒有三隻豬一起的時候才能購買
-            AllElfData gameAllElf = DatacacheController.GetInstance().gameData.allElf;
+            Common.Datacache.AllElfData gameAllElf = DatacacheController.GetInstance().gameData.allElf;
             for (int elfIndex = 0; elfIndex < gameAllElf.allElfData.Count; elfIndex++)
             {
                 for (int threePigIndex = 0; threePigIndex < Config.ThreePigElfId.Length; threePigIndex++)
@@ -419,7 +419,7 @@ namespace StartScene.ShopMenu
             shopData.giftGoodsIsOpen = false;
 
             // 检查有可能已经購買，连续三隻豬在一起的时候才适用
-            AllElfData gameAllElf = DatacacheController.GetInstance().gameData.allElf;
+            Common.Datacache.AllElfData gameAllElf = DatacacheController.GetInstance().gameData.allElf;
             for (int elfIndex = 0; elfIndex < gameAllElf.allElfData.Count; elfIndex++)
             {
                 for (int threePigIndex = 0; threePigIndex < Config.ThreePigElfId.Length; threePigIndex++)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common.Datacache;
-using Processing;
 using PrepareScene;
 using StartScene.HomeMenu.PvACheckMenu;
 

@@ -3,7 +3,6 @@ using Common.Datacache;
 using Common.Level;
 using StartScene.HomeMenu.PvPCheckMenu;
 using PrepareScene;
-using Processing;
 
 namespace StartScene.HomeMenu.PlayMenu
 {

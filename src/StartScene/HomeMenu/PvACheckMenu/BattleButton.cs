@@ -1,6 +1,5 @@
 using UnityEngine;
 using Common.Datacache;
-using Processing;
 using PrepareScene;
 
 namespace StartScene.HomeMenu.PvACheckMenu

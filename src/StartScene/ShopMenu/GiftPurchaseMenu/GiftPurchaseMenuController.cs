@@ -4,7 +4,6 @@ using StartScene;
 using Common.Elf_Chess;
 using Common.AssetsBundleManager;
 using Common.Tool;
-using DG.Tweening;
 /*
   禮物購買選單
  */

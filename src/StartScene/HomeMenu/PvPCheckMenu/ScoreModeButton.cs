@@ -1,0 +1,14 @@
+using UnityEngine;
+using PrepareScene;
+
+namespace StartScene.HomeMenu.PvPCheckMenu
+{
+    public class ScoreModeButton : MonoBehaviour
+    {
+        public void OnClicked()
+        {
+            AudioController.GetInstance().PlaySound(AudioController.GetInstance().talkBlockClick);
+            MainController.GetInstance().pvpCheckMenu.SetMode(PvPMode.Score);
+        }
+    }
+}
