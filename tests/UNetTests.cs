@@ -1,0 +1,34 @@
+using Common.Datacache;
+using Common.Network;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    public class UNetTests : Game
+    {
+        [Fact]
+        public void MatchSearchCreatesAMatchAndWaitsForTheOpponent()
+        {
+            LaunchToLoginMenu();
+            DatacacheController.GetInstance().battleData = new ChessBattleData { battleMode = BattleMode.FakePvP };
+            EngineHost.SetScene(Base.Config.BattleSceneIndex, typeof(ChessBattleScene.MainController), typeof(MyNetworkManager));
+            SceneManager.LoadScene(Base.Config.BattleSceneIndex);
+            EngineHost.Step(2);
+
+            var manager = MyNetworkManager.GetInstance();
+            manager.AutoFindMatch();
+            EngineHost.Run(2f);
+            Assert.True(LogHas("matches.Count 0"));
+            Assert.True(LogHas("OnMatchCreate"));
+            Assert.NotNull(manager.matchMaker);
+            int lines = EngineHost.Log.Count;
+
+            EngineHost.Run(30f);
+            Assert.False(manager.IsStopMatch());
+            Assert.Equal(0, manager.GetPlayerNumberInMatch());
+            Assert.DoesNotContain(EngineHost.Log.GetRange(lines, EngineHost.Log.Count - lines), l => l.Contains("CreateMatch") || l.Contains("RestartMatch"));
+        }
+    }
+}
