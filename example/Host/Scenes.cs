@@ -28,16 +28,20 @@ namespace Host
             [Base.Config.BattleSceneIndex] = "ChessBattleScene",
         };
 
+        /// <summary>Rows and parts the code reaches through GetComponent on their own objects: a scene has many or none standing alone.</summary>
+        static readonly string[] Parts = { "Slot", "ElfGoods", "DiamondGoods", "FriendDeck", "StageButton", "ChapterButton", "NameBox" };
+
         public static void Install()
         {
             var types = typeof(Base.Config).Assembly.GetTypes();
+            EngineHost.SetArraySize(typeof(StartScene.HomeMenu.PlayMenu.PlayMenuController), "talkContent", 2);
             foreach (var scene in Controllers)
             {
                 var held = scene.Value.Select(Player.FindType).ToList();
                 if (ButtonNamespaces.TryGetValue(scene.Key, out var ns))
                     held.AddRange(types.Where(t => t.Namespace != null && (t.Namespace == ns || t.Namespace.StartsWith(ns + "."))
                         && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !held.Contains(t)
-                        && t.GetMethod("OnClicked", Type.EmptyTypes) != null && !IsReferenced(t, types)));
+                        && t.GetMethod("OnClicked", Type.EmptyTypes) != null && !Parts.Contains(t.Name) && !IsReferenced(t, types)));
                 EngineHost.SetScene(scene.Key, held.ToArray());
             }
         }
