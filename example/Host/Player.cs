@@ -47,6 +47,7 @@ namespace Host
             var target = Find(typeName, index);
             var method = target.GetType().GetMethod(handler, Any, null, Type.EmptyTypes, null)
                 ?? throw new MissingMethodException(typeName, handler);
+            if (handler == "OnToggle") { var toggle = target.GetComponent<Toggle>(); toggle.isOn = !toggle.isOn; }
             var result = method.Invoke(target, null);
             if (result is IEnumerator routine) ((MonoBehaviour)target).StartCoroutine(routine);
             EngineHost.Run(0.5f);

@@ -5,7 +5,7 @@ namespace Host
 {
     /// <summary>
     /// Starts the game as the Unity player would and reads typed lines:
-    ///   tap Type [Handler] [index]    call the active component's OnClicked (or the named handler)
+    ///   tap Type [Handler] [index]    call the active component's OnClicked (or the named handler); OnToggle flips its Toggle first
     ///   type Type.field.field text    type text into the InputField at that field path
     ///   wait seconds                  let simulated time pass
     ///   focus true|false              the app gains or loses focus

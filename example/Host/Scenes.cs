@@ -18,7 +18,8 @@ namespace Host
                 "Common.Loading.ServerLoadingMenu", "Common.Network.MatchController" },
             [Base.Config.LoginSceneIndex] = new[] { "LoginScene.MainController" },
             [Base.Config.StartSceneIndex] = new[] { "StartScene.MainController" },
-            [Base.Config.BattleSceneIndex] = new[] { "ChessBattleScene.MainController" },
+            [Base.Config.BattleSceneIndex] = new[] { "ChessBattleScene.MainController", "Common.Effect.EffectController",
+                "Common.FlowText.FlowTextController", "Common.FlowText.FlowTextFrontController", "Common.Movement.SplinePainter" },
         };
 
         static readonly Dictionary<int, string> ButtonNamespaces = new Dictionary<int, string>
@@ -29,12 +30,18 @@ namespace Host
         };
 
         /// <summary>Rows and parts the code reaches through GetComponent on their own objects: a scene has many or none standing alone.</summary>
-        static readonly string[] Parts = { "Slot", "ElfGoods", "DiamondGoods", "FriendDeck", "StageButton", "ChapterButton", "NameBox" };
+        static readonly string[] Parts = { "Slot", "ElfGoods", "DiamondGoods", "FriendDeck", "StageButton", "ChapterButton", "NameBox",
+            "Grid", "EmojiEffect" };
 
         public static void Install()
         {
             var types = typeof(Base.Config).Assembly.GetTypes();
             EngineHost.SetArraySize(typeof(StartScene.HomeMenu.PlayMenu.PlayMenuController), "talkContent", 2);
+            EngineHost.SetArraySize(typeof(ChessBattleScene.BattleMenu.ElfGroup), "allElfGroup", 7);
+            EngineHost.SetArraySize(typeof(ChessBattleScene.BattleMenu.RestDeckMenu), "allDeck", 6);
+            foreach (var field in new[] { "option01Sound", "option02Sound", "option03Sound", "option04Sound" })
+                EngineHost.SetArraySize(typeof(ChessBattleScene.BattleMenu.EmojiMenu), field, 1);
+            EngineHost.SetSceneSetup(Base.Config.BattleSceneIndex, SetUpBattleScene);
             foreach (var scene in Controllers)
             {
                 var held = scene.Value.Select(Player.FindType).ToList();
@@ -44,6 +51,23 @@ namespace Host
                         && t.GetMethod("OnClicked", Type.EmptyTypes) != null && !Parts.Contains(t.Name) && !IsReferenced(t, types)));
                 EngineHost.SetScene(scene.Key, held.ToArray());
             }
+        }
+
+        /// <summary>The battle scene's saved values: its dialogs hidden, the benches empty, the red side's bench and clock red.</summary>
+        static void SetUpBattleScene()
+        {
+            var main = UnityEngine.Object.FindObjectOfType<ChessBattleScene.MainController>();
+            foreach (var menu in new object[] { main.timeAlertMenu, main.victoryMenu, main.loseMenu, main.pvpInfoMenu,
+                main.settingMenu, main.qAMenu, main.storyMenu, main.teamElfMenu })
+                ((GameObject)menu.GetType().GetField("self").GetValue(menu)).SetActive(false);
+            foreach (var deck in new[] { main.battleMenu.blueDeckMenu, main.battleMenu.redDeckMenu })
+                foreach (var slot in deck.GetComponent<ChessBattleScene.BattleMenu.RestDeckMenu>().allDeck)
+                {
+                    var restDeck = slot.GetComponent<ChessBattleScene.BattleMenu.RestDeck>();
+                    restDeck.filled.SetActive(false);
+                    if (deck == main.battleMenu.redDeckMenu) restDeck.team = Common.Datacache.Team.Red;
+                }
+            main.battleMenu.redRoundTimer.GetComponent<ChessBattleScene.BattleMenu.RoundTimer>().timerTeam = Common.Datacache.Team.Red;
         }
 
         /// <summary>A button some field refers to is made with its owner; the others stand in the scene.</summary>

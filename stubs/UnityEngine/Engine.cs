@@ -36,6 +36,7 @@ namespace UnityEngine
         internal static bool inFrame, inEndOfFrame;
 
         internal static readonly Dictionary<int, Type[]> scenes = new Dictionary<int, Type[]>();
+        internal static readonly Dictionary<int, Action> sceneSetups = new Dictionary<int, Action>();
         internal static readonly Dictionary<(Type, string), int> arraySizes = new Dictionary<(Type, string), int>();
         internal static readonly Dictionary<string, float> clipLengths = new Dictionary<string, float>();
         static readonly List<Component> sceneComponents = new List<Component>();
@@ -387,6 +388,7 @@ namespace UnityEngine
             {
                 foreach (var t in types) sceneComponents.Add(Attach(new GameObject(t.Name) { placeholder = true }, t));
                 foreach (var c in sceneComponents.ToArray()) Fill(c, c.gameObject, 0, new HashSet<Type> { c.GetType() });
+                if (sceneSetups.TryGetValue(s, out var setup)) setup();
             }
             finally { Release(); }
             StartPass();
@@ -401,7 +403,7 @@ namespace UnityEngine
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); pendingDestroy.Clear(); held.Clear();
-            scenes.Clear(); arraySizes.Clear(); clipLengths.Clear(); sceneComponents.Clear();
+            scenes.Clear(); sceneSetups.Clear(); arraySizes.Clear(); clipLengths.Clear(); sceneComponents.Clear();
             hold = 0; sceneIndex = pendingScene = -1;
             Time.t = Time.ut = 0; Time.frames = 0; Time.timeScale = 1f;
             lock (EngineHost.Log) EngineHost.Log.Clear();

@@ -11,6 +11,8 @@ namespace UnityEngine
 
         // Scene buildIndex holds these components, each on its own active object named after its type.
         public static void SetScene(int buildIndex, params Type[] components) => Engine.scenes[buildIndex] = components;
+        // Runs once a scene's objects are made and filled, before their Awake: the values a scene file would hold.
+        public static void SetSceneSetup(int buildIndex, Action setup) => Engine.sceneSetups[buildIndex] = setup;
         // An array/List field of that type, when filled as a scene would, gets `size` placeholder elements.
         public static void SetArraySize(Type declaringType, string field, int size) => Engine.arraySizes[(declaringType, field)] = size;
         // Length of the Animator clip named after a state (default: no clip).
