@@ -33,6 +33,7 @@ namespace Tests
         /// <summary>Starts the game as a new process would: no singletons left from an earlier run.</summary>
         protected void Launch()
         {
+            System.Threading.Thread.Sleep(300);   // the game's file writes run on threads of their own: let them end, as a real restart does
             EngineHost.Reset();
             Photon.Pun.PhotonStandIn.Reset();
             foreach (var type in typeof(Base.Config).Assembly.GetTypes())

@@ -36,8 +36,13 @@ namespace Tests
             LaunchToLoginMenu();
             var userId = UserId;
             var certificate = Server.FindAccount(userId).Certificate;
+            DatacacheController.GetInstance().WritePendingReceiptsToFile(new AllPendingReceiptsData { receipts = new[] { new PendingReceiptData { receipt = "r-550", productType = "diamond" } } });
+            while (Common.FileIO.FileController.GetInstance().IsWritingThreadActive()) System.Threading.Thread.Sleep(10);
+            Server.AcceptReceipts = true;
             LaunchToLoginMenu();
             Assert.Equal(userId, UserId);
+            Assert.Equal(GameServer.Server.StartDiamond + 550, DatacacheController.GetInstance().GetDiamond());
+            Assert.Empty(DatacacheController.GetInstance().GetPendingReceiptsFromFile().receipts);
             Assert.Single(Get<IDictionary>(Server, "accounts").Keys);
             Assert.NotEqual(certificate, Server.FindAccount(userId).Certificate);
             Assert.Equal(Server.FindAccount(userId).Certificate, ApiController.GetInstance().GetCurrentLoginCertificate());

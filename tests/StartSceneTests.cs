@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using System.Reflection;
+using System.Threading;
 using Common.Api;
 using Common.Datacache;
 using GameServer;
@@ -132,6 +132,8 @@ namespace Tests
                 Player.TypeText("StartScene.SettingMenu.BindMenu.FollowCheckBox.inputField", follow);
                 Player.Tap("StartScene.SettingMenu.BindMenu.OkButton");
                 Player.Wait(3f);
+                var alerts = new[] { "MailBox", "FollowCheckBox" }.Select(b => Get<GameObject>(Player.Find("StartScene.SettingMenu.BindMenu." + b), "alertText").activeSelf);
+                Assert.Equal(new[] { mail == "ann@", follow == "abcd9999" }, alerts);
             }
             Assert.Equal(("ann@mail.com", "abcd1234"), (account.Mail, account.Password));
             Assert.Equal("ann@mail.com", ApiController.GetInstance().GetCurrentLoginMail());
@@ -163,9 +165,12 @@ namespace Tests
         public void MusicAndSoundTogglesAreKeptAcrossARestart()
         {
             StartAs(Returning);
-            Player.Tap("StartScene.BaseUI.SettingMenuButton");
-            Player.Tap("StartScene.SettingMenu.MusicButton");
-            Player.Tap("StartScene.SettingMenu.SoundButton");
+            // Each tap's preference file is written by a background thread: the player gives it real time.
+            foreach (var button in new[] { "BaseUI.Setting", "SettingMenu.Music", "SettingMenu.Sound" })
+            {
+                Player.Tap("StartScene." + button + (button.EndsWith("Setting") ? "MenuButton" : "Button"));
+                for (int i = 0; i < 6; i++) { Thread.Sleep(50); Player.Wait(0.5f); }
+            }
             Assert.False(PrepareScene.AudioController.GetInstance().backgroundMusic.isPlaying);
             LaunchToLoginMenu();
             Player.Tap("StartButton");

@@ -42,6 +42,11 @@ namespace Host
             foreach (var field in new[] { "option01Sound", "option02Sound", "option03Sound", "option04Sound" })
                 EngineHost.SetArraySize(typeof(ChessBattleScene.BattleMenu.EmojiMenu), field, 1);
             EngineHost.SetSceneSetup(Base.Config.BattleSceneIndex, SetUpBattleScene);
+            // The confirm box follows the password box it sits under.
+            EngineHost.SetSceneSetup(Base.Config.LoginSceneIndex, () => Find<LoginScene.SettingMenu.FollowCheckBox>().followInputField =
+                Find<LoginScene.SettingMenu.PasswordBox>().inputField);
+            EngineHost.SetSceneSetup(Base.Config.StartSceneIndex, () => Find<StartScene.SettingMenu.BindMenu.FollowCheckBox>().followInputField =
+                Find<StartScene.SettingMenu.BindMenu.PasswordBox>().inputField);
             foreach (var scene in Controllers)
             {
                 var held = scene.Value.Select(Player.FindType).ToList();
@@ -53,10 +58,12 @@ namespace Host
             }
         }
 
+        static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
         /// <summary>The battle scene's saved values: its dialogs hidden, the benches empty, the red side's bench and clock red.</summary>
         static void SetUpBattleScene()
         {
-            var main = UnityEngine.Object.FindObjectOfType<ChessBattleScene.MainController>();
+            var main = Find<ChessBattleScene.MainController>();
             foreach (var menu in new object[] { main.timeAlertMenu, main.victoryMenu, main.loseMenu, main.pvpInfoMenu,
                 main.settingMenu, main.qAMenu, main.storyMenu, main.teamElfMenu })
                 ((GameObject)menu.GetType().GetField("self").GetValue(menu)).SetActive(false);

@@ -203,6 +203,10 @@ namespace UnityEngine
 
         internal static void Fill(object o, GameObject owner, int depth, HashSet<Type> path)
         {
+            // A menu's parts sit under its `self` panel, as in a scene.
+            var self = o.GetType().GetField("self", All);
+            if (self != null && self.FieldType == typeof(GameObject) && self.GetValue(o) == null)
+                self.SetValue(o, owner = Placeholder("self", owner, owner.asset));
             foreach (var f in SerFields(o.GetType()))
             {
                 if (f.GetValue(o) != null) continue;
@@ -235,10 +239,6 @@ namespace UnityEngine
             if (!PlainSerializable(t)) return null;
             var v = New(t);
             path.Add(t);
-            // A menu wrapper's parts sit under its `self` panel, as in a scene.
-            var self = t.GetField("self", All);
-            if (self != null && self.FieldType == typeof(GameObject) && self.GetValue(v) == null)
-                self.SetValue(v, owner = Placeholder("self", owner, owner.asset));
             Fill(v, owner, depth + 1, path);
             path.Remove(t);
             return v;
