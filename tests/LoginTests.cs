@@ -36,7 +36,7 @@ namespace Tests
             LaunchToLoginMenu();
             var userId = UserId;
             var certificate = Server.FindAccount(userId).Certificate;
-            DatacacheController.GetInstance().WritePendingReceiptsToFile(new AllPendingReceiptsData { receipts = new[] { new PendingReceiptData { receipt = "r-550", productType = "diamond" } } });
+            DatacacheController.GetInstance().WritePendingReceiptsToFile(new AllPendingReceiptsData { receipts = new[] { new PendingReceiptData { receipt = "{\"Payload\":\"diamond550\"}", productType = "diamond" } } });
             while (Common.FileIO.FileController.GetInstance().IsWritingThreadActive()) System.Threading.Thread.Sleep(10);
             Server.AcceptReceipts = true;
             LaunchToLoginMenu();

@@ -19,9 +19,7 @@ namespace Tests
     /// </summary>
     public class PvPTests : Game
     {
-        readonly Xunit.Abstractions.ITestOutputHelper output;
-        public PvPTests(Xunit.Abstractions.ITestOutputHelper o) { output = o; }
-        void Dump(int from = 0) { foreach (var l in EngineHost.Log.Skip(from)) output.WriteLine(l); foreach (var l in Player.Shown()) output.WriteLine("SHOWN " + l); }
+
         static ChessBattleScene.MainController Battle => ChessBattleScene.MainController.GetInstance();
         static MatchController Match => MatchController.GetInstance();
         static MatchPlayer Local => Match.GetLocalMatchPlayer();
@@ -30,11 +28,12 @@ namespace Tests
         static GameData Cache => DatacacheController.GetInstance().gameData;
 
         /// <summary>A returning player at home with the team 1, 5, 8 (cost 5).</summary>
-        Account ToStartScene(int level = 1, int score = 0)
+        Account ToStartScene(int level = 1, int score = 0, System.Action<Account> setUp = null)
         {
             LaunchToLoginMenu();
             var account = Server.FindAccount(ApiController.GetInstance().GetCurrentUserId());
             account.AcceptTerms = true; account.Name = "Ann"; account.Mail = "ann@mail.com"; account.Chapter = 1; account.Level = level; account.Score = score;
+            setUp?.Invoke(account);
             LaunchToLoginMenu();
             Player.Tap("StartButton");
             Player.Wait(3f);
@@ -50,13 +49,18 @@ namespace Tests
             Player.Wait(3f);
         }
 
-        /// <summary>The remote player enters the local room and sends its line-up; it answers every state check with 12.</summary>
-        static void JoinRemote(string name, string userId, int elf02 = 5)
+        /// <summary>The remote player's line-up (1, elf02, 8 and the king); it answers every state check with 12.</summary>
+        static void Fill(GameObject remoteObject, string name, int elf02 = 5)
         {
-            var remote = PhotonStandIn.AddRemotePlayer(name, userId).GetComponent<MatchPlayer>();
-            remote.userName = name; remote.userLevel = 2; remote.userScore = 10;
-            remote.elf01TypeId = 1; remote.elf02TypeId = elf02; remote.elf03TypeId = 8; remote.elf04TypeId = 0;
-            remote.xCode = 700; remote.processState = 12;
+            var remote = remoteObject.GetComponent<MatchPlayer>();
+            (remote.userName, remote.userLevel, remote.userScore, remote.xCode, remote.processState) = (name, 2, 10, 700, 12);
+            (remote.elf01TypeId, remote.elf02TypeId, remote.elf03TypeId, remote.elf04TypeId) = (1, elf02, 8, 0);
+        }
+
+        /// <summary>The remote player enters the local player's room.</summary>
+        static void JoinRemote(string name, string userId)
+        {
+            Fill(PhotonStandIn.AddRemotePlayer(name, userId), name);
             Player.Wait(12f);
         }
 
@@ -173,24 +177,30 @@ namespace Tests
             Assert.False(PhotonNetwork.IsConnected);
         }
 
+        /// <summary>
+        /// A line-up with a piece twice restarts the search, which then joins the room a valid player waits in: the joiner
+        /// is not master, so the opponent moves first. Both sides seed Random with the sum of the two xCodes.
+        /// </summary>
         [Fact]
         public void LineUpsAreExchangedAndCheckedAndTheLocalSurrenderLoses()
         {
             var account = ToStartScene();
             Search(casual: true);
-            JoinRemote("Bob", "u2", elf02: 1);
+            Fill(PhotonStandIn.AddRemotePlayer("Eve", "u3"), "Eve", elf02: 1);
+            PhotonStandIn.OpenRemoteRoom("Bob_1234", "Bob", "u2");
+            for (int i = 0; i < 1000 && (PhotonStandIn.Remote?.NickName != "Bob" || PhotonStandIn.RemoteObject == null); i++) EngineHost.Step();
             Assert.True(LogHas("opponent elf data invalid"));
-            Assert.Equal(1, PhotonNetwork.CurrentRoom.PlayerCount);
-            Assert.Null(PhotonStandIn.Remote);
-
-            JoinRemote("Bob", "u2");
+            Fill(PhotonStandIn.RemoteObject, "Bob");
+            Player.Wait(12f);
+            Assert.Equal(("Bob_1234", false), (PhotonNetwork.CurrentRoom.Name, PhotonNetwork.IsMasterClient));
             Assert.Equal(("Ann", 1, 0, 1, 5, 8, 0), (Local.userName, Local.userLevel, Local.userScore, Local.elf01TypeId, Local.elf02TypeId, Local.elf03TypeId, Local.elf04TypeId));
             Assert.InRange(Local.xCode, 501, 1500);
             Assert.True(LogHas("Random seed " + (Local.xCode + 700)));
             var data = ChessBattleScene.DataController.GetInstance();
-            Assert.Equal(new[] { 1, 5, 8 }, data.GetRedTeamElfTypeId());
             Assert.Equal("Bob", data.GetRedTeamName());
-            Assert.Equal(Team.Blue, Battle.roundMenu.GetCurrentRoundTeam());
+            Assert.Equal(new[] { 1, 5, 8 }, data.GetRedTeamElfTypeId());
+            Assert.Equal(Team.Red, Battle.roundMenu.GetCurrentRoundTeam());
+            Assert.Equal((1, 5), Opponent(3, 0, 3, 1));
 
             var local = Local;
             Surrender();
@@ -222,9 +232,7 @@ namespace Tests
             var emoji = PhotonStandIn.RemoteObject.GetComponent<MatchPlayerEmoji>();
             (emoji.time, emoji.optionId, emoji.randomOffset) = (10, 2, 0);
             var effect = Battle.battleMenu.GetEmojiMenu().redEmojiEffect.GetComponent<EmojiEffect>();
-            int n0 = EngineHost.Log.Count;
             for (int i = 0; i < 200 && effect.icon.GetComponent<Image>().sprite == null; i++) EngineHost.Step();
-            output.WriteLine("emoji shown " + effect.self.activeSelf + " " + effect.icon.GetComponent<Image>().sprite + " " + Battle.battleMenu.GetEmojiMenu().option02Icon + " same " + (effect == Battle.battleMenu.GetEmojiMenu().redEmojiEffect.GetComponent<EmojiEffect>()) + " img " + (effect.icon.GetComponent<Image>() == effect.icon.GetComponent<Image>()) + " menu " + (Battle.battleMenu.GetEmojiMenu() == Battle.battleMenu.GetEmojiMenu()));
             Assert.Same(Battle.battleMenu.GetEmojiMenu().option02Icon, effect.icon.GetComponent<Image>().sprite);
             Assert.True(effect.self.activeSelf);
 
@@ -240,15 +248,29 @@ namespace Tests
             Assert.Equal((1022, 7), (Cache.money.gold, Cache.reward.rewardTimes));
         }
 
+        /// <summary>The opponent lets its clock run out: after its 30 seconds and the 5-second panel the local player wins.</summary>
+        [Fact]
+        public void AnOpponentWhoDoesNotMoveForfeits()
+        {
+            var account = ToStartScene();
+            Search(casual: true);
+            JoinRemote("Bob", "u2");
+            Place(0, 1, 1);
+            Player.Wait(40f);
+            Assert.Contains("title: 對手已棄權", Player.Shown());
+            Assert.Equal((1022, 7), (account.Gold, account.RewardTimes));
+        }
+
         [Fact]
         public void FriendMatchWaitsForTheFriendPlaysAndPostsNoResult()
         {
-            var account = ToStartScene();
-            Get<IDictionary>(Server, "accounts")["900"] = new Account { UserID = "900", MID = "M900", Name = "Fay", Level = 2 };
-            account.Friends.Add("M900");
+            var account = ToStartScene(setUp: a =>
+            {
+                Get<IDictionary>(Server, "accounts")["900"] = new Account { UserID = "900", MID = "M900", Name = "Fay", Level = 2 };
+                a.Friends.Add("M900");
+            });
             Player.Tap("StartScene.BaseUI.FriendMenuButton");
             Player.Wait(2f);
-            Dump();
             TapShown<StartScene.FriendMenu.MainMenu.FriendDeck>(d => d.GetMid() == "M900");
             Player.Tap("StartScene.FriendMenu.BattleMenu.BattleButton");
             Player.Wait(40f);
@@ -296,5 +318,7 @@ namespace Tests
             Assert.False(info.okButton.activeSelf);
             Assert.Equal("", account.RewardDay);
         }
+
+
     }
 }

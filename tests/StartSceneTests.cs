@@ -85,12 +85,13 @@ namespace Tests
         [Fact]
         public void UnfinishedRankedMatchIsSettledOnLaunch()
         {
-            var account = StartAs(a => { Returning(a); a.Level = 5; a.Score = 50; a.LastBattleOpponentElo = 550; });
-            Assert.Equal(0, account.LastBattleOpponentElo);
+            // Level 5 with -10 points (Elo 490) loses 13 against Elo 490 and drops to level 4 with 80 points.
+            var account = StartAs(a => { Returning(a); a.Level = 5; a.Score = -10; a.LastBattleOpponentElo = 490; a.Gold = 777; });
+            Assert.Equal((0, 4, 80), (account.LastBattleOpponentElo, account.Level, account.Score));
             var data = StartScene.HomeMenu.DataController.GetInstance();
-            Assert.Equal(37, account.Score);
-            Assert.Equal(account.Score, data.GetScore());
-            Assert.Equal(account.Gold, DatacacheController.GetInstance().GetGold());
+            Assert.Equal((Common.Level.LevelType)4, data.GetLevel());
+            Assert.Equal(80, data.GetScore());
+            Assert.Equal("777", TextOf(StartScene.BaseUI.MainController.GetInstance().currencyBlock.goldText));
             Assert.Equal(account.RewardTimes, data.datacache.gameData.reward.rewardTimes);
             Assert.Equal(0, data.GetLastBattleOpponentElo());
             Assert.True(Home.eloInfoMenu.IsActive());

@@ -60,7 +60,7 @@ namespace Host
 
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
-        /// <summary>The battle scene's saved values: its dialogs hidden, the benches empty, the red side's bench and clock red.</summary>
+        /// <summary>The battle scene's saved values: its dialogs hidden, the benches empty, the red side's bench and clock red, the search's cancel button.</summary>
         static void SetUpBattleScene()
         {
             var main = Find<ChessBattleScene.MainController>();
@@ -74,6 +74,7 @@ namespace Host
                     restDeck.filled.SetActive(false);
                     if (deck == main.battleMenu.redDeckMenu) restDeck.team = Common.Datacache.Team.Red;
                 }
+            main.preLoadMenu.GetComponent<Common.Loading.PreLoadMenu>().cancelFindPvPMatchButton.AddComponent<Common.Loading.CancelFindPvPMatchButton>();
             main.battleMenu.redRoundTimer.GetComponent<ChessBattleScene.BattleMenu.RoundTimer>().timerTeam = Common.Datacache.Team.Red;
         }
 

@@ -32,7 +32,7 @@ namespace GameServer
         static readonly int[] StagesPerChapter = { 7 };
         const int StageGoldReward = 100;
         // StartScene/ShopMenu/DataController.cs: MakeDiamondGoodsData packs and the pig gift (PurchaseThreePigGift).
-        const string DiamondPackPattern = @"(?<!\d)(100|550|2500)(?!\d)";
+        const string DiamondPackPattern = @"diamond(100|550|2500)(?!\d)";
         const int GiftDiamond = 888;
         // Common/Level/LevelDataController.cs: 8 win rewards a day at every level.
         const int DailyRewardTimes = 8;
@@ -249,10 +249,10 @@ namespace GameServer
                     if (!AcceptReceipts || receipt == "" || usedReceipts.Contains(receipt)) return 200;
                     if (path == "/buy/diamond")
                     {
-                        var pack = Regex.Match(receipt, DiamondPackPattern);   // the pack's diamond count named in the receipt
+                        var pack = Regex.Match(receipt, DiamondPackPattern);   // the pack named by the receipt's product id
                         if (!pack.Success) return 200;
                         usedReceipts.Add(receipt);
-                        me.Diamond += int.Parse(pack.Value);
+                        me.Diamond += int.Parse(pack.Groups[1].Value);
                         data = new { me.Diamond };
                         return 100;
                     }
