@@ -170,7 +170,6 @@ namespace Tests
             Player.Wait(40f);
             Assert.False(ChessBattleScene.DataController.GetInstance().IsFakePvPMode());
             Assert.True(PhotonNetwork.InRoom);
-            Battle.preLoadMenu.GetComponent<Common.Loading.PreLoadMenu>().cancelFindPvPMatchButton.AddComponent<Common.Loading.CancelFindPvPMatchButton>();
             Player.Tap("Common.Loading.CancelFindPvPMatchButton");
             Player.Wait(3f);
             Assert.Equal(Base.Config.StartSceneIndex, Player.SceneIndex);
