@@ -15,12 +15,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>Story stages and the computer challenge, started from the home menu and played by taps.</summary>
-    public class BattleTests : Game, IDisposable
+    public class BattleTests : Game
     {
-        readonly Xunit.Abstractions.ITestOutputHelper output;
-        public BattleTests(Xunit.Abstractions.ITestOutputHelper output) { this.output = output; }
-        void IDisposable.Dispose() { foreach (var l in EngineHost.Log.Where(l => !l.StartsWith("thread") && !l.StartsWith("get-") && !l.StartsWith("post-"))) output.WriteLine(l); base.Dispose(); }
-
         static MainController Battle => MainController.GetInstance();
         static ElfGroup Elves => Battle.battleMenu.GetElfGroup();
         static StartScene.HomeMenu.MainController Home => StartScene.HomeMenu.MainController.GetInstance();
@@ -119,7 +115,6 @@ namespace Tests
                     : Battle.battleMenu.elfGoBack.GetGoBackRange(Team.Red)) : mustJump ? range.GetJumpRange(e) : range.GetMoveRange(e)).Select(p => p.x + "," + p.y).ToList());
                 var before = reach.Keys.ToDictionary(e => e, Place);
                 WaitFor(() => Over || BlueTurn);
-                Debug.Log("BOARD " + string.Join(" ", before.Select(b => b.Key.GetTypeId() + "@" + b.Value + "->" + Place(b.Key) + "[" + string.Join("|", reach[b.Key]) + "]")));
                 var moved = before.Where(b => b.Key != null && Place(b.Key) != b.Value).Select(b => b.Key).ToList();
                 Assert.Equal(reach.Values.Any(r => r.Count > 0) ? 1 : 0, moved.Count);
                 if (moved.Count == 0) continue;
@@ -166,8 +161,8 @@ namespace Tests
             var account = StartHome(0, 6);
             UnityEngine.Random.InitState(seed);
             OpenStage(6);
-            var done = PlayToTheEnd(); Debug.Log("DONE " + string.Join(",", done.Select(d => d.Key + "=" + d.Value)));
-            Assert.All(new[] { "move", "jump", "place", "red" }, k => Assert.True(done[k] > 0, k));
+            var done = PlayToTheEnd();
+            Assert.All(new[] { "move", "jump", "place", "touchdown", "red" }, k => Assert.True(done[k] > 0, k));
             Assert.Equal(won, Elves.IsRedTeamKingDead());
             Assert.Equal(!won, Elves.IsBlueTeamKingDead());
             Assert.True(Plays(won ? Battle.victoryMenu.self : Battle.loseMenu.self, "PlayAsPvE"));
@@ -194,7 +189,7 @@ namespace Tests
             Assert.True(BlueTurn);
             Assert.Equal(1, ChessBattleScene.DataController.GetInstance().GetCurrentRound());
             Assert.Equal((6, 6), (Deck(Team.Blue).GetAllElfInDeck().Count, Deck(Team.Red).GetAllElfInDeck().Count));
-            var done = PlayToTheEnd(); Debug.Log("DONE " + string.Join(",", done.Select(d => d.Key + "=" + d.Value)));
+            var done = PlayToTheEnd();
             Assert.True(done["red"] > 0);
             Assert.True(Elves.IsRedTeamKingDead());
             Assert.True(Plays(Battle.victoryMenu.self, "PlayAsPvE"));

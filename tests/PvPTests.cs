@@ -19,7 +19,6 @@ namespace Tests
     /// </summary>
     public class PvPTests : Game
     {
-
         static ChessBattleScene.MainController Battle => ChessBattleScene.MainController.GetInstance();
         static MatchController Match => MatchController.GetInstance();
         static MatchPlayer Local => Match.GetLocalMatchPlayer();
@@ -115,6 +114,27 @@ namespace Tests
             return (position.x, position.y);
         }
 
+        /// <summary>The check before a search: a ranked loss against an equal opponent costs 13; a team of two or another server version never leaves home.</summary>
+        [Fact]
+        public void PvPCheckRefusesAnIncompleteTeamAndAnotherServerVersion()
+        {
+            var account = ToStartScene(level: 3, score: 50);
+            var home = StartScene.HomeMenu.MainController.GetInstance();
+            DatacacheController.GetInstance().SetElfPlayList(1, 5, -1);
+            Player.Tap("StartScene.HomeMenu.PlayMenu.PvPBattleButton");
+            Player.Tap("StartScene.HomeMenu.PvPCheckMenu.ScoreModeButton");
+            Assert.Equal("落敗積分-13", TextOf(home.pvpCheckMenu.loseScoreText));
+            Player.Tap("StartScene.HomeMenu.PvPCheckMenu.BattleButton");
+            Assert.Equal("", account.PvPID);
+
+            DatacacheController.GetInstance().SetElfPlayList(1, 5, 8);
+            Server.Version = "1.0.2.0";
+            Player.Tap("StartScene.HomeMenu.PvPCheckMenu.BattleButton");
+            Player.Wait(2f);
+            Assert.True(home.updateMenu.self.activeSelf);
+            Assert.Equal(Base.Config.StartSceneIndex, Player.SceneIndex);
+        }
+
         [Fact]
         public void CasualSearchEndsInTheSimulatedOpponentAndTheResultReachesTheServer()
         {
@@ -122,13 +142,14 @@ namespace Tests
             Search(casual: true);
             Player.Wait(25f);
             Assert.Equal(1, PhotonNetwork.CurrentRoom.PlayerCount);
+            Assert.Equal(account.PvPID, PhotonNetwork.CurrentRoom.CustomProperties["C2"]);
             Assert.Contains(Player.Shown(), t => t.Contains("尋找對手中"));
             Player.Wait(10f);
             Assert.True(ChessBattleScene.DataController.GetInstance().IsFakePvPMode());
             Assert.False(PhotonNetwork.IsConnected);
             Assert.Equal(Team.Blue, Battle.roundMenu.GetCurrentRoundTeam());
 
-            account.Gold = 1500; // the end's answer is what the player keeps
+            account.Gold = 1500; // the start scene shows what the end request answers
             Surrender();
             Assert.Equal(System.DateTime.UtcNow.ToString("yyyy-MM-dd"), account.RewardDay);
             Assert.Equal(0, account.LastBattleOpponentElo);
@@ -247,17 +268,26 @@ namespace Tests
             Assert.Equal((1022, 7), (Cache.money.gold, Cache.reward.rewardTimes));
         }
 
-        /// <summary>The opponent lets its clock run out: after its 30 seconds and the 5-second panel the local player wins.</summary>
-        [Fact]
-        public void AnOpponentWhoDoesNotMoveForfeits()
+        /// <summary>
+        /// An opponent who lets its clock run out forfeits (its 30 seconds, then a 5-second panel): a win. One whose move the
+        /// local board refuses (a bench piece moved) ends the match as a data error, cancelled while the board is even.
+        /// </summary>
+        [Theory]
+        [InlineData(0, "對手已棄權", 1022)]
+        [InlineData(1, "對戰資料異常", 1000)]
+        public void AnOpponentWhoDoesNotMoveOrMovesWronglyEndsTheMatch(int action, string title, int gold)
         {
             var account = ToStartScene();
             Search(casual: true);
             JoinRemote("Bob", "u2");
             Place(0, 1, 1);
+            var op = PhotonStandIn.RemoteObject.GetComponent<MatchPlayerOperation>();
+            (op.actionId, op.elfIndex, op.moveX, op.moveY, op.isFinished) = (action, 0, 3, 3, action != 0);
             Player.Wait(40f);
-            Assert.Contains("title: 對手已棄權", Player.Shown());
-            Assert.Equal((1022, 7), (account.Gold, account.RewardTimes));
+            Assert.Contains("title: " + title, Player.Shown());
+            Assert.Equal(gold, account.Gold);
+            Assert.NotEqual("", account.RewardDay);
+            Assert.False(PhotonNetwork.IsConnected);
         }
 
         [Fact]
@@ -317,7 +347,5 @@ namespace Tests
             Assert.False(info.okButton.activeSelf);
             Assert.Equal("", account.RewardDay);
         }
-
-
     }
 }

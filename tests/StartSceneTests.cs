@@ -167,9 +167,9 @@ namespace Tests
         {
             StartAs(Returning);
             // Each tap's preference file is written by a background thread: the player gives it real time.
-            foreach (var button in new[] { "BaseUI.Setting", "SettingMenu.Music", "SettingMenu.Sound" })
+            foreach (var button in new[] { "BaseUI.SettingMenuButton", "SettingMenu.MusicButton", "SettingMenu.SoundButton" })
             {
-                Player.Tap("StartScene." + button + (button.EndsWith("Setting") ? "MenuButton" : "Button"));
+                Player.Tap("StartScene." + button);
                 for (int i = 0; i < 6; i++) { Thread.Sleep(50); Player.Wait(0.5f); }
             }
             Assert.False(PrepareScene.AudioController.GetInstance().backgroundMusic.isPlaying);

@@ -80,6 +80,8 @@ namespace Host
             var input = target as InputField ?? (target as Component)?.GetComponent<InputField>()
                 ?? (target as GameObject)?.GetComponent<InputField>();
             input.text = text;
+            // A name box shows what is typed in its `text` object: the scene links that Text to the InputField.
+            if (target is Component box && box.GetType().GetField("text")?.GetValue(box) is GameObject shown) shown.GetComponent<Text>().text = text;
             EngineHost.Run(0.1f);
         }
 

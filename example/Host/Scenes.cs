@@ -76,6 +76,14 @@ namespace Host
                 }
             main.preLoadMenu.GetComponent<Common.Loading.PreLoadMenu>().cancelFindPvPMatchButton.AddComponent<Common.Loading.CancelFindPvPMatchButton>();
             main.battleMenu.redRoundTimer.GetComponent<ChessBattleScene.BattleMenu.RoundTimer>().timerTeam = Common.Datacache.Team.Red;
+            // A standalone button sits on its menu: under the menu's field named like it, else under the menu's self.
+            foreach (var button in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => !Parts.Contains(b.GetType().Name)
+                && b.GetType().Namespace?.StartsWith("ChessBattleScene.") == true && b.GetType().GetMethod("OnClicked", Type.EmptyTypes) != null))
+            {
+                var menu = typeof(ChessBattleScene.MainController).GetFields().Select(f => f.GetValue(main)).FirstOrDefault(m => m?.GetType().Namespace == button.GetType().Namespace);
+                var name = char.ToLower(button.GetType().Name[0]) + button.GetType().Name.Substring(1);
+                if (menu != null) button.transform.SetParent(((GameObject)(menu.GetType().GetField(name) ?? menu.GetType().GetField("self")).GetValue(menu)).transform, false);
+            }
         }
 
         /// <summary>A button some field refers to is made with its owner; the others stand in the scene.</summary>
