@@ -141,6 +141,7 @@ namespace Tests
             Player.Wait(3f);
             Assert.Equal("0,1", Place(Elves.GetAllBlueTeamElf().Single()));
             Assert.True(Plays(Battle.victoryMenu.self, "PlayAsPvE"));
+            Assert.Equal("<color=orange>+100</color>", Battle.victoryMenu.moneyValueObj.GetComponent<Text>().text);
             Assert.Equal((0, 1, Server.StartGold + 100), (account.Chapter, account.Stage, account.Gold));
             var user = DatacacheController.GetInstance().gameData;
             Assert.Equal((0, 1, account.Gold), (user.user.chapter, user.user.stage, user.money.gold));

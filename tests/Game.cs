@@ -33,7 +33,8 @@ namespace Tests
         /// <summary>Starts the game as a new process would: no singletons left from an earlier run.</summary>
         protected void Launch()
         {
-            System.Threading.Thread.Sleep(300);   // the game's file writes run on threads of their own: let them end, as a real restart does
+            // The game saves on threads of its own, queued by coroutines: give them a few real seconds' worth before quitting, as a player would.
+            for (int i = 0; i < 10; i++) { System.Threading.Thread.Sleep(30); EngineHost.Run(0.5f); }
             EngineHost.Reset();
             Photon.Pun.PhotonStandIn.Reset();
             foreach (var type in typeof(Base.Config).Assembly.GetTypes())
