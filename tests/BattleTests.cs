@@ -138,8 +138,12 @@ namespace Tests
             Assert.True(BlueTurn);
             Assert.Equal((1, 1), (Deck(Team.Blue).GetAllElfInDeck().Count, Deck(Team.Red).GetAllElfInDeck().Count));
             Tap("b0 0,1 0,1");
-            Player.Wait(3f);
+            Player.Wait(1f);
             Assert.Equal("0,1", Place(Elves.GetAllBlueTeamElf().Single()));
+            Assert.Equal(StageDataController.GetInstance().GetEndTalkContent(0, 0, 0), Battle.storyMenu.content.GetComponent<Text>().text);
+            Assert.True(Battle.storyMenu.self.activeSelf && !Battle.victoryMenu.self.activeSelf);
+            Player.Tap("ChessBattleScene.StoryMenu.SkipButton");
+            Assert.False(Battle.storyMenu.self.activeSelf);
             Assert.True(Plays(Battle.victoryMenu.self, "PlayAsPvE"));
             Assert.Equal("<color=orange>+100</color>", Battle.victoryMenu.moneyValueObj.GetComponent<Text>().text);
             Assert.Equal((0, 1, Server.StartGold + 100), (account.Chapter, account.Stage, account.Gold));
@@ -192,6 +196,7 @@ namespace Tests
             Assert.Equal((6, 6), (Deck(Team.Blue).GetAllElfInDeck().Count, Deck(Team.Red).GetAllElfInDeck().Count));
             var done = PlayToTheEnd();
             Assert.True(done["red"] > 0);
+            Assert.True(LogHas("StartCount timer Red"));   // the computer's turns run the red clock
             Assert.True(Elves.IsRedTeamKingDead());
             Assert.True(Plays(Battle.victoryMenu.self, "PlayAsPvE"));
             Assert.Equal((1, 0, Server.StartGold), (account.Chapter, account.Stage, account.Gold));

@@ -120,6 +120,12 @@ namespace Tests
             goods = Shop.DataController.GetInstance().GetAllElfGoodsData();
             Assert.Equal(goods.Select(g => consume(g.typeId)).OrderByDescending(c => c), goods.Select(g => consume(g.typeId)));
             Assert.Equal(goods.Select(g => ElfDataController.GetInstance().GetElfData(g.typeId).typeName), shown());
+            // The shop rebuilds its goods in consume order when it opens again: the sorting starts over.
+            Player.Tap("StartScene.BaseUI.HomeMenuButton");
+            Player.Tap("StartScene.BaseUI.ShopMenuButton");
+            Player.Tap("StartScene.ShopMenu.ShopSortMenu.SortButton");
+            goods = Shop.DataController.GetInstance().GetAllElfGoodsData();
+            Assert.Equal(goods.Select(g => consume(g.typeId)).OrderByDescending(c => c), goods.Select(g => consume(g.typeId)));
         }
 
         [Fact]
@@ -166,7 +172,7 @@ namespace Tests
             }
             Assert.Equal((399, Server.StartDiamond), (account.Gold, account.Diamond));
             Assert.Equal((399, Server.StartDiamond), (Cache.GetGold(), Cache.GetDiamond()));
-            Assert.Equal(Base.Config.BasicElfId.Length + 2, account.Elves.Count);   // the king, the basic pieces, the owned one
+            Assert.Equal(Base.Config.BasicElfId.Length + 1, account.Elves.Count);   // the basic pieces, the owned one
         }
 
         [Fact]

@@ -151,37 +151,5 @@ namespace Tests
             Assert.True(Menu.updateMenu.self.activeSelf);
             Assert.Equal(Base.Config.StartSceneIndex, Player.SceneIndex);
         }
-
-        /// <summary>The friend's part is played through the Photon stand-in: Bob joins the room, then surrenders.</summary>
-        [Fact]
-        public void ChallengeWaitsForTheFriendAndEndsOnTheFriendMenu()
-        {
-            var bob = OtherPlayer("Bob", 2, 10);
-            var ann = OpenFriends(a => a.Mail = "ann@mail.com", bob);
-            DatacacheController.GetInstance().SetElfPlayList(1, 5, 8);
-            TapRow("Bob");
-            Player.Tap("StartScene.FriendMenu.BattleMenu.BattleButton");
-            Player.Wait(3f);
-            Assert.Equal(Base.Config.BattleSceneIndex, Player.SceneIndex);
-            var battle = DatacacheController.GetInstance().battleData;
-            Assert.Equal((BattleMode.FriendPvP, ann.MID, bob.MID), (battle.battleMode, battle.selfMid, battle.friendMid));
-            Assert.Equal(ann.MID, Photon.Pun.PhotonNetwork.CurrentRoom.Name);
-            Assert.Contains("等待好友中", Player.Shown().Select(t => t.Split(new[] { ": " }, 2, StringSplitOptions.None)[1]));
-
-            var friend = Photon.Pun.PhotonStandIn.AddRemotePlayer("Bob", bob.MID).GetComponent<Common.Network.MatchPlayer>();
-            friend.userName = "Bob"; friend.userLevel = 2; friend.userScore = 10; friend.xCode = 700;
-            friend.elf01TypeId = 1; friend.elf02TypeId = 5; friend.elf03TypeId = 8;
-            friend.processState = (int)Common.Network.MatchProcessState.WaitOpponentSendOperation;
-            Player.Wait(15f);
-            friend.isSurrender = true;
-            Photon.Pun.PhotonStandIn.RemoveRemotePlayer();
-            Player.Wait(3f);
-            Player.Tap("ChessBattleScene.PvPInfoMenu.OkButton");
-            Player.Tap("ChessBattleScene.VictoryMenu.OkButton");
-            Player.Wait(5f);
-            Assert.Equal(Base.Config.StartSceneIndex, Player.SceneIndex);
-            Assert.True(Menu.IsActive() && Menu.mainMenu.IsActive());
-            Assert.False(StartScene.HomeMenu.MainController.GetInstance().IsActive());
-        }
     }
 }

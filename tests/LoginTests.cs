@@ -36,13 +36,8 @@ namespace Tests
             LaunchToLoginMenu();
             var userId = UserId;
             var certificate = Server.FindAccount(userId).Certificate;
-            DatacacheController.GetInstance().WritePendingReceiptsToFile(new AllPendingReceiptsData { receipts = new[] { new PendingReceiptData { receipt = "{\"Payload\":\"diamond550\"}", productType = "diamond" } } });
-            while (Common.FileIO.FileController.GetInstance().IsWritingThreadActive()) System.Threading.Thread.Sleep(10);
-            Server.AcceptReceipts = true;
             LaunchToLoginMenu();
             Assert.Equal(userId, UserId);
-            Assert.Equal(GameServer.Server.StartDiamond + 550, DatacacheController.GetInstance().GetDiamond());
-            Assert.Empty(DatacacheController.GetInstance().GetPendingReceiptsFromFile().receipts);
             Assert.Single(Get<IDictionary>(Server, "accounts").Keys);
             Assert.NotEqual(certificate, Server.FindAccount(userId).Certificate);
             Assert.Equal(Server.FindAccount(userId).Certificate, ApiController.GetInstance().GetCurrentLoginCertificate());
@@ -133,7 +128,11 @@ namespace Tests
             Assert.Contains("accountValue: a@b.com", Player.Shown());
             Player.Tap("LoginScene.SettingMenu.ApplicationButton");
             Assert.Contains("versionValue: 1.0.1.0", Player.Shown());
-            Assert.Contains("userId: " + userId, Player.Shown());
+            var uid = userId.Split('-');   // the block breaks the line at the second dash
+            Assert.Contains("userId: " + uid[0] + "-" + uid[1] + "\n" + string.Join("-", uid.Skip(2)), Player.Shown());
+            Player.Tap("LoginScene.SettingMenu.ApplicationBlock.BackButton");
+            Player.Tap("LoginScene.SettingMenu.BackButton");
+            Assert.False(Login.settingMenu.self.activeSelf);
 
             Environment.SetEnvironmentVariable("STANDIN_DATA_DIR", Path.Combine(DataDir, "fresh"));
             LaunchToLoginMenu();

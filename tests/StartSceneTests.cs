@@ -121,7 +121,7 @@ namespace Tests
         {
             var account = StartAs(Returning);
             Player.Tap("StartScene.BaseUI.SettingMenuButton");
-            Assert.Equal("訪客(Guest)", TextOf(Setting.accountValue));
+            Assert.Equal("訪客(" + account.UserID.Substring(0, 8) + ")", TextOf(Setting.accountValue));
             Assert.True(Setting.bindMailButton.activeSelf && Setting.guestAlertText.activeSelf);
             Player.Tap("StartScene.SettingMenu.BindMailButton");
             Assert.True(Setting.bindMenu.IsActive());
@@ -160,6 +160,17 @@ namespace Tests
                 Assert.Equal(good ? "Cat" : "Ann", box.GetComponent<InputField>().text);
             }
             Assert.Equal("Cat", DatacacheController.GetInstance().GetUserNickName());
+            // A rename the server does not answer rolls back to the accepted name, and can be sent again.
+            Server.Stop();
+            foreach (var up in new[] { false, true })
+            {
+                Player.TypeText("StartScene.SettingMenu.NameBox", "Dan");
+                Player.Tap("StartScene.SettingMenu.NameBox", "OnFinished");
+                Player.Wait(5f);
+                Assert.Equal(up ? "Dan" : "Cat", box.GetComponent<InputField>().text);
+                Assert.Equal(up ? "Dan" : "Cat", account.Name);
+                if (!up) Server.Start(Port);
+            }
         }
 
         [Fact]

@@ -70,7 +70,7 @@ namespace ChessBattleScene
 			if (DataController.GetInstance().IsPvESimulatePvPMode()){
 				SimulatePvPData simulatePvPData = DataController.GetInstance().GetSimulatePvPData();
 				InitForPvP (team);
-				// Easy AI drops the entries at list positions 3, 4 and 5 of the combined red list,
+				// Practice AI drops the entries at list positions 3, 4 and 5 of the combined red list,
 				// which needs at least 6 entries. Indices are then renumbered so they stay
 				// contiguous.
 				if (team == Team.Red && simulatePvPData.aiLevel == AILevel.Practice)

@@ -18,7 +18,7 @@ namespace GameServer
         /// <summary>When false (the default), /buy/diamond and /buy/gift answer unpaid (BadRequest). Only a test sets it.</summary>
         public bool AcceptReceipts;
 
-        public string Version = "1.0.1.0";       // the literal LoginScene/MainController.cs and BattleButton.cs accept
+        public string Version = "1.0.1.0";       // the literal LoginScene/MainController.cs and BattleButton.cs accept; Program may set another
         public const int StartGold = 1000, StartDiamond = 100;
 
         // Base/Config.cs
@@ -27,7 +27,7 @@ namespace GameServer
         static readonly int[] MidPriceElfId = { 3, 10, 14, 15, 19, 39, 42, 46, 47, 48, 58, 60, 66, 73, 74 };
         static readonly int[] HighPriceElfId = { 2, 4, 6, 7, 13, 16, 21, 22, 23, 24, 26, 28, 29, 31, 32, 33, 34, 35, 36, 40, 41, 44, 50, 51, 56, 59, 62, 64, 65, 67, 68, 69, 70, 71, 72, 75, 76, 77, 79, 80 };
         static readonly int[] ThreePigElfId = { 57, 81, 82 };
-        const int KingElfId = 0, MaxFriendNumber = 50;
+        const int MaxFriendNumber = 50;
         // Common/Story/StoryDataController.cs: chapter 0 has stages 0..6; Common/Stage/StageDataController.cs: each gives goldReward 100.
         static readonly int[] StagesPerChapter = { 7 };
         const int StageGoldReward = 100;
@@ -156,8 +156,8 @@ namespace GameServer
                     return 100;
                 case "/account/new":
                     lastId++;
-                    me = new Account { UserID = lastId.ToString(), Secret = NewKey(), MID = "M" + lastId, Gold = StartGold, Diamond = StartDiamond };
-                    me.Elves[KingElfId] = "";
+                    // UUIDs, as StartScene/SettingMenu/MainController.cs abbreviates them; the king is not owned (DatacacheController.GetPlayElfDataList adds it).
+                    me = new Account { UserID = Guid.NewGuid().ToString(), Secret = NewKey(), MID = "M" + lastId, Gold = StartGold, Diamond = StartDiamond };
                     foreach (var id in BasicElfId) me.Elves[id] = "";
                     accounts[me.UserID] = me;
                     data = new { me.UserID, me.Secret };

@@ -182,7 +182,7 @@ namespace ChessBattleScene.BattleMenu
 
         /// <summary>
         /// Ends a won story stage or computer challenge; the result is shown once the server has
-        /// passed a newly reached story stage.
+        /// passed a newly reached story stage and the stage's end talk has been played.
         /// </summary>
         private bool ShowPvEVictory()
         {
@@ -218,6 +218,7 @@ namespace ChessBattleScene.BattleMenu
             }
 
             MainController mainController = MainController.GetInstance();
+            yield return mainController.storyMenu.PlayEndStory();
             mainController.battleMenu.OpenAllButton();
             mainController.victoryMenu.Refresh(0, money);
             mainController.victoryMenu.Active();

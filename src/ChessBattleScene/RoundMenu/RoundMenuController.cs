@@ -296,11 +296,11 @@ namespace ChessBattleScene.RoundMenu
                 {
                     GameObject blueTimer = mainController.battleMenu.blueRoundTimer;
                     blueTimer.GetComponent<RoundTimer>().Reset();
-                    blueTimer.GetComponent<RoundTimer>().StartCount();
+                    blueTimer.GetComponent<RoundTimer>().StopCount();
 
                     GameObject redTimer = mainController.battleMenu.redRoundTimer;
                     redTimer.GetComponent<RoundTimer>().Reset();
-                    redTimer.GetComponent<RoundTimer>().StopCount();
+                    redTimer.GetComponent<RoundTimer>().StartCount();
                 }
 
                     Debug.Log("RunAI");

@@ -8,7 +8,8 @@ namespace ChessBattleScene.StoryMenu
 {
     /// <summary>
     /// 故事選單: shows the stage's start talk line by line; when it closes (skipped or ended) the
-    /// first round starts. A stage without talk (the computer challenge) closes at once.
+    /// first round starts. A won stage's end talk plays the same way before the victory menu.
+    /// A stage without talk (the computer challenge) closes at once.
     /// </summary>
     [Serializable]
     public class StoryMenuController
@@ -26,22 +27,40 @@ namespace ChessBattleScene.StoryMenu
         /// </summary>
         public bool isStartStoryClosed;
 
+        /// <summary>
+        /// Which talk is playing: the start talk or the end talk.
+        /// </summary>
+        public StoryMode mode;
+
         public void PlayStartStory()
         {
+            mode = StoryMode.Start;
             isStartStoryClosed = false;
-            MainController.GetInstance().StartCoroutine(PlayStartTalk());
+            MainController.GetInstance().StartCoroutine(PlayTalk());
         }
 
-        private IEnumerator PlayStartTalk()
+        /// <summary>
+        /// Plays the end talk; ends once the talk has ended or been skipped.
+        /// </summary>
+        public IEnumerator PlayEndStory()
+        {
+            mode = StoryMode.End;
+            isStartStoryClosed = false;
+            MainController.GetInstance().StartCoroutine(PlayTalk());
+            yield return new WaitUntil(() => isStartStoryClosed);
+        }
+
+        private IEnumerator PlayTalk()
         {
             int chapter = DataController.GetInstance().GetStoryModeChapter();
             int stage = DataController.GetInstance().GetStoryModeStage();
-            int length = StageDataController.GetInstance().GetStartTalkContentLength(chapter, stage);
+            StageDataController stageData = StageDataController.GetInstance();
+            int length = mode == StoryMode.Start ? stageData.GetStartTalkContentLength(chapter, stage) : stageData.GetEndTalkContentLength(chapter, stage);
 
             self.SetActive(length > 0);
             for (int i = 0; i < length && !isStartStoryClosed; i++)
             {
-                content.GetComponent<Text>().text = StageDataController.GetInstance().GetStartTalkContent(chapter, stage, i);
+                content.GetComponent<Text>().text = mode == StoryMode.Start ? stageData.GetStartTalkContent(chapter, stage, i) : stageData.GetEndTalkContent(chapter, stage, i);
                 yield return MainController.GetInstance().Wait(lineTime);
             }
 
@@ -53,12 +72,15 @@ namespace ChessBattleScene.StoryMenu
         }
 
         /// <summary>
-        /// Closes the story and starts the first round.
+        /// Closes the story; the start talk's close starts the first round.
         /// </summary>
         public IEnumerator CloseStartStory()
         {
             self.SetActive(false);
-            MainController.GetInstance().roundMenu.StartRound();
+            if (mode == StoryMode.Start)
+            {
+                MainController.GetInstance().roundMenu.StartRound();
+            }
             yield break;
         }
     }

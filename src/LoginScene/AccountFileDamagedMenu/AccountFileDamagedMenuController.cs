@@ -25,10 +25,5 @@ namespace LoginScene.AccountFileDamagedMenu
         {
             self.GetComponent<Animator>().Play("ZoomIn");
         }
-
-        public float GetZoomInTime()
-        {
-            return AnimationTool.GetInstance().GetAnimationTime(self.GetComponent<Animator>(), "ZoomIn");
-        }
     }
 }

@@ -28,11 +28,6 @@ namespace LoginScene.AccountMissingErrorMenu
             self.GetComponent<Animator>().Play("ZoomIn");
         }
 
-        public float GetZoomInTime()
-        {
-            return AnimationTool.GetInstance().GetAnimationTime(self.GetComponent<Animator>(), "ZoomIn");
-        }
-
         public void Refresh(string userID)
         {
             userIdText.GetComponent<Text>().text = userID;

@@ -31,11 +31,6 @@ namespace LoginScene.UpdateMenu
             self.GetComponent<Animator>().Play("ZoomOut");
         }
 
-        public float GetZoomInTime()
-        {
-            return AnimationTool.GetInstance().GetAnimationTime(self.GetComponent<Animator>(), "ZoomIn");
-        }
-
         public float GetZoomOutTime()
         {
             return AnimationTool.GetInstance().GetAnimationTime(self.GetComponent<Animator>(), "ZoomOut");

@@ -70,9 +70,6 @@ namespace StartScene.SettingMenu
             // Update
             else if(gameObject.GetComponent<InputField>().text != originName)
             {
-                // Set before the request completes so later edits compare against the new name.
-                originName = gameObject.GetComponent<InputField>().text;
-
                 ServerLoadingMenu.GetInstance().Active();
                 ApiController.GetInstance().StartCoroutine(SetUserNickName());
             }
@@ -109,6 +106,7 @@ namespace StartScene.SettingMenu
             {
                 ErrorMenu.GetInstance().ShowError(resp.Status, null, null);
                 ServerLoadingMenu.GetInstance().Deactive();
+                ResetToOriginName();
                 yield break;
             }
             else if (resp.Status != 100)
@@ -131,6 +129,7 @@ namespace StartScene.SettingMenu
             yield return new WaitForSecondsRealtime(0.5f);
             ServerLoadingMenu.GetInstance().Deactive();
             // Set Datacache
+            originName = name;
             DatacacheController.GetInstance().SetUserNickName(name);
         }
     }

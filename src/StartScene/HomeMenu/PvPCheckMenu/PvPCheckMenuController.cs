@@ -27,11 +27,6 @@ namespace StartScene.HomeMenu.PvPCheckMenu
             self.SetActive(false);
         }
 
-        public bool IsActive()
-        {
-            return self.activeSelf;
-        }
-
         public void ZoomIn()
         {
             self.GetComponent<Animator>().Play("ZoomIn");

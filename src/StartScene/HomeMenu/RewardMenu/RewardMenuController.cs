@@ -10,29 +10,9 @@ namespace StartScene.HomeMenu.RewardMenu
     {
         public GameObject self;
 
-        public void Active()
-        {
-            self.SetActive(true);
-        }
-
         public void Deactive()
         {
             self.SetActive(false);
-        }
-
-        public void ZoomIn()
-        {
-            self.GetComponent<Animator>().Play("ZoomIn");
-        }
-
-        public void ZoomOut()
-        {
-            self.GetComponent<Animator>().Play("ZoomOut");
-        }
-
-        public float GetZoomOutTime()
-        {
-            return Common.Tool.AnimationTool.GetInstance().GetAnimationTime(self.GetComponent<Animator>(), "ZoomOut");
         }
     }
 }

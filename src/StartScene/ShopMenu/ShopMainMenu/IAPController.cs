@@ -121,20 +121,20 @@ namespace StartScene.ShopMenu.ShopMainMenu
         }
 
         /// <summary>
-        /// The store's error (-3 Google Play, -4 App Store, -5 other stores), closed after 3.5 s.
+        /// The store's error (Google Play, App Store, other stores), closed after 3.5 s.
         /// </summary>
         private IEnumerator ShowStoreError()
         {
-            int status = -5;
+            NetworkErrorStatus status = NetworkErrorStatus.IAPFailed;
             if (Application.platform == RuntimePlatform.Android)
             {
-                status = -3;
+                status = NetworkErrorStatus.GooglePlayIAPFailed;
             }
             else if (Application.platform == RuntimePlatform.IPhonePlayer)
             {
-                status = -4;
+                status = NetworkErrorStatus.AppleStoreIAPFailed;
             }
-            ErrorMenu.GetInstance().ShowError(status, null, null);
+            ErrorMenu.GetInstance().ShowError((int)status, null, null);
             yield return new WaitForSecondsRealtime(3.5f);
             ErrorMenu.GetInstance().CloseError();
         }

@@ -26,11 +26,6 @@ namespace StartScene.ShopMenu.ShopMainMenu
             self.SetActive(true);
         }
 
-        public void Deactive()
-        {
-            self.SetActive(false);
-        }
-
         public void MoveIn()
         {
             self.GetComponent<Animator>().Play("MoveIn");

@@ -14,14 +14,14 @@ namespace StartScene.ShopMenu.ShopSortMenu
         // MakeElfGoodsData sorts by ascending consume, order 0.
         private int sortType;
 
-        public void Active()
-        {
-            self.SetActive(true);
-        }
-
+        /// <summary>
+        /// The shop rebuilds its goods in consume order whenever it closes this menu, so the orders
+        /// start over.
+        /// </summary>
         public void Deactive()
         {
             self.SetActive(false);
+            sortType = 0;
         }
 
         public void SortNext()
