@@ -203,9 +203,9 @@ namespace Tests
             StartHome();
             Player.Tap("StartScene.BaseUI.ShopMenuButton");
             Player.Tap(Gift);
-            var icon = (Shop.GiftPurchaseMenu.PigGiftGoods)Player.Find(PigIcon);
-            icon.elfId = Base.Config.ThreePigElfId[1];
-            Player.Tap(PigIcon);
+            var icon = (Shop.GiftPurchaseMenu.PigGiftGoods)Player.Find(PigIcon, 1);
+            Assert.Equal(Base.Config.ThreePigElfId[1], icon.elfId);
+            Player.Tap(PigIcon, "OnClicked", 1);
             Assert.True(ShopMenu.elfInfoMenu.self.activeSelf);
             Assert.Equal(ElfDataController.GetInstance().GetElfData(icon.elfId).typeName, TextOf(ShopMenu.elfInfoMenu.nameText));
         }

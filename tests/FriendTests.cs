@@ -166,7 +166,7 @@ namespace Tests
             var battle = DatacacheController.GetInstance().battleData;
             Assert.Equal((BattleMode.FriendPvP, ann.MID, bob.MID), (battle.battleMode, battle.selfMid, battle.friendMid));
             Assert.Equal(ann.MID, Photon.Pun.PhotonNetwork.CurrentRoom.Name);
-            Assert.Contains("等待好友中", Player.Shown().Select(t => t.Split(new[] { ": " }, 2, StringSplitOptions.None)[1]));
+            Assert.Contains("等待好友中", Player.Shown().Select(t => t.Split(new[] { ": " }, 2, StringSplitOptions.None).Last()));
 
             var friend = Photon.Pun.PhotonStandIn.AddRemotePlayer("Bob", bob.MID).GetComponent<Common.Network.MatchPlayer>();
             friend.userName = "Bob"; friend.userLevel = 2; friend.userScore = 10; friend.xCode = 700;

@@ -116,8 +116,6 @@ namespace Tests
             var block = Login.settingMenu.bindMailBlock.GetComponent<BindMailBlockController>();
             var boxes = new[] { block.mailBlock.GetComponent<MailBox>().alertText, block.passwordBlock.GetComponent<PasswordBox>().alertText,
                 block.checkPasswordBlock.GetComponent<FollowCheckBox>().alertText };
-            // The scene links the confirm box to the password field.
-            Set(block.checkPasswordBlock.GetComponent<FollowCheckBox>(), "followInputField", block.passwordBlock.GetComponent<PasswordBox>().inputField);
             foreach (var (mail, password, confirm, alerts) in new[] {
                 ("", "", "", "110"), ("a@b", "abcd123", "abcd123", "110"), ("a.b@c", "abcd1234567890123", "x", "111"),
                 ("a@b.com", "abcd-123", "abcd-123", "010"), ("a@b.com", "abcd1234", "abcd1235", "001"), ("a@b.com", "abcd1234", "abcd1234", "000") })

@@ -125,6 +125,7 @@ namespace Tests
             Assert.True(Setting.bindMailButton.activeSelf && Setting.guestAlertText.activeSelf);
             Player.Tap("StartScene.SettingMenu.BindMailButton");
             Assert.True(Setting.bindMenu.IsActive());
+            var boxes = new[] { "MailBox", "FollowCheckBox" }.Select(b => Get<GameObject>(Player.Find("StartScene.SettingMenu.BindMenu." + b), "alertText")).ToArray();
             foreach (var (mail, follow) in new[] { ("ann@", "abcd1234"), ("ann@mail.com", "abcd9999"), ("ann@mail.com", "abcd1234") })
             {
                 Player.TypeText("StartScene.SettingMenu.BindMenu.MailBox.inputField", mail);
@@ -133,8 +134,7 @@ namespace Tests
                 Player.TypeText("StartScene.SettingMenu.BindMenu.FollowCheckBox.inputField", follow);
                 Player.Tap("StartScene.SettingMenu.BindMenu.OkButton");
                 Player.Wait(3f);
-                var alerts = new[] { "MailBox", "FollowCheckBox" }.Select(b => Get<GameObject>(Player.Find("StartScene.SettingMenu.BindMenu." + b), "alertText").activeSelf);
-                Assert.Equal(new[] { mail == "ann@", follow == "abcd9999" }, alerts);
+                Assert.Equal(new[] { mail == "ann@", follow == "abcd9999" }, boxes.Select(a => a.activeSelf));
             }
             Assert.Equal(("ann@mail.com", "abcd1234"), (account.Mail, account.Password));
             Assert.Equal("ann@mail.com", ApiController.GetInstance().GetCurrentLoginMail());
@@ -197,7 +197,7 @@ namespace Tests
         [Fact]
         public void MoreThanAnHourAwayLogsOutUnlessTheTermsLinkWasOpened()
         {
-            var account = StartAs(Returning);
+            var account = StartAs(a => { });
             string certificate = account.Certificate;
             Player.Tap("StartScene.CheckTermsMenu.ServiceButton");
             Assert.True(LogHas("Application.OpenURL: https://terms.game-terms.example"));

@@ -81,15 +81,56 @@ namespace Host
                 ?? (target as GameObject)?.GetComponent<InputField>();
             input.text = text;
             // A name box shows what is typed in its `text` object: the scene links that Text to the InputField.
-            if (target is Component box && box.GetType().GetField("text")?.GetValue(box) is GameObject shown) shown.GetComponent<Text>().text = text;
+            var box = target as Component ?? Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(b => b.gameObject == target as GameObject && b.GetType().GetField("text") != null);
+            if (box != null && box.GetType().GetField("text")?.GetValue(box) is GameObject shown) shown.GetComponent<Text>().text = text;
             EngineHost.Run(0.1f);
         }
 
-        /// <summary>The texts the screen shows now: every active Text with something in it.</summary>
+        /// <summary>
+        /// What the screen shows now: every shown Text with something in it, and by name each shown object that the code
+        /// shows or hides (a menu, block, dialog or alert) and that holds no such text.
+        /// </summary>
         public static List<string> Shown()
         {
-            return Object.FindObjectsOfType<Text>().Where(t => !string.IsNullOrEmpty(t.text) && EngineHost.IsShown(t.gameObject))
-                .Select(t => t.gameObject.name + ": " + t.text).ToList();
+            var texts = Object.FindObjectsOfType<Text>().Where(t => !string.IsNullOrEmpty(t.text)).ToLookup(t => t.gameObject);
+            var shown = new List<string>();
+            foreach (var go in Object.FindObjectsOfType<GameObject>().Where(EngineHost.IsShown))
+            {
+                shown.AddRange(texts[go].Select(t => go.name + ": " + t.text));
+                // A prefab's copy (a cell, a piece) is not named: `board` shows those.
+                if (!texts[go].Any() && EngineHost.IsToggled(go) && !go.name.EndsWith("(Clone)")) shown.Add("[" + go.name + "]");
+            }
+            return shown;
+        }
+
+        /// <summary>
+        /// The battle board as the player sees it, from the battle scene's own objects: rows y 6 to 0 of cells x 0 to 4 (side,
+        /// type name, attack/life; `*` marks a cell in the selected piece's range), both benches and whose turn it is.
+        /// </summary>
+        public static List<string> Board()
+        {
+            var main = Object.FindObjectOfType<ChessBattleScene.MainController>();
+            var cells = Object.FindObjectsOfType<ChessBattleScene.BattleMenu.Grid>().Where(g => EngineHost.IsShown(g.gameObject)).ToList();
+            if (main == null || cells.Count == 0) return new List<string> { "no board shown" };
+            Func<ChessBattleScene.BattleMenu.Elf, string> piece = elf => elf == null ? "." : (elf.GetTeam() == Common.Datacache.Team.Red ? "R:" : "B:")
+                + Common.Elf_Chess.ElfDataController.GetInstance().GetElfData(elf.GetTypeId()).typeName + " " + elf.GetCurrentAttack() + "/" + elf.GetCurrentLife();
+            var rows = main.battleMenu.elfGroup.GetComponent<ChessBattleScene.BattleMenu.ElfGroup>().allElfGroup;
+            var board = new List<string> { "board: y 6 (top) to 0, x 0 to 4; cell x,y is Grid index x+(6-y)*5" };
+            for (int y = 6; y >= 0; y--)
+                board.Add("y" + y + ": " + string.Join(" | ", Enumerable.Range(0, 5).Select(x =>
+                {
+                    var row = rows[y].transform;
+                    var elf = Enumerable.Range(0, row.childCount).Select(i => row.GetChild(i).GetComponent<ChessBattleScene.BattleMenu.Elf>())
+                        .FirstOrDefault(e => e != null && EngineHost.IsShown(e.gameObject) && e.GetPosition().x == x);
+                    var cell = cells.FirstOrDefault(g => g.x == x && g.y == y);
+                    bool marked = cell != null && new[] { cell.deepBlueMark, cell.deepRedMark, cell.lightGreenMark }.Any(m => m.activeSelf);
+                    return piece(elf) + (marked ? "*" : "");
+                })));
+            foreach (var (side, deck) in new[] { ("blue", main.battleMenu.blueDeckMenu), ("red", main.battleMenu.redDeckMenu) })
+                board.Add(side + " bench: " + string.Join(" | ", deck.GetComponent<ChessBattleScene.BattleMenu.RestDeckMenu>().allDeck
+                    .Select((slot, i) => i + ":" + piece(slot.GetComponent<ChessBattleScene.BattleMenu.RestDeck>().GetStoredElf()?.GetComponent<ChessBattleScene.BattleMenu.Elf>()))));
+            board.Add("turn: " + main.roundMenu.GetCurrentRoundTeam() + " (round " + ChessBattleScene.DataController.GetInstance().GetCurrentRound() + ")");
+            return board;
         }
 
         public static List<string> NewLog()

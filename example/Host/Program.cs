@@ -9,7 +9,8 @@ namespace Host
     ///   type Type.field.field text    type text into the InputField at that field path
     ///   wait seconds                  let simulated time pass
     ///   focus true|false              the app gains or loses focus
-    ///   show                          print the texts on screen
+    ///   show                          print the texts on screen and the shown menus, blocks, dialogs and alerts
+    ///   board                         print the battle board: each row's pieces (side, type, attack/life), both benches, whose turn
     ///   log                           print the new log lines
     ///   scene                         print the loaded scene's build index
     ///   quit
@@ -18,6 +19,9 @@ namespace Host
     {
         public static int Main()
         {
+            // Without the setting, the game's requests go to the game server stand-in of the README's start, not to Base/Config.cs's hosts.
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("STANDIN_SERVER_ORIGIN")))
+                Environment.SetEnvironmentVariable("STANDIN_SERVER_ORIGIN", "http://127.0.0.1:5055");
             Player.Start();
             Print(Player.NewLog());
             string line;
@@ -38,6 +42,7 @@ namespace Host
                         case "wait": Player.Wait(float.Parse(words[1])); break;
                         case "focus": Player.Focus(bool.Parse(words[1])); break;
                         case "show": Print(Player.Shown()); continue;
+                        case "board": Print(Player.Board()); continue;
                         case "log": break;
                         case "scene": Console.WriteLine("scene " + Player.SceneIndex); continue;
                         case "quit": UnityEngine.EngineHost.SendApplicationQuit(); return 0;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
@@ -41,12 +42,44 @@ namespace Host
             EngineHost.SetArraySize(typeof(ChessBattleScene.BattleMenu.RestDeckMenu), "allDeck", 6);
             foreach (var field in new[] { "option01Sound", "option02Sound", "option03Sound", "option04Sound" })
                 EngineHost.SetArraySize(typeof(ChessBattleScene.BattleMenu.EmojiMenu), field, 1);
-            EngineHost.SetSceneSetup(Base.Config.BattleSceneIndex, SetUpBattleScene);
-            // The confirm box follows the password box it sits under.
-            EngineHost.SetSceneSetup(Base.Config.LoginSceneIndex, () => Find<LoginScene.SettingMenu.FollowCheckBox>().followInputField =
-                Find<LoginScene.SettingMenu.PasswordBox>().inputField);
-            EngineHost.SetSceneSetup(Base.Config.StartSceneIndex, () => Find<StartScene.SettingMenu.BindMenu.FollowCheckBox>().followInputField =
-                Find<StartScene.SettingMenu.BindMenu.PasswordBox>().inputField);
+            EngineHost.SetSceneSetup(Base.Config.BattleSceneIndex, () => { SetUpBattleScene(); PlaceButtons(Base.Config.BattleSceneIndex); });
+            // The confirm box follows the password box it sits under; the main block holds the account line and the bind button.
+            EngineHost.SetSceneSetup(Base.Config.LoginSceneIndex, () =>
+            {
+                Find<LoginScene.SettingMenu.FollowCheckBox>().followInputField = Find<LoginScene.SettingMenu.PasswordBox>().inputField;
+                var setting = Find<LoginScene.MainController>().settingMenu;
+                foreach (var part in new[] { setting.accountValue, setting.bindMailButton }) part.transform.SetParent(setting.mainBlock.transform, false);
+                PlaceButtons(Base.Config.LoginSceneIndex);
+                // The bind block holds the mail, password and confirm boxes; the login block holds a mail and a password box of its own.
+                var bind = setting.bindMailBlock.GetComponent<LoginScene.SettingMenu.BindMailBlock.BindMailBlockController>();
+                Find<LoginScene.SettingMenu.MailBox>().transform.SetParent(bind.mailBlock.transform, false);
+                Find<LoginScene.SettingMenu.PasswordBox>().transform.SetParent(bind.passwordBlock.transform, false);
+                Find<LoginScene.SettingMenu.FollowCheckBox>().transform.SetParent(bind.checkPasswordBlock.transform, false);
+                var login = setting.loginBlock.GetComponent<LoginScene.SettingMenu.LoginBlock.LoginBlockController>();
+                login.mailBlock.AddComponent<LoginScene.SettingMenu.MailBox>();
+                login.passwordBlock.AddComponent<LoginScene.SettingMenu.PasswordBox>();
+            });
+            EngineHost.SetSceneSetup(Base.Config.StartSceneIndex, () =>
+            {
+                Find<StartScene.SettingMenu.BindMenu.FollowCheckBox>().followInputField = Find<StartScene.SettingMenu.BindMenu.PasswordBox>().inputField;
+                // The five menus are saved hidden: the code shows each to set it up, then shows the one the player opens.
+                var main = Find<StartScene.MainController>();
+                foreach (var self in new[] { main.elfMenuController.GetComponent<StartScene.ElfMenu.MainController>().self,
+                    main.friendMenuController.GetComponent<StartScene.FriendMenu.MainController>().self, main.homeMenuController.GetComponent<StartScene.HomeMenu.MainController>().self,
+                    main.shopMenuController.GetComponent<StartScene.ShopMenu.MainController>().self, main.settingMenuController.GetComponent<StartScene.SettingMenu.MainController>().self })
+                    self.SetActive(false);
+                // The name menu's input field is its name box, with the OK button's alerts; the gift shows its three elves.
+                var ok = Find<StartScene.NameMenu.OkButton>();
+                var box = ok.nameInputField.AddComponent<StartScene.NameMenu.NameBox>();
+                (box.parentBlock, box.alertText, box.dirtyAlertText) = (main.nameMenu, ok.nameAlertText, ok.dirtyNameAlertText);
+                Find<StartScene.ShopMenu.GiftPurchaseMenu.PigGiftGoods>().elfId = Base.Config.ThreePigElfId[0];
+                foreach (var elfId in Base.Config.ThreePigElfId.Skip(1))
+                    new GameObject(nameof(StartScene.ShopMenu.GiftPurchaseMenu.PigGiftGoods)).AddComponent<StartScene.ShopMenu.GiftPurchaseMenu.PigGiftGoods>().elfId = elfId;
+                PlaceButtons(Base.Config.StartSceneIndex);
+                // The shop's sort button sits on the elf block: the code never opens the sort menu itself.
+                Find<StartScene.ShopMenu.ShopSortMenu.SortButton>().transform.SetParent(
+                    main.shopMenuController.GetComponent<StartScene.ShopMenu.MainController>().shopMainMenu.elfBlock.transform, false);
+            });
             foreach (var scene in Controllers)
             {
                 var held = scene.Value.Select(Player.FindType).ToList();
@@ -54,13 +87,17 @@ namespace Host
                     held.AddRange(types.Where(t => t.Namespace != null && (t.Namespace == ns || t.Namespace.StartsWith(ns + "."))
                         && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !held.Contains(t)
                         && t.GetMethod("OnClicked", Type.EmptyTypes) != null && !Parts.Contains(t.Name) && !IsReferenced(t, types)));
+                Standalone[scene.Key] = held.Skip(scene.Value.Length).ToArray();
                 EngineHost.SetScene(scene.Key, held.ToArray());
             }
         }
 
+        /// <summary>The buttons each scene holds on their own objects, outside the code's references.</summary>
+        static readonly Dictionary<int, Type[]> Standalone = new Dictionary<int, Type[]>();
+
         static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
-        /// <summary>The battle scene's saved values: its dialogs hidden, the benches empty, the red side's bench and clock red, the search's cancel button.</summary>
+        /// <summary>The battle scene's saved values: its dialogs hidden, the benches empty, the red side's bench and clock red, the search's cancel button, the hint's texts in its block.</summary>
         static void SetUpBattleScene()
         {
             var main = Find<ChessBattleScene.MainController>();
@@ -76,20 +113,71 @@ namespace Host
                 }
             main.preLoadMenu.GetComponent<Common.Loading.PreLoadMenu>().cancelFindPvPMatchButton.AddComponent<Common.Loading.CancelFindPvPMatchButton>();
             main.battleMenu.redRoundTimer.GetComponent<ChessBattleScene.BattleMenu.RoundTimer>().timerTeam = Common.Datacache.Team.Red;
-            // A standalone button sits on its menu: under the menu's field named like it, else under the menu's self.
-            foreach (var button in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(b => !Parts.Contains(b.GetType().Name)
-                && b.GetType().Namespace?.StartsWith("ChessBattleScene.") == true && b.GetType().GetMethod("OnClicked", Type.EmptyTypes) != null))
+            // The hint's texts sit in its block.
+            var hint = main.hintMenu;
+            foreach (var text in new[] { hint.title, hint.opTitle, hint.opText, hint.hintTitle, hint.hintText }) text.transform.SetParent(hint.block.transform, false);
+        }
+
+        /// <summary>
+        /// A standalone button sits on its menu (the one of its namespace, else of the nearest outer one): under the menu's field
+        /// named like it, else under the menu's main block, else under the menu's self.
+        /// </summary>
+        static void PlaceButtons(int scene)
+        {
+            var menus = Menus((MonoBehaviour)UnityEngine.Object.FindObjectOfType(Player.FindType(Controllers[scene][0])));
+            foreach (var type in Standalone[scene])
             {
-                var menu = typeof(ChessBattleScene.MainController).GetFields().Select(f => f.GetValue(main)).FirstOrDefault(m => m?.GetType().Namespace == button.GetType().Namespace);
-                var name = char.ToLower(button.GetType().Name[0]) + button.GetType().Name.Substring(1);
-                if (menu != null) button.transform.SetParent(((GameObject)(menu.GetType().GetField(name) ?? menu.GetType().GetField("self")).GetValue(menu)).transform, false);
+                var ns = type.Namespace;
+                while (!menus.ContainsKey(ns) && ns.Contains(".")) ns = ns.Substring(0, ns.LastIndexOf('.'));
+                if (!menus.TryGetValue(ns, out var menu)) continue;
+                var name = char.ToLower(type.Name[0]) + type.Name.Substring(1);
+                var place = new[] { name, "mainBlock" }.Select(f => menu.menu?.GetType().GetField(f, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase)?.GetValue(menu.menu) as GameObject)
+                    .FirstOrDefault(g => g != null) ?? menu.self;
+                foreach (Component button in UnityEngine.Object.FindObjectsOfType(type)) button.transform.SetParent(place.transform, false);
             }
+        }
+
+        /// <summary>
+        /// The scene's menus by namespace, from its main controller down: the menus in their fields, and the object fields named
+        /// after a namespace (a "Controller" ending left off), with that namespace's controller on them where it has one.
+        /// </summary>
+        static Dictionary<string, (object menu, GameObject self)> Menus(MonoBehaviour main)
+        {
+            var types = typeof(Base.Config).Assembly.GetTypes();
+            var scene = main.GetType().Namespace;
+            var menus = new Dictionary<string, (object menu, GameObject self)>();
+            var queue = new Queue<(object menu, GameObject self)>();
+            queue.Enqueue((main, main.gameObject));
+            while (queue.Count > 0)
+            {
+                var (menu, self) = queue.Dequeue();
+                var ns = menu.GetType().Namespace;
+                if (menus.ContainsKey(ns)) continue;
+                self = menu.GetType().GetField("self")?.GetValue(menu) as GameObject ?? self;
+                menus[ns] = (menu, self);
+                foreach (var field in menu.GetType().GetFields())
+                {
+                    var value = field.GetValue(menu);
+                    if (value is GameObject part)
+                    {
+                        var name = field.Name.EndsWith("Controller") ? field.Name.Substring(0, field.Name.Length - "Controller".Length) : field.Name;
+                        var partNs = ns + "." + char.ToUpper(name[0]) + name.Substring(1);
+                        var controller = types.Where(t => t.Namespace == partNs && typeof(MonoBehaviour).IsAssignableFrom(t))
+                            .FirstOrDefault(t => t.Name == "MainController" || t.Name == partNs.Substring(ns.Length + 1) + "Controller");
+                        if (controller != null) queue.Enqueue((part.GetComponent(controller), part));
+                        else if (types.Any(t => t.Namespace == partNs) && !menus.ContainsKey(partNs)) menus[partNs] = (null, part);
+                    }
+                    else if (value != null && value.GetType().Namespace?.StartsWith(scene + ".") == true && !(value is GameObject))
+                        queue.Enqueue((value, value is Component c ? c.gameObject : self));
+                }
+            }
+            return menus;
         }
 
         /// <summary>A button some field refers to is made with its owner; the others stand in the scene.</summary>
         static bool IsReferenced(Type button, Type[] types)
         {
-            return types.Where(t => !t.Name.Contains("<")).Any(t => t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+            return types.Where(t => !t.Name.Contains("<")).Any(t => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .Any(f => f.FieldType == button || f.FieldType.GetElementType() == button));
         }
     }

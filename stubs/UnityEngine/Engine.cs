@@ -201,12 +201,12 @@ namespace UnityEngine
             return serFields[t] = list.ToArray();
         }
 
-        internal static void Fill(object o, GameObject owner, int depth, HashSet<Type> path)
+        internal static void Fill(object o, GameObject owner, int depth, HashSet<Type> path, string name = null)
         {
-            // A menu's parts sit under its `self` panel, as in a scene.
+            // A menu's parts sit under its `self` panel, as in a scene; the panel is named after the menu.
             var self = o.GetType().GetField("self", All);
             if (self != null && self.FieldType == typeof(GameObject) && self.GetValue(o) == null)
-                self.SetValue(o, owner = Placeholder("self", owner, owner.asset));
+                self.SetValue(o, owner = Placeholder(name ?? owner.name, owner, owner.asset));
             foreach (var f in SerFields(o.GetType()))
             {
                 if (f.GetValue(o) != null) continue;
@@ -239,7 +239,7 @@ namespace UnityEngine
             if (!PlainSerializable(t)) return null;
             var v = New(t);
             path.Add(t);
-            Fill(v, owner, depth + 1, path);
+            Fill(v, owner, depth + 1, path, name);
             path.Remove(t);
             return v;
         }

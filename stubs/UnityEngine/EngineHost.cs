@@ -30,6 +30,9 @@ namespace UnityEngine
             return true;
         }
 
+        // SetActive was called on it: a menu, block, dialog or alert that is shown or hidden.
+        public static bool IsToggled(GameObject go) => go.toggled;
+
         public static void SendApplicationFocus(bool focus) => Engine.Broadcast("OnApplicationFocus", focus);
         public static void SendApplicationQuit() => Engine.Broadcast("OnApplicationQuit");
     }

@@ -10,7 +10,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal readonly List<GameObject> owned = new List<GameObject>(); // placeholders made for its fields
         internal GameObject owner;
-        internal bool active = true, placeholder, asset, dontDestroy;
+        internal bool active = true, placeholder, asset, dontDestroy, toggled; // toggled: SetActive was called on it
 
         public GameObject(string name)
         {
@@ -26,6 +26,7 @@ namespace UnityEngine
         public bool activeInHierarchy => active && !asset && (transform.parentT == null || transform.parentT.gameObject.activeInHierarchy);
         public void SetActive(bool value)
         {
+            toggled = true;
             if (active == value) return;
             active = value;
             Engine.RefreshTree(this);
