@@ -43,12 +43,13 @@ namespace Host
             foreach (var field in new[] { "option01Sound", "option02Sound", "option03Sound", "option04Sound" })
                 EngineHost.SetArraySize(typeof(ChessBattleScene.BattleMenu.EmojiMenu), field, 1);
             EngineHost.SetSceneSetup(Base.Config.BattleSceneIndex, () => { SetUpBattleScene(); PlaceButtons(Base.Config.BattleSceneIndex); });
-            // The confirm box follows the password box it sits under; the main block holds the account line and the bind button.
+            // The confirm box follows the password box it sits under; the setting menu's main block holds its parts that are not blocks.
             EngineHost.SetSceneSetup(Base.Config.LoginSceneIndex, () =>
             {
                 Find<LoginScene.SettingMenu.FollowCheckBox>().followInputField = Find<LoginScene.SettingMenu.PasswordBox>().inputField;
                 var setting = Find<LoginScene.MainController>().settingMenu;
-                foreach (var part in new[] { setting.accountValue, setting.bindMailButton }) part.transform.SetParent(setting.mainBlock.transform, false);
+                foreach (var field in setting.GetType().GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name != "self" && !f.Name.EndsWith("Block")))
+                    ((GameObject)field.GetValue(setting)).transform.SetParent(setting.mainBlock.transform, false);
                 PlaceButtons(Base.Config.LoginSceneIndex);
                 // The bind block holds the mail, password and confirm boxes; the login block holds a mail and a password box of its own.
                 var bind = setting.bindMailBlock.GetComponent<LoginScene.SettingMenu.BindMailBlock.BindMailBlockController>();
