@@ -62,6 +62,7 @@ namespace StartScene.ShopMenu.ShopMainMenu
             if (remakeGoods)
             {
                 dataController.MakeElfGoodsData();
+                MainController.GetInstance().shopSortMenu.ResetSort();
                 dataController.MakeDiamondGoodsData();
                 dataController.MakeGiftGoodsData();
             }

@@ -14,13 +14,16 @@ namespace StartScene.ShopMenu.ShopSortMenu
         // MakeElfGoodsData sorts by ascending consume, order 0.
         private int sortType;
 
-        /// <summary>
-        /// The shop rebuilds its goods in consume order whenever it closes this menu, so the orders
-        /// start over.
-        /// </summary>
         public void Deactive()
         {
             self.SetActive(false);
+        }
+
+        /// <summary>
+        /// The goods were remade in consume order, so the orders start over.
+        /// </summary>
+        public void ResetSort()
+        {
             sortType = 0;
         }
 
