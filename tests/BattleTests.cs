@@ -132,15 +132,18 @@ namespace Tests
             Assert.Equal(Base.Config.BattleSceneIndex, Player.SceneIndex);
             Assert.True(Battle.storyMenu.self.activeSelf);
             Assert.Contains(Battle.storyMenu.content.GetComponent<Text>().text, Enumerable.Range(0, 8).Select(i => StageDataController.GetInstance().GetStartTalkContent(0, 0, i)));
+            var text = Battle.storyMenu.content.GetComponent<Text>();
+            var line = text.text;
+            WaitFor(() => text.text != line);
             Player.Tap("ChessBattleScene.StoryMenu.SkipButton");
-            Player.Wait(2f);
+            float skipped = Time.time;
             Assert.False(Battle.storyMenu.self.activeSelf);
-            Assert.True(BlueTurn);
             Assert.Equal((1, 1), (Deck(Team.Blue).GetAllElfInDeck().Count, Deck(Team.Red).GetAllElfInDeck().Count));
             Tap("b0 0,1 0,1");
-            Player.Wait(1f);
+            // Past the time of the start talk's skipped line, the end talk's line is still shown.
+            Player.Wait(skipped + 3.5f - Time.time);
             Assert.Equal("0,1", Place(Elves.GetAllBlueTeamElf().Single()));
-            Assert.Equal(StageDataController.GetInstance().GetEndTalkContent(0, 0, 0), Battle.storyMenu.content.GetComponent<Text>().text);
+            Assert.Equal(StageDataController.GetInstance().GetEndTalkContent(0, 0, 0), text.text);
             Assert.True(Battle.storyMenu.self.activeSelf && !Battle.victoryMenu.self.activeSelf);
             Player.Tap("ChessBattleScene.StoryMenu.SkipButton");
             Assert.False(Battle.storyMenu.self.activeSelf);

@@ -56,15 +56,16 @@ namespace ChessBattleScene.StoryMenu
             int stage = DataController.GetInstance().GetStoryModeStage();
             StageDataController stageData = StageDataController.GetInstance();
             int length = mode == StoryMode.Start ? stageData.GetStartTalkContentLength(chapter, stage) : stageData.GetEndTalkContentLength(chapter, stage);
+            StoryMode talk = mode;
 
             self.SetActive(length > 0);
-            for (int i = 0; i < length && !isStartStoryClosed; i++)
+            for (int i = 0; i < length && !isStartStoryClosed && mode == talk; i++)
             {
                 content.GetComponent<Text>().text = mode == StoryMode.Start ? stageData.GetStartTalkContent(chapter, stage, i) : stageData.GetEndTalkContent(chapter, stage, i);
                 yield return MainController.GetInstance().Wait(lineTime);
             }
 
-            if (!isStartStoryClosed)
+            if (!isStartStoryClosed && mode == talk)
             {
                 isStartStoryClosed = true;
                 yield return CloseStartStory();
