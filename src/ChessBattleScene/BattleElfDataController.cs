@@ -291,8 +291,8 @@ namespace ChessBattleScene
 		}
 		
 		/// <summary>
-		/// A same-named buff merges by keeping the larger value and the longer time. A buff with an
-		/// empty name never merges and is always appended.
+		/// A same-named buff merges by keeping the larger value and the longer time, where a time of
+		/// -1 never expires. A buff with an empty name never merges and is always appended.
 		/// </summary>
 		public void SetBuff(Team team, int index, BattleElfBuffData buffData)
 		{
@@ -316,7 +316,7 @@ namespace ChessBattleScene
 							data.buff [i].value = buffData.value;
 						}
 
-						if (data.buff [i].time < buffData.time) {
+						if (data.buff [i].time != -1 && (buffData.time == -1 || data.buff [i].time < buffData.time)) {
 						
 							data.buff [i].time = buffData.time;
 						}
@@ -393,8 +393,7 @@ namespace ChessBattleScene
 		}
 		
 		/// <summary>
-		/// Unlike DecreaseElfBuffTime, this decrements every buff, so a time of -1 drops to -2 and
-		/// is removed.
+		/// Like DecreaseElfBuffTime, this skips a time of -1, which never expires.
 		/// </summary>
 		public void DecreaseAllElfBuffTime()
 		{
@@ -405,6 +404,9 @@ namespace ChessBattleScene
 				
 				List<BattleElfBuffData> buffDataInBattle = new List<BattleElfBuffData> (blueTeamElfData [t].buff);
 				for (int i = 0; i < buffDataInBattle.Count; ++i) {
+					if (buffDataInBattle [i].time == -1) {
+						continue;
+					}
 					buffDataInBattle [i].time--;
 					if (buffDataInBattle [i].time <= 0) {
 						if (buffDataInBattle [i].attribute == Common.Elf_Chess.Attribute.Life) {
@@ -429,6 +431,9 @@ namespace ChessBattleScene
 				
 				List<BattleElfBuffData> buffDataInBattle = new List<BattleElfBuffData> (redTeamElfData [t].buff);
 				for (int i = 0; i < buffDataInBattle.Count; ++i) {
+					if (buffDataInBattle [i].time == -1) {
+						continue;
+					}
 					buffDataInBattle [i].time--;
 					if (buffDataInBattle [i].time <= 0) {
 						if (buffDataInBattle [i].attribute == Common.Elf_Chess.Attribute.Life) {
@@ -734,9 +739,11 @@ namespace ChessBattleScene
 					continue;
 				}
 				
-				// Both kings start with an hpLoss of 5, placed at the end of the chain and beside
-				// the enemies.
-				opTeam[i].hpLoss = 5;
+				// Both kings are placed at the end of the chain and beside the enemies; to be
+				// killed, they start with an hpLoss of 5.
+				if (killBothKing) {
+					opTeam[i].hpLoss = 5;
+				}
 				opTeam[i].position = connectPosition13;
 				break;
 			}
@@ -746,7 +753,9 @@ namespace ChessBattleScene
 					continue;
 				}
 				
-				lastTeam[i].hpLoss = 5;
+				if (killBothKing) {
+					lastTeam[i].hpLoss = 5;
+				}
 				lastTeam[i].position = enemyPosition20;
 				break;
 			}

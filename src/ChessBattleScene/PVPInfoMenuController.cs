@@ -110,8 +110,6 @@ namespace ChessBattleScene
                     case PvPInfoMode.WaitBlueTeamConnect:
                         WaitBlueTeamConnectMode();
                         break;
-                    // This mode hides the countdown, but it records itself as WaitBlueTeamConnect,
-                    // so GetCurrentMode cannot tell the two apart unless Refresh overwrites it.
                     case PvPInfoMode.WaitBlueTeamConnectWitoutTime:
                         WaitBlueTeamConnectWithoutTimeMode();
                         break;
@@ -135,8 +133,7 @@ namespace ChessBattleScene
                 }
 
 
-                // Set after dispatch so the requested mode wins even where the mode method stored
-                // a different value.
+                // Set after dispatch, so a mode with no case here still becomes currentMode.
                 currentMode = mode;
             }
 
@@ -351,7 +348,7 @@ namespace ChessBattleScene
 
             public void WaitBlueTeamConnectWithoutTimeMode()
             {
-                currentMode = PvPInfoMode.WaitBlueTeamConnect;
+                currentMode = PvPInfoMode.WaitBlueTeamConnectWitoutTime;
                 title.GetComponent<Text>().text = "你的網路異常\n正在重新連線";
                 description.SetActive(false);
                 okButton.SetActive(false);

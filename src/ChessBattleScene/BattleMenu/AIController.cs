@@ -233,11 +233,10 @@ namespace ChessBattleScene.BattleMenu
                                 pos2.x = restX;
                                 if (team == Team.Red)
                                 {
-                                    // For Red, the squares to cover are two and three rows past
-                                    // the enemy: an enemy on row 3 gives rows 5 and 6. Blue always
-                                    // uses rows 1 and 0.
-                                    pos1.y = restY + 2;
-                                    pos2.y = restY + 3;
+                                    // For Red, the squares to cover are the rows before its goal,
+                                    // 5 and 6. Blue uses rows 1 and 0.
+                                    pos1.y = 5;
+                                    pos2.y = 6;
                                 }
                                 else
                                 {

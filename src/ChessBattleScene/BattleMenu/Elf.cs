@@ -365,7 +365,7 @@ namespace ChessBattleScene.BattleMenu
             {
                 this.lifeValue.GetComponent<Text>().text = "<color=#50ff50ff>" + curLife + "</color>";
             }
-            else if (lifeLoss == 0)
+            else
             {
                 this.lifeValue.GetComponent<Text>().text = curLife.ToString();
             }

@@ -102,8 +102,7 @@ namespace ChessBattleScene.BattleMenu
             int finalLife = elf.GetCurrentLife();
             int lifeLoss = elf.GetLifeLoss();
             // Any damage taken wins and turns life red, even when buffs push it above base. A
-            // healthy piece above base shows green. A negative loss above base also lands in the
-            // green branch; if it is not above base, no branch runs and the old text stays.
+            // healthy piece above base shows green.
             if (lifeLoss > 0)
             {
                 lifeText.GetComponent<UnityEngine.UI.Text>().text = "<color=red>" + finalLife.ToString() + "</color>";
@@ -112,7 +111,7 @@ namespace ChessBattleScene.BattleMenu
             {
                 lifeText.GetComponent<UnityEngine.UI.Text>().text = "<color=green>" + finalLife.ToString() + "</color>";
             }
-            else if (lifeLoss == 0)
+            else
             {
                 lifeText.GetComponent<UnityEngine.UI.Text>().text = finalLife.ToString();
             }

@@ -105,8 +105,6 @@ namespace ChessBattleScene.BattleMenu
             int finalLife = elf.GetCurrentLife();
             int lifeLoss = elf.GetLifeLoss();
             // Damage takes priority over buffs, so a hurt piece reads red even above base life.
-            // When the loss is negative and life is not above base, no branch matches and the
-            // previous text remains.
             if (lifeLoss > 0)
             {
                 lifeText.GetComponent<UnityEngine.UI.Text>().text = "<color=red>" + finalLife.ToString() + "</color>";
@@ -115,7 +113,7 @@ namespace ChessBattleScene.BattleMenu
             {
                 lifeText.GetComponent<UnityEngine.UI.Text>().text = "<color=green>" + finalLife.ToString() + "</color>";
             }
-            else if(lifeLoss == 0)
+            else
             {
                 lifeText.GetComponent<UnityEngine.UI.Text>().text = finalLife.ToString();
             }

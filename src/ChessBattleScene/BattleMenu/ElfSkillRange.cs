@@ -440,11 +440,17 @@ namespace ChessBattleScene.BattleMenu
 			// the end.
 			int index = UnityEngine.Random.Range(0, newList.Count);
 			int diff = UnityEngine.Random.Range(1, newList.Count);
-			// A step that divides the count evenly would revisit pieces before using all of them,
-			// so it is forced to 1. For example, with 6 enemies and step 3 from index 0, the walk
-			// would go 0, 3, 0, 3. Other steps that share a factor with the count, such as 4 with
-			// 6, are not changed by this check.
-			if (diff != 1 && newList.Count % diff == 0)
+			// A step that shares a factor with the count would revisit pieces before using all of
+			// them, so it is forced to 1. For example, with 6 enemies and step 4 from index 0, the
+			// walk would go 0, 4, 2, 0, 4.
+			int common = newList.Count;
+			for (int rest = diff; rest != 0; )
+			{
+				int next = common % rest;
+				common = rest;
+				rest = next;
+			}
+			if (diff != 1 && common != 1)
 			{
 				diff = 1;
 			}

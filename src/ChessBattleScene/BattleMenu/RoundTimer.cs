@@ -143,11 +143,12 @@ namespace ChessBattleScene.BattleMenu
                 yield return new WaitForSecondsRealtime(0.5f);
                 bool isConnectionDelay = MatchController.GetInstance().IsLocalConnectionDelay();
                 // While the local connection is delayed, counting resumes instead of forfeiting;
-                // after that nested wait ends, the forfeit check below still runs.
+                // the nested count runs the forfeit check itself.
                 if (isConnectionDelay)
                 {
                     yield return new WaitForEndOfFrame();
                     yield return CountForPvP();
+                    yield break;
                 }
                 // Blue's own timeout shows the abstain result and cancels the match.
                 if (MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == timerTeam && timerTeam == Team.Blue)
