@@ -168,10 +168,8 @@ namespace StartScene.ShopMenu
 
             //扣錢
             DatacacheController.GetInstance().gameData.money.diamond -= consume;
-            // Refresh follows the deduction so the currency bar and shop block show the new
-            // balance.
+            // Refresh follows the deduction so the currency bar shows the new balance.
             BaseUI.MainController.GetInstance().currencyBlock.RefreshDiamond();
-            MainController.GetInstance().shopMainMenu.RefreshElfBlock();
 
             // Newly bought creatures start with an empty name, like those built in
             // RefreshAllElfByAllTypeId.
@@ -180,6 +178,7 @@ namespace StartScene.ShopMenu
             elfData.name = String.Empty;
 
             DatacacheController.GetInstance().gameData.allElf.allElfData.Add(elfData);
+            MainController.GetInstance().shopMainMenu.RefreshElfBlock();
 
             SaveDataToFile();
 
@@ -214,13 +213,13 @@ namespace StartScene.ShopMenu
             //扣錢
             DatacacheController.GetInstance().gameData.money.gold -= consume;
             BaseUI.MainController.GetInstance().currencyBlock.RefreshGold();
-            MainController.GetInstance().shopMainMenu.RefreshElfBlock();
 
             Common.Datacache.ElfData elfData = new Common.Datacache.ElfData();
             elfData.typeId = data.typeId;
             elfData.name = String.Empty;
 
             DatacacheController.GetInstance().gameData.allElf.allElfData.Add(elfData);
+            MainController.GetInstance().shopMainMenu.RefreshElfBlock();
 
             SaveDataToFile();
 

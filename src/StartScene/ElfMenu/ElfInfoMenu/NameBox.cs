@@ -93,11 +93,12 @@ namespace StartScene.ElfMenu.ElfInfoMenu
 
         public IEnumerator SetElfName()
         {
-            // If the slot cannot be resolved, the request is skipped, but the loading overlay
-            // opened by OnFinished is not closed here.
+            // If the slot cannot be resolved, the request is skipped and the loading overlay
+            // opened by OnFinished is closed.
             int elfTypeId = MainController.GetInstance().elfInfoMenuController.GetCurrentSlotElfTypeId();
             if(elfTypeId <= 0)
             {
+                ServerLoadingMenu.GetInstance().Deactive();
                 yield break;
             }
 

@@ -32,9 +32,10 @@ namespace StartScene.FriendMenu.RemoveMenu
 
             string mid = MainController.GetInstance().battleMenu.GetCurrentMid();
             // Nothing to remove for an empty mid or the player's own row; only the confirmation
-            // closes.
+            // and the loading overlay close.
             if(mid == string.Empty || mid == "self")
             {
+                ServerLoadingMenu.GetInstance().Deactive();
                 MainController.GetInstance().removeMenu.ZoomOut();
                 float removeZoomOutTime  = MainController.GetInstance().removeMenu.GetZoomOutTime();
                 loading = false;
