@@ -30,6 +30,7 @@ public class MyNetworkManager : NetworkManager
     private List<string> failMatchHostName = new List<string>(); //连接失败的client 不再匹配
     private List<string> alreadyMatchHostName = new List<string>(); //已匹配的client 不再匹配
     private List<int> hostIDs = new List<int>(); //server host id list
+    private NetworkID joiningNetId; //正在加入的房间
 
     private int netConnectFailTimes; //网络连接失败次数
 
@@ -265,6 +266,7 @@ public class MyNetworkManager : NetworkManager
         if(!success)
         {
             Debug.LogError("StartMatchFromList error");
+            RestartMatch();
             return;
         }
         Debug.Log("StartMatchFromList");
@@ -371,6 +373,7 @@ public class MyNetworkManager : NetworkManager
         {
             POINT_LIMIT = Config.GetPvPScoreModeDomain();
         }
+        joiningNetId = netId;
         base.matchMaker.JoinMatch(netId, "", "", "", curScore, POINT_LIMIT, OnMatchJoined);
     }
 
@@ -389,10 +392,10 @@ public class MyNetworkManager : NetworkManager
         }
         else
         {
-            Debug.LogError("OnMatchJoined fail with name " + matchInfo.networkId.ToString());
-            // When a join fails, matchInfo is used to name the room. This is the room that later
-            // listings skip.
-            failMatchHostName.Add(matchInfo.networkId.ToString()); //若匹配失败，则将host添加到失败名单，防止重匹配
+            Debug.LogError("OnMatchJoined fail with name " + joiningNetId.ToString());
+            // A failed join brings no matchInfo, so the room is named by the id JoinMatch asked
+            // for. This is the room that later listings skip.
+            failMatchHostName.Add(joiningNetId.ToString()); //若匹配失败，则将host添加到失败名单，防止重匹配
             RestartMatch();
         }
     }

@@ -347,5 +347,19 @@ namespace Tests
             Assert.False(info.okButton.activeSelf);
             Assert.Equal("", account.RewardDay);
         }
+
+        [Fact]
+        public void SurrenderWhileTheConnectionIsDroppedStillLoses()
+        {
+            ToStartScene();
+            Search(casual: true);
+            JoinRemote("Bob", "u2");
+            Player.Tap("ChessBattleScene.BattleMenu.SettingButton");
+            PhotonStandIn.LoseConnection(canRejoin: true);
+            for (int i = 0; i < 200 && PhotonNetwork.IsConnected; i++) EngineHost.Step();
+            Player.Tap("ChessBattleScene.SettingMenu.SurrenderButton");
+            Player.Wait(3f);
+            Assert.True(Battle.loseMenu.self.activeSelf);
+        }
     }
 }

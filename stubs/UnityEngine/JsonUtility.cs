@@ -27,6 +27,11 @@ namespace UnityEngine
             return JsonConvert.DeserializeObject<T>(json, Settings);
         }
 
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            if (!string.IsNullOrEmpty(json)) JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
+        }
+
         public static string ToJson(object obj) => ToJson(obj, false);
 
         public static string ToJson(object obj, bool prettyPrint)

@@ -14,7 +14,7 @@ namespace Common.Elf_Chess
         {
             return new AllElfData()
             {
-                allElfData = (ElfData[]) this.allElfData.Clone()
+                allElfData = Array.ConvertAll(this.allElfData, elf => (ElfData)elf.Clone())
             };
         }
     }

@@ -86,9 +86,8 @@ namespace Common.FileIO {
 			UnityWebRequest www = UnityWebRequest.Get(filePath);
 			yield return www.SendWebRequest();
 			string dataAsJson = www.downloadHandler.text;
-			// The result goes only into the local parameter, so the caller's resp does not receive
-			// the parsed value.
-			resp = JsonUtility.FromJson<T>(dataAsJson);
+			// The parsed values are written into the caller's resp.
+			JsonUtility.FromJsonOverwrite(dataAsJson, resp);
 		}
 
 		//讀取PersistentData中的json檔

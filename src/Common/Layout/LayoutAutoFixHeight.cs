@@ -74,9 +74,9 @@ namespace Common.Layout {
 			}
 			else {
 				float width = gridLayoutGroup.cellSize.x;
-				// Without a fixed column count, columns = floor(width / cell width); e.g. 350 /
-				// 100 gives 3.
-				columnCount = System.Convert.ToInt16(System.Math.Floor(rt.rect.width / width));
+				// Without a fixed column count, columns = floor(width / cell width), at least 1 as
+				// the grid itself lays out; e.g. 350 / 100 gives 3.
+				columnCount = System.Math.Max((short)1, System.Convert.ToInt16(System.Math.Floor(rt.rect.width / width)));
 			}
 		}
 	}

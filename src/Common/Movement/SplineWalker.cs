@@ -51,11 +51,11 @@ public class SplineWalker : MonoBehaviour {
     public void Reset()
     {
       stop = true;
+      ClearSpline();
       spline = null;
       duration = 0;
       progress = 0f;
       lookForward = false;
-      // Drops the spline reference without destroying its object.
       goingForward = true;;
       mode = SplineWalkerMode.Once;
     }
@@ -158,7 +158,7 @@ public class SplineWalker : MonoBehaviour {
     }
     public void MoveParabola(GameObject start, GameObject end, bool pLookForward, float pDurition, SplineWalkerMode pMode)
     {
-      Vector3 startLocalPosition = start.transform.localPosition;
+      Vector3 startLocalPosition = start.transform.InverseTransformPoint(start.transform.position);
       Vector3 endLocalPosition = start.transform.InverseTransformPoint(end.transform.position);
       float dis = Vector3.Distance(startLocalPosition, endLocalPosition);
       // PaintParabola multiplies height by 1.414 again, so the arch offset equals the distance, up
@@ -184,9 +184,8 @@ public class SplineWalker : MonoBehaviour {
     public void SetPositionByObject(GameObject target)
     {
       this.Reset();
-      Vector3 position = target.transform.TransformVector(target.transform.localPosition);
-      Vector3 localTarget = gameObject.transform.InverseTransformPoint(position);
-      gameObject.transform.localPosition = localTarget;
+      Vector3 position = target.transform.position;
+      gameObject.transform.position = position;
     }
 
  }

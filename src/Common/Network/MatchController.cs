@@ -895,9 +895,12 @@ namespace Common.Network
 
             MatchPlayer localMatchPlayer = GetLocalMatchPlayer();
 
-            // Throws if the local player object is gone; the flag is read by the opponent's
+            // Skipped if the local player object is gone; the flag is read by the opponent's
             // CheckOpponentSurrender.
-            localMatchPlayer.isSurrender = true;
+            if (localMatchPlayer != null)
+            {
+                localMatchPlayer.isSurrender = true;
+            }
 
             SendProcessState(MatchProcessState.GameOver);
 
@@ -1137,7 +1140,7 @@ namespace Common.Network
 
                 // The match player's name stays empty until synced data arrives, and an xCode of
                 // zero means the team data has not arrived yet.
-                if (myPlayer.name == string.Empty || opponentPlayer.name == string.Empty)
+                if (myPlayer.userName == string.Empty || opponentPlayer.userName == string.Empty)
                 {
                     yield return new WaitForEndOfFrame();
                     continue;

@@ -8,9 +8,8 @@ namespace Common.Stage {
     // 關卡控制器
     public class StageDataController {
         /// <summary>
-        /// Relative path, combined with a base folder by the callers. LoadDataFromFile reads it
-        /// through FileController's persistent-data loader, while SaveData joins it onto the
-        /// streaming assets folder.
+        /// Relative path, combined with a base folder by the callers. LoadDataFromFile and SaveData
+        /// both go through FileController's persistent-data folder.
         /// </summary>
         private static string staticDataFilePath = "Data/Stage/data.json"; // 記錄所有關卡資料
 
@@ -788,11 +787,9 @@ namespace Common.Stage {
             // 將資料轉換成Json格式
             string saveJsonString = JsonUtility.ToJson(data);
 
-            // 取得檔案路徑
-            string path = Path.Combine(Application.streamingAssetsPath, staticDataFilePath);
-            // Overwrites any existing file. It throws if the folder does not exist or cannot be
-            // written.
-            File.WriteAllText(path, saveJsonString);
+            // Writes, encrypted, the persistent-data file that LoadDataFromFile reads; any
+            // existing file is overwritten.
+            FileController.GetInstance().WriteJsonToPersistentDataByThread(staticDataFilePath, saveJsonString);
         }
 
         // 取得章節數量

@@ -141,11 +141,9 @@ namespace Common.Story {
             // 將資料轉換成Json格式
             string saveJsonString = JsonUtility.ToJson(data);
 
-            // 取得檔案路徑
-            string path = Path.Combine(Application.streamingAssetsPath, StoryDataController.staticDataFilePath);
-            // Overwrites the file under the streaming assets folder and throws if that path cannot
-            // be written.
-            File.WriteAllText(path, saveJsonString);
+            // Writes, encrypted, the persistent-data file that LoadDataFromFile reads; any
+            // existing file is overwritten.
+            FileController.GetInstance().WriteJsonToPersistentDataByThread(StoryDataController.staticDataFilePath, saveJsonString);
         }
 
         // 取得所有章節 - 最大值
