@@ -10,8 +10,8 @@ namespace Tests
 {
     public class UNetTests : Game
     {
-        [Fact]
-        public void MatchSearchCreatesAMatchAndWaitsForTheOpponent()
+        /// <summary>Opens the battle scene for a fake PvP match and lets the manager search for two seconds.</summary>
+        MyNetworkManager StartSearch()
         {
             LaunchToLoginMenu();
             DatacacheController.GetInstance().battleData = new ChessBattleData { battleMode = BattleMode.FakePvP };
@@ -22,6 +22,13 @@ namespace Tests
             var manager = MyNetworkManager.GetInstance();
             manager.AutoFindMatch();
             EngineHost.Run(2f);
+            return manager;
+        }
+
+        [Fact]
+        public void MatchSearchCreatesAMatchAndWaitsForTheOpponent()
+        {
+            var manager = StartSearch();
             Assert.True(LogHas("matches.Count 0"));
             Assert.True(LogHas("OnMatchCreate"));
             Assert.NotNull(manager.matchMaker);
@@ -36,15 +43,7 @@ namespace Tests
         [Fact]
         public void AFailedJoinBlacklistsTheRoomAndSearchesAgain()
         {
-            LaunchToLoginMenu();
-            DatacacheController.GetInstance().battleData = new ChessBattleData { battleMode = BattleMode.FakePvP };
-            EngineHost.SetScene(Base.Config.BattleSceneIndex, typeof(ChessBattleScene.MainController), typeof(MyNetworkManager));
-            SceneManager.LoadScene(Base.Config.BattleSceneIndex);
-            EngineHost.Step(2);
-
-            var manager = MyNetworkManager.GetInstance();
-            manager.AutoFindMatch();
-            EngineHost.Run(2f);
+            var manager = StartSearch();
             manager.JoinMatch((NetworkID)77);
             manager.OnMatchJoined(false, "", null);   // a failed join brings no match info
             EngineHost.Run(2f);
