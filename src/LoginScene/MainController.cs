@@ -8,6 +8,7 @@ using Common.ServerTime;
 using Common.Error;
 using Common.Datacache;
 using System.Collections.Generic;
+using Base;
 
 namespace LoginScene
 {
@@ -173,9 +174,9 @@ namespace LoginScene
             }
 
             // The client version is hard-coded; any server value that differs, older or newer,
-            // blocks login behind the update menu. The same literal appears in
-            // ApplicationBlockController.
-            if (serverVersionResp.Status == 100 && serverVersion != "1.0.1.0")
+            // blocks login behind the update menu. ApplicationBlockController shows the same
+            // Config.Version.
+            if (serverVersionResp.Status == 100 && serverVersion != Config.Version)
             {
                 // Show update menu.
                 updateMenu.Active();

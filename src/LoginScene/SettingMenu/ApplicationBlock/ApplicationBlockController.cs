@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Common.Api;
+using Base;
 
 namespace LoginScene.SettingMenu.ApplicationBlock
 {
@@ -17,7 +18,7 @@ namespace LoginScene.SettingMenu.ApplicationBlock
         /// </summary>
         public void Refresh()
         {
-            versionValue.GetComponent<Text>().text = "1.0.1.0";
+            versionValue.GetComponent<Text>().text = Config.Version;
             string uid = ApiController.GetInstance().GetCurrentUserId();
             string[] uidSegment = uid.Split('-');
             string formatUid = string.Empty;
