@@ -130,7 +130,7 @@ namespace LoginScene
                 Debug.Log("On Application Focus");
                 Debug.Log("currentTime " + currentTime);
                 Debug.Log("unforcusTime " + unforcusTime);
-                if (currentTime - unforcusTime > 3600)
+                if (currentTime - unforcusTime > Config.ReloginTimeWhenUnforcus)
                 {
                     Reload();
                 }
