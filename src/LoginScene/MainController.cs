@@ -400,7 +400,7 @@ namespace LoginScene
         }
 
         /// <summary>
-        /// Touch block is off while the menu moves in and turned on only after the move-in time
+        /// The touch block is on while the menu moves in and turned off only after the move-in time
         /// plus 0.35 s.
         /// </summary>
         public IEnumerator ShowAnimation()
@@ -411,8 +411,8 @@ namespace LoginScene
             // hide splash and show the login menu
             splash.SetActive(false);
 
-            // Whether to uncover the touch block.
-            loginMenu.DisableTouchBlock();
+            // The touch block takes every tap while the menu moves in.
+            loginMenu.EnableTouchBlock();
             loginMenu.Active();
             loginMenu.MoveIn();
 
@@ -427,7 +427,7 @@ namespace LoginScene
             yield return new WaitForSeconds(moveInTime);
             // Open button block here.
             yield return new WaitForSeconds(0.35f);
-            loginMenu.EnableTouchBlock();
+            loginMenu.DisableTouchBlock();
         }
     }
 }

@@ -37,7 +37,7 @@ namespace LoginScene.LoginMenu
         /// <summary>
         /// Stops taps from reaching the buttons.
         /// </summary>
-        public void DisableTouchBlock()
+        public void EnableTouchBlock()
         {
             touchBlock.GetComponent<Image>().raycastTarget = true;
         }
@@ -45,7 +45,7 @@ namespace LoginScene.LoginMenu
         /// <summary>
         /// Lets taps reach the buttons again.
         /// </summary>
-        public void EnableTouchBlock()
+        public void DisableTouchBlock()
         {
             touchBlock.GetComponent<Image>().raycastTarget = false;
         }
