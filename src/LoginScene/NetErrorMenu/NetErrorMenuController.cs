@@ -25,8 +25,7 @@ namespace LoginScene.NetErrorMenu
 
         public float GetZoomInTime()
         {
-            float animTime = AnimationTool.GetInstance().GetAnimationTime(self.GetComponent<Animator>(), "ZoomIn");
-            return animTime;
+            return AnimationTool.GetInstance().GetAnimationTime(self.GetComponent<Animator>(), "ZoomIn");
         }
     }
 }
