@@ -65,10 +65,10 @@ namespace LoginScene
             // - Yes: show login menu without download data.
             // - No: download data from server then show login menu.
             AccountIdentifier identifier = ApiController.GetInstance().GetCurrentAccountIdentifier();
-            string certificateForm = ApiController.GetInstance().GetCurrentLoginCertificate();
+            string certificate = ApiController.GetInstance().GetCurrentLoginCertificate();
             // A null identifier is tested before its fields, so the short-circuit keeps userID and
             // secret from being read on null.
-            if (certificateForm == null || certificateForm == string.Empty || identifier == null || identifier.userID == string.Empty || identifier.secret == string.Empty)
+            if (certificate == null || certificate == string.Empty || identifier == null || identifier.userID == string.Empty || identifier.secret == string.Empty)
             {
                 Debug.Log("LoginFromServer");
                 StartCoroutine(LoginFromServer());
