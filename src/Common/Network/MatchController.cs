@@ -923,7 +923,7 @@ namespace Common.Network
                 return;
             }
 
-            List<PlayerElfData> ary = new List<PlayerElfData>();
+            List<PlayerElfData> playerElfList = new List<PlayerElfData>();
 
             List<ElfData> elfList = DatacacheController.GetInstance().GetPlayElfDataList(false);
             for (int i = 0; i < elfList.Count; i++)
@@ -934,25 +934,25 @@ namespace Common.Network
                 {
                     // An empty slot is kept as a null entry so later slots keep their index; if
                     // one of the first four is null, the typeId and name reads below throw.
-                    ary.Add(null);
+                    playerElfList.Add(null);
                 }
                 else
                 {
-                    var e = elfList[i];
-                    var d = new PlayerElfData();
-                    d.name = e.name;
-                    d.typeId = e.typeId;
+                    var elfData = elfList[i];
+                    var playerElfData = new PlayerElfData();
+                    playerElfData.name = elfData.name;
+                    playerElfData.typeId = elfData.typeId;
 
-                    ary.Add(d);
+                    playerElfList.Add(playerElfData);
                 }
             }
 
             // A fifth entry is appended after the team list; only the first four entries are
             // copied to the match player below.
-            var a = new PlayerElfData();
-            a.name = string.Empty;
-            a.typeId = 0;
-            ary.Add(a);
+            var eggData = new PlayerElfData();
+            eggData.name = string.Empty;
+            eggData.typeId = 0;
+            playerElfList.Add(eggData);
 
             // Drawn from 501 to 1500, so it is never zero; the wait loops treat xCode 0 as "not
             // yet received".
@@ -967,14 +967,14 @@ namespace Common.Network
             localMatchPlayer.userName = DatacacheController.GetInstance().gameData.user.name;
             localMatchPlayer.userLevel = DatacacheController.GetInstance().gameData.user.level;
             localMatchPlayer.userScore = DatacacheController.GetInstance().gameData.user.score;
-            localMatchPlayer.elf01TypeId = ary[0].typeId;
-            localMatchPlayer.elf02TypeId = ary[1].typeId;
-            localMatchPlayer.elf03TypeId = ary[2].typeId;
-            localMatchPlayer.elf04TypeId = ary[3].typeId;
-            localMatchPlayer.elf01Name = ary[0].name;
-            localMatchPlayer.elf02Name = ary[1].name;
-            localMatchPlayer.elf03Name = ary[2].name;
-            localMatchPlayer.elf04Name = ary[3].name;
+            localMatchPlayer.elf01TypeId = playerElfList[0].typeId;
+            localMatchPlayer.elf02TypeId = playerElfList[1].typeId;
+            localMatchPlayer.elf03TypeId = playerElfList[2].typeId;
+            localMatchPlayer.elf04TypeId = playerElfList[3].typeId;
+            localMatchPlayer.elf01Name = playerElfList[0].name;
+            localMatchPlayer.elf02Name = playerElfList[1].name;
+            localMatchPlayer.elf03Name = playerElfList[2].name;
+            localMatchPlayer.elf04Name = playerElfList[3].name;
             localMatchPlayer.xCode = xCode;
             // Marks the local player as having sent its data;
             // WaitUntilBothBattleDataSettingFinished waits until both players report at least this
