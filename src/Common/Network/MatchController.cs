@@ -718,10 +718,10 @@ namespace Common.Network
         {
             if (!PhotonNetwork.IsConnected) {return null;}
 
-            GameObject simulatePlayer01 = GetLocalObservedObject();
-            if (simulatePlayer01 != null)
+            GameObject localObservedObject = GetLocalObservedObject();
+            if (localObservedObject != null)
             {
-                return simulatePlayer01.GetComponent<MatchPlayer>();
+                return localObservedObject.GetComponent<MatchPlayer>();
             }
 
             return null;
@@ -731,11 +731,11 @@ namespace Common.Network
         {
             if (!PhotonNetwork.IsConnected) {return null;}
 
-            GameObject simulatePlayer02 = GetOpponentObservedObject();
+            GameObject opponentObservedObject = GetOpponentObservedObject();
 
-            if (simulatePlayer02 != null)
+            if (opponentObservedObject != null)
             {
-                return simulatePlayer02.GetComponent<MatchPlayer>();
+                return opponentObservedObject.GetComponent<MatchPlayer>();
             }
 
             return null;
@@ -745,10 +745,10 @@ namespace Common.Network
         {
             if (!PhotonNetwork.IsConnected) {return null;}
 
-            GameObject simulatePlayer01 = GetLocalObservedObject();
-            if (simulatePlayer01 != null)
+            GameObject localObservedObject = GetLocalObservedObject();
+            if (localObservedObject != null)
             {
-                return simulatePlayer01.GetComponent<MatchPlayerOperation>();
+                return localObservedObject.GetComponent<MatchPlayerOperation>();
             }
 
             return null;
@@ -758,11 +758,11 @@ namespace Common.Network
         {
             if (!PhotonNetwork.IsConnected) {return null;}
 
-            GameObject simulatePlayer02 = GetOpponentObservedObject();
+            GameObject opponentObservedObject = GetOpponentObservedObject();
 
-            if (simulatePlayer02 != null)
+            if (opponentObservedObject != null)
             {
-                return simulatePlayer02.GetComponent<MatchPlayerOperation>();
+                return opponentObservedObject.GetComponent<MatchPlayerOperation>();
             }
 
             return null;
@@ -772,11 +772,11 @@ namespace Common.Network
         {
             if (!PhotonNetwork.IsConnected) {return null;}
 
-            GameObject simulatePlayer01 = GetLocalObservedObject();
+            GameObject localObservedObject = GetLocalObservedObject();
 
-            if (simulatePlayer01 != null)
+            if (localObservedObject != null)
             {
-                return simulatePlayer01.GetComponent<MatchPlayerEmoji>();
+                return localObservedObject.GetComponent<MatchPlayerEmoji>();
             }
 
             return null;
@@ -786,11 +786,11 @@ namespace Common.Network
         {
             if (!PhotonNetwork.IsConnected) {return null;}
 
-            GameObject simulatePlayer02 = GetOpponentObservedObject();
+            GameObject opponentObservedObject = GetOpponentObservedObject();
 
-            if (simulatePlayer02 != null)
+            if (opponentObservedObject != null)
             {
-                return simulatePlayer02.GetComponent<MatchPlayerEmoji>();
+                return opponentObservedObject.GetComponent<MatchPlayerEmoji>();
             }
 
             return null;
