@@ -281,12 +281,12 @@ public class MyNetworkManager : NetworkManager
             {
                 // In score mode the allowed Elo gap is 50, widened to 100 for players under 200.
                 // For example, a 180-rated player accepts rooms averaging 80..280.
-                int tempScore = 50;
+                int maxEloGap = 50;
                 if (curScore < 200)
                 {
-                    tempScore = 100;
+                    maxEloGap = 100;
                 }
-                if (Mathf.Abs(matches[i].averageEloScore - curScore) > tempScore) continue;
+                if (Mathf.Abs(matches[i].averageEloScore - curScore) > maxEloGap) continue;
             }
 
             bool isAlreadyFail = false;
