@@ -349,9 +349,8 @@ public class MyNetworkManager : NetworkManager
         if (success)
         {
             Debug.Log ("OnMatchCreate");
-            MatchInfo hostInfo = matchInfo;
-            NetworkServer.Listen (hostInfo, 9000);
-            StartHost (hostInfo);
+            NetworkServer.Listen (matchInfo, 9000);
+            StartHost (matchInfo);
             // This stores Count - 1 before the add, so the first entry is -1.
             hostIDs.Add(hostIDs.Count - 1);
         }
@@ -382,12 +381,11 @@ public class MyNetworkManager : NetworkManager
         if (success)
         {
             Debug.Log ("OnMatchJoined");
-            MatchInfo hostInfo = matchInfo;
 
             // A room is recorded as soon as it is joined, so a later restart does not join it
             // again.
             alreadyMatchHostName.Add(matchInfo.networkId.ToString()); //添加已匹配过的host到列表
-            base.StartClient (hostInfo);
+            base.StartClient (matchInfo);
             ChessBattleScene.MainController.GetInstance().StartCoroutine(CheckIsMatched(10)); //允许10秒的匹配等待时间
         }
         else
