@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 using Base;
+using Common.Api;
 
 namespace Common.Network
 {
@@ -43,11 +44,11 @@ namespace Common.Network
 			// with no HTTP error sets -1, so any server reply counts as connected.
 			if (www.isNetworkError && !www.isHttpError)
 			{
-				dist.Status = -1;
+				dist.Status = (int)NetworkErrorStatus.NetWorkError;
 			}
 			else
 			{
-				dist.Status = 100;
+				dist.Status = (int)ApiStatus.OK;
 			}
 		}
 
@@ -60,11 +61,11 @@ namespace Common.Network
 			yield return www.SendWebRequest();
 			if (www.isNetworkError)
 			{
-				dist.Status = -1;
+				dist.Status = (int)NetworkErrorStatus.NetWorkError;
 			}
 			else
 			{
-				dist.Status = 100;
+				dist.Status = (int)ApiStatus.OK;
 			}
 		}
 
@@ -91,7 +92,7 @@ namespace Common.Network
 					// failure sets -1.
 					if (tryTimes >= maxTryTimes)
 					{
-						dist.Status = -1;
+						dist.Status = (int)NetworkErrorStatus.NetWorkError;
 						dist.Data = default(T);
 						break;
 					}
@@ -107,7 +108,7 @@ namespace Common.Network
 					// goes on to be parsed, so a server error payload reaches the caller.
 					if (www.isHttpError && type != "application/json; charset=utf-8")
 					{
-						dist.Status = 300;
+						dist.Status = (int)ApiStatus.SystemError;
 						dist.Data = default(T);
 						break;
 					}
@@ -118,7 +119,7 @@ namespace Common.Network
 						// reply without a usable status and becomes -2.
 						if (resp.Status == 0)
 						{
-							dist.Status = -2;
+							dist.Status = (int)NetworkErrorStatus.DataFormatNoMatch;
 							dist.Data = default(T);
 							break;
 						}
@@ -154,7 +155,7 @@ namespace Common.Network
 					// at maxTryTimes.
 					if (tryTimes == maxTryTimes)
 					{
-						dist.Status = -1;
+						dist.Status = (int)NetworkErrorStatus.NetWorkError;
 						dist.Data = default(T);
 						break;
 					}
@@ -166,7 +167,7 @@ namespace Common.Network
 					Debug.Log("post-type " + type);
 					if (www.isHttpError && type != "application/json; charset=utf-8")
 					{
-						dist.Status = 300;
+						dist.Status = (int)ApiStatus.SystemError;
 						dist.Data = default(T);
 						break;
 					}
@@ -175,7 +176,7 @@ namespace Common.Network
 						ResponseData<T> resp = JsonUtility.FromJson<ResponseData<T>>(www.downloadHandler.text);
 						if (resp.Status == 0)
 						{
-							dist.Status = -2;
+							dist.Status = (int)NetworkErrorStatus.DataFormatNoMatch;
 							dist.Data = default(T);
 							break;
 						}
