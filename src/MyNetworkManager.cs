@@ -81,7 +81,7 @@ public class MyNetworkManager : NetworkManager
         ResponseData<object> response = new ResponseData<object>();
         yield return ApiRequst.GetInstance().CheckNet(response);
 
-        if (response.Status != 100)
+        if (response.Status != (int)ApiStatus.OK)
         {
             Debug.Log("netConnectFailTimes " + netConnectFailTimes);
             localNetConnectionStatus = false;

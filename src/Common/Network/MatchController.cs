@@ -1725,7 +1725,7 @@ namespace Common.Network
 
                 var response = new ResponseData<object>();
                 yield return ApiRequst.GetInstance().CheckNetByBackupHost(response);
-                if (response.Status != 100)
+                if (response.Status != (int)ApiStatus.OK)
                 {
                     checkBackupHostFailTimes ++;
                     this.isLocalConnectionDelay = true;
@@ -2027,7 +2027,7 @@ namespace Common.Network
             var response = new ResponseData<object>();
             yield return ApiRequst.GetInstance().CheckNet(response);
 
-            if (response.Status != 100)
+            if (response.Status != (int)ApiStatus.OK)
             {
                 Debug.Log("MatchNoStart disconnect for web request fail");
                 this.isLocalConnectionDelay = true;
@@ -2145,7 +2145,7 @@ namespace Common.Network
             var response = new ResponseData<object>();
             yield return ApiRequst.GetInstance().CheckNet(response);
 
-            if (response.Status != 100)
+            if (response.Status != (int)ApiStatus.OK)
             {
                 Debug.Log("MatchStart disconnect for web request fail");
                 this.isLocalConnectionDelay = true;
