@@ -249,16 +249,16 @@ public class MyNetworkManager : NetworkManager
         int curScore = DatacacheController.GetInstance().GetUserElo();
         CheckNet();
         base.StartMatchMaker(); //启动匹配器
-        int POINT_LIMIT = Config.GetPvPCasualModeDomain();
+        int requestDomain = Config.GetPvPCasualModeDomain();
         if (ChessBattleScene.DataController.GetInstance().IsPvPCasualMode())
         {
-            POINT_LIMIT = Config.GetPvPCasualModeDomain();
+            requestDomain = Config.GetPvPCasualModeDomain();
         }
         else
         {
-            POINT_LIMIT = Config.GetPvPScoreModeDomain();
+            requestDomain = Config.GetPvPScoreModeDomain();
         }
-        base.matchMaker.ListMatches(0, 50, "", true, curScore, POINT_LIMIT, StartMatchFromList); //列出房间列表
+        base.matchMaker.ListMatches(0, 50, "", true, curScore, requestDomain, StartMatchFromList); //列出房间列表
     }
 
     public void StartMatchFromList(bool success, string extendedInfo, List<MatchInfoSnapshot> matches)//匹配列表
@@ -332,16 +332,16 @@ public class MyNetworkManager : NetworkManager
     {
         string roomName = "room" + DatacacheController.GetInstance().GetUserNickName();
         int curScore = DatacacheController.GetInstance().GetUserElo();
-        int POINT_LIMIT = Config.GetPvPCasualModeDomain();
+        int requestDomain = Config.GetPvPCasualModeDomain();
         if (ChessBattleScene.DataController.GetInstance().IsPvPCasualMode())
         {
-            POINT_LIMIT = Config.GetPvPCasualModeDomain();
+            requestDomain = Config.GetPvPCasualModeDomain();
         }
         else
         {
-            POINT_LIMIT = Config.GetPvPScoreModeDomain();
+            requestDomain = Config.GetPvPScoreModeDomain();
         }
-        base.matchMaker.CreateMatch(roomName, 2, true, "", "", "", curScore, POINT_LIMIT, OnMatchCreate); //创建房间
+        base.matchMaker.CreateMatch(roomName, 2, true, "", "", "", curScore, requestDomain, OnMatchCreate); //创建房间
     }
 
     public override void OnMatchCreate(bool success, string extendedInfo, MatchInfo matchInfo)
@@ -363,17 +363,17 @@ public class MyNetworkManager : NetworkManager
     public void JoinMatch(NetworkID netId)//加入房间
     {
         int curScore = DatacacheController.GetInstance().GetUserElo();
-        int POINT_LIMIT = Config.GetPvPCasualModeDomain();
+        int requestDomain = Config.GetPvPCasualModeDomain();
         if (ChessBattleScene.DataController.GetInstance().IsPvPCasualMode())
         {
-            POINT_LIMIT = Config.GetPvPCasualModeDomain();
+            requestDomain = Config.GetPvPCasualModeDomain();
         }
         else
         {
-            POINT_LIMIT = Config.GetPvPScoreModeDomain();
+            requestDomain = Config.GetPvPScoreModeDomain();
         }
         joiningNetId = netId;
-        base.matchMaker.JoinMatch(netId, "", "", "", curScore, POINT_LIMIT, OnMatchJoined);
+        base.matchMaker.JoinMatch(netId, "", "", "", curScore, requestDomain, OnMatchJoined);
     }
 
     public override void OnMatchJoined(bool success, string extendedInfo, MatchInfo matchInfo)
