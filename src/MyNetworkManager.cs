@@ -729,14 +729,14 @@ public class MyNetworkManager : NetworkManager
                 pvpInfoMenu.ZoomIn();
             }
 
-            Player enmmy = GetEnemyPlayer();
-            if (enmmy == null)
+            Player enemy = GetEnemyPlayer();
+            if (enemy == null)
             {
                 yield return new WaitForEndOfFrame();
                 continue;
             }
 
-            if (!enmmy.isBattlePreloadFinish)
+            if (!enemy.isBattlePreloadFinish)
             {
                 yield return new WaitForEndOfFrame();
                 continue;
@@ -773,20 +773,20 @@ public class MyNetworkManager : NetworkManager
                 pvpInfoMenu.StartWaitRedTeamOperation(15);
                 pvpInfoMenu.ZoomIn();
             }
-            Player enmmy = GetEnemyPlayer();
-            if (enmmy == null)
+            Player enemy = GetEnemyPlayer();
+            if (enemy == null)
             {
                 yield return new WaitForEndOfFrame();
                 continue;
             }
 
-            if(enmmy.op == null)
+            if(enemy.op == null)
             {
                 yield return new WaitForEndOfFrame();
                 continue;
             }
 
-            if (!enmmy.op.isFinished)
+            if (!enemy.op.isFinished)
             {
                 yield return new WaitForEndOfFrame();
                 continue;
@@ -822,14 +822,14 @@ public class MyNetworkManager : NetworkManager
                 pvpInfoMenu.ZoomIn();
             }
 
-            Player enmmy = GetEnemyPlayer();
-            if (enmmy == null)
+            Player enemy = GetEnemyPlayer();
+            if (enemy == null)
             {
                 yield return new WaitForEndOfFrame();
                 continue;
             }
 
-            if (!enmmy.launchOpOver)
+            if (!enemy.launchOpOver)
             {
                 yield return new WaitForEndOfFrame();
                 continue;
@@ -864,16 +864,16 @@ public class MyNetworkManager : NetworkManager
                 pvpInfoMenu.StartWaitRedTeamConnect(10);
                 pvpInfoMenu.ZoomIn();
             }
-            Player enmmy = GetEnemyPlayer();
-            if (enmmy == null)
+            Player enemy = GetEnemyPlayer();
+            if (enemy == null)
             {
                 yield return new WaitForEndOfFrame();
                 continue;
             }
 
-            // enmmy.op is read here without the null check used in the operation wait, and
+            // enemy.op is read here without the null check used in the operation wait, and
             // actionId -1 means the enemy has reset its operation.
-            if (enmmy.op.actionId != -1)
+            if (enemy.op.actionId != -1)
             {
                 yield return new WaitForEndOfFrame();
                 continue;
