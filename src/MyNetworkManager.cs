@@ -206,10 +206,10 @@ public class MyNetworkManager : NetworkManager
             Debug.Log("NetworkTransport Shutdown");
             NetworkTransport.Shutdown();
         }
-        ChessBattleScene.MainController.GetInstance().StartCoroutine(StartMatchWithDealy());
+        ChessBattleScene.MainController.GetInstance().StartCoroutine(StartMatchWithDelay());
     }
 
-    public IEnumerator StartMatchWithDealy()
+    public IEnumerator StartMatchWithDelay()
     {
         if(matchMaker!=null)
         {
@@ -402,7 +402,7 @@ public class MyNetworkManager : NetworkManager
     {
         Debug.Log("RestartMatch");
         CancelMatch();
-        ChessBattleScene.MainController.GetInstance().StartCoroutine(StartMatchWithDealy());
+        ChessBattleScene.MainController.GetInstance().StartCoroutine(StartMatchWithDelay());
     }
 
     public void CancelMatch() //取消匹配
