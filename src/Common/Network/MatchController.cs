@@ -279,7 +279,7 @@ namespace Common.Network
             
             // The random suffix keeps new room names from clashing with a recent room made by the
             // same player.
-            int roomNumber = UnityEngine.Random.Range(1001, 10000);;
+            int roomNumber = UnityEngine.Random.Range(1001, 10000);
 
             string roomName = selfPvpId + "_" + roomNumber;
 
