@@ -1,3 +1,4 @@
+using Base;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -183,7 +184,7 @@ namespace ChessBattleScene
                     Common.Api.ApiController.GetInstance().ClearCurrentLoginCertificate();
 
                     // 前往重新登入
-                    SceneManager.LoadScene(2);
+                    SceneManager.LoadScene(Config.LoginSceneIndex);
 
                 }
 
@@ -270,7 +271,7 @@ namespace ChessBattleScene
             Common.Network.MatchController.GetInstance().CancelMatch();
 
             // 返回開始場景
-            SceneManager.LoadScene(3);
+            SceneManager.LoadScene(Config.StartSceneIndex);
         }
 
         /// <summary>
@@ -283,7 +284,7 @@ namespace ChessBattleScene
             Common.Network.MatchController.GetInstance().CancelMatch();
 
             // 返回主城
-            SceneManager.LoadScene(3);
+            SceneManager.LoadScene(Config.StartSceneIndex);
 
         }
 

@@ -1,3 +1,4 @@
+using Base;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -23,7 +24,7 @@ namespace ChessBattleScene.LoseMenu
             MainController.GetInstance().battleMenu.Resume();
 
             // 回到主城場景
-            SceneManager.LoadScene(3);
+            SceneManager.LoadScene(Config.StartSceneIndex);
         }
     }
 }

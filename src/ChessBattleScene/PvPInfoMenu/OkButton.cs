@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using Base;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -113,7 +114,7 @@ namespace ChessBattleScene.PvPInfoMenu
                     MainController.GetInstance().battleMenu.Resume();
 
                     // 回到主城場景
-                    SceneManager.LoadScene(3);
+                    SceneManager.LoadScene(Config.StartSceneIndex);
                     // Before leaving, the game is resumed so the next scene does not start with
                     // time stopped.
                     break;

@@ -1,3 +1,4 @@
+using Base;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -14,7 +15,7 @@ namespace ChessBattleScene.VictoryMenu
 
             MainController.GetInstance().battleMenu.Resume();
 
-            SceneManager.LoadScene(3);
+            SceneManager.LoadScene(Config.StartSceneIndex);
         }
     }
 }
