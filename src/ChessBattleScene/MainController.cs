@@ -176,7 +176,7 @@ namespace ChessBattleScene
 
                 // 3600 seconds is one hour; if the app was away longer, the certificate is cleared
                 // and scene 2 is loaded to force a new login.
-                if (currentTime - unforcusTime > 3600)
+                if (currentTime - unforcusTime > Config.ReloginTimeWhenUnforcusForBattle)
                 {
                     // 超過一小時無登入憑證機制時間到
 
