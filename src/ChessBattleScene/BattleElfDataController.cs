@@ -112,7 +112,7 @@ namespace ChessBattleScene
 			List<BattleElfData> teamData = new List<BattleElfData> ();
 			if (team == Team.Blue) {
 				for (int i = 0;i < blueTeamElfNumber; i++) {
-					if(datacache.battleData.blueTeamElf[i].typeId == 0){
+					if(datacache.battleData.blueTeamElf[i].typeId == Config.KingElfId){
 						continue;
 					}
 					// The cached object is flagged before cloning, so both the cache and the clone
@@ -121,7 +121,7 @@ namespace ChessBattleScene
 					teamData.Add ((BattleElfData)datacache.battleData.blueTeamElf [i].Clone ());
 				}
 				for (int i = 0;i < redTeamElfNumber; i++) {
-					if(datacache.battleData.redTeamElf[i].typeId == 0){
+					if(datacache.battleData.redTeamElf[i].typeId == Config.KingElfId){
 						continue;
 					}
 					datacache.battleData.redTeamElf [i].isKonckOut = true;
@@ -131,14 +131,14 @@ namespace ChessBattleScene
 			
 			if (team == Team.Red) {
 				for (int i = 0;i < redTeamElfNumber; i++) {
-					if(datacache.battleData.redTeamElf[i].typeId == 0){
+					if(datacache.battleData.redTeamElf[i].typeId == Config.KingElfId){
 						continue;
 					}
 					datacache.battleData.redTeamElf [i].isKonckOut = true;
 					teamData.Add ((BattleElfData)datacache.battleData.redTeamElf [i].Clone ());
 				}
 				for (int i = 0;i < blueTeamElfNumber; i++) {
-					if(datacache.battleData.blueTeamElf[i].typeId == 0){
+					if(datacache.battleData.blueTeamElf[i].typeId == Config.KingElfId){
 						continue;
 					}
 					datacache.battleData.blueTeamElf [i].isKonckOut = true;
@@ -149,7 +149,7 @@ namespace ChessBattleScene
 			// Only the first king found is appended, as the last entry, and it stays on the board.
 			if (team == Team.Blue) {
 				for (int i = 0; i < blueTeamElfNumber; i++) {
-					if(datacache.battleData.blueTeamElf[i].typeId != 0){
+					if(datacache.battleData.blueTeamElf[i].typeId != Config.KingElfId){
 						continue;
 					}
 
@@ -161,7 +161,7 @@ namespace ChessBattleScene
 			
 			if (team == Team.Red) {
 				for (int i = 0; i < redTeamElfNumber; i++) {
-					if(datacache.battleData.redTeamElf[i].typeId != 0){
+					if(datacache.battleData.redTeamElf[i].typeId != Config.KingElfId){
 						continue;
 					}
 					datacache.battleData.redTeamElf[i].isKonckOut = false;

@@ -423,7 +423,7 @@ namespace ChessBattleScene
 
 			// 國王
 			BattleElfData king = new BattleElfData ();
-			king.typeId = 0;
+			king.typeId = Config.KingElfId;
 			king.name = "AI";
 			king.index = elfIdList.Count;
 			king.position = new PositionData (-1, -1);
@@ -458,7 +458,7 @@ namespace ChessBattleScene
 
 			// 國王
 			BattleElfData king = new BattleElfData ();
-			king.typeId = 0;
+			king.typeId = Config.KingElfId;
 			king.name = datacache.gameData.user.name;
 			king.index = elfIdList.Count;
 			king.position = new PositionData (-1, -1);
@@ -482,7 +482,7 @@ namespace ChessBattleScene
 			List<int> cheapElfIdList = GetRandomCheapElfList ();
 			// The king id 0 goes last, because RecordFakePvPBattleData treats the final entry as
 			// the king.
-			cheapElfIdList.Add (0); // king
+			cheapElfIdList.Add (Config.KingElfId); // king
 
 			// elo - 13 ~ 50
 			int userElo = datacache.GetUserElo ();
@@ -1035,7 +1035,7 @@ namespace ChessBattleScene
 
 			BattleElfData[] teamElf = datacache.battleData.redTeamElf;
 			for (int i = 0; i < teamElf.Length; i++) {
-				if (teamElf [i].typeId == 0) {
+				if (teamElf [i].typeId == Config.KingElfId) {
 					continue; // 國王不算技能
 				}
 
@@ -1051,7 +1051,7 @@ namespace ChessBattleScene
 
 			BattleElfData[] teamElf = datacache.battleData.blueTeamElf;
 			for (int i = 0; i < teamElf.Length; i++) {
-				if (teamElf [i].typeId == 0) {
+				if (teamElf [i].typeId == Config.KingElfId) {
 					continue; // 國王不算技能
 				}
 
@@ -1069,7 +1069,7 @@ namespace ChessBattleScene
 			BattleElfData[] elfDatas = datacache.battleData.redTeamElf;
 			int number = 0;
 			for (int i = 0; i < elfDatas.Length; i++) {
-				if (elfDatas [i].typeId == 0) {
+				if (elfDatas [i].typeId == Config.KingElfId) {
 					number++;
 				}
 			}
@@ -1083,7 +1083,7 @@ namespace ChessBattleScene
 		{
 			BattleElfData[] elfDatas = datacache.battleData.redTeamElf;
 			for (int i = 0; i < elfDatas.Length; i++) {
-				if (elfDatas [i].typeId == 0) {
+				if (elfDatas [i].typeId == Config.KingElfId) {
 					return i;
 				}
 			}
