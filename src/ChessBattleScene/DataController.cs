@@ -107,8 +107,8 @@ namespace ChessBattleScene
 		public bool IsChallengAIMode ()
 		{
 			if (datacache.battleData.pveBattleData != null
-				&& datacache.battleData.pveBattleData.chapter == 1000000
-				&& datacache.battleData.pveBattleData.stage == 1000000) {
+				&& datacache.battleData.pveBattleData.chapter == Config.aiChallengeChapterCode
+				&& datacache.battleData.pveBattleData.stage == Config.aiChallengeStageCode) {
 				return true;
 			}
 			return false;
@@ -210,7 +210,7 @@ namespace ChessBattleScene
 		{
 			int chapter = GetStoryModeChapter ();
 			int stage = GetStoryModeStage ();
-			if (chapter == 1000000 && stage == 1000000) {
+			if (chapter == Config.aiChallengeChapterCode && stage == Config.aiChallengeStageCode) {
 				return true;
 			}
 			return false;
