@@ -640,7 +640,6 @@ namespace ChessBattleScene
 		}
 		
 		/// <summary>
-		/// The mirror uses literal 5 and 7, which match BattleBoardColumn and BattleBoardRow.
 		/// opTeam needs at least 5 entries and lastTeam at least 3.
 		/// </summary>
 		public void TestDataForChainExplosion(BattleElfData[] opTeam, BattleElfData[] lastTeam, bool reverse, bool killBothKing)
@@ -653,18 +652,18 @@ namespace ChessBattleScene
 			PositionData connectPosition12 = new PositionData (2, 3);
 			PositionData connectPosition13 = new PositionData (0, 3);
 			if (reverse) {
-				connectPosition00.x = 5 - connectPosition00.x - 1;
-				connectPosition00.y = 7 - connectPosition00.y - 1;
-				connectPosition01.x = 5 - connectPosition01.x - 1;
-				connectPosition01.y = 7 - connectPosition01.y - 1;
-				connectPosition10.x = 5 - connectPosition10.x - 1;
-				connectPosition10.y = 7 - connectPosition10.y - 1;
-				connectPosition11.x = 5 - connectPosition11.x - 1;
-				connectPosition11.y = 7 - connectPosition11.y - 1;
-				connectPosition12.x = 5 - connectPosition12.x - 1;
-				connectPosition12.y = 7 - connectPosition12.y - 1;
-				connectPosition13.x = 5 - connectPosition13.x - 1;
-				connectPosition13.y = 7 - connectPosition13.y - 1;
+				connectPosition00.x = Config.BattleBoardColumn - connectPosition00.x - 1;
+				connectPosition00.y = Config.BattleBoardRow - connectPosition00.y - 1;
+				connectPosition01.x = Config.BattleBoardColumn - connectPosition01.x - 1;
+				connectPosition01.y = Config.BattleBoardRow - connectPosition01.y - 1;
+				connectPosition10.x = Config.BattleBoardColumn - connectPosition10.x - 1;
+				connectPosition10.y = Config.BattleBoardRow - connectPosition10.y - 1;
+				connectPosition11.x = Config.BattleBoardColumn - connectPosition11.x - 1;
+				connectPosition11.y = Config.BattleBoardRow - connectPosition11.y - 1;
+				connectPosition12.x = Config.BattleBoardColumn - connectPosition12.x - 1;
+				connectPosition12.y = Config.BattleBoardRow - connectPosition12.y - 1;
+				connectPosition13.x = Config.BattleBoardColumn - connectPosition13.x - 1;
+				connectPosition13.y = Config.BattleBoardRow - connectPosition13.y - 1;
 			}
 			
 			PositionData enemyPosition00 = new PositionData (2, 2);
@@ -673,17 +672,17 @@ namespace ChessBattleScene
 			PositionData enemyPosition20 = new PositionData (4, 2);
 
 			if (reverse) {
-				enemyPosition00.x = 5 - enemyPosition00.x - 1;
-				enemyPosition00.y = 7 - enemyPosition00.y - 1;
+				enemyPosition00.x = Config.BattleBoardColumn - enemyPosition00.x - 1;
+				enemyPosition00.y = Config.BattleBoardRow - enemyPosition00.y - 1;
 				
-				enemyPosition10.x = 5 - enemyPosition10.x - 1;
-				enemyPosition10.y = 7 - enemyPosition10.y - 1;
+				enemyPosition10.x = Config.BattleBoardColumn - enemyPosition10.x - 1;
+				enemyPosition10.y = Config.BattleBoardRow - enemyPosition10.y - 1;
 				
-				enemyPosition11.x = 5 - enemyPosition11.x - 1;
-				enemyPosition11.y = 7 - enemyPosition11.y - 1;
+				enemyPosition11.x = Config.BattleBoardColumn - enemyPosition11.x - 1;
+				enemyPosition11.y = Config.BattleBoardRow - enemyPosition11.y - 1;
 				
-				enemyPosition20.x = 5 - enemyPosition20.x - 1;
-				enemyPosition20.y = 7 - enemyPosition20.y - 1;
+				enemyPosition20.x = Config.BattleBoardColumn - enemyPosition20.x - 1;
+				enemyPosition20.y = Config.BattleBoardRow - enemyPosition20.y - 1;
 			}
 			
 			// Overwriting typeId with 2 also replaces any king in these slots. The king loops

@@ -1,3 +1,4 @@
+using Base;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -434,8 +435,8 @@ namespace ChessBattleScene.RoundMenu
             PositionData targetPos = new PositionData();
             // Opponent coordinates are mirrored onto this side's 5x7 board: x becomes 4 - x and y
             // becomes 6 - y, so (0,0) maps to (4,6).
-            targetPos.x = 5 - opponentOperation.moveX - 1;
-            targetPos.y = 7 - opponentOperation.moveY - 1;
+            targetPos.x = Config.BattleBoardColumn - opponentOperation.moveX - 1;
+            targetPos.y = Config.BattleBoardRow - opponentOperation.moveY - 1;
 
             AIController aiController = mainController.battleMenu.aiController;
             ElfAction elfAction = mainController.battleMenu.elfAction;
