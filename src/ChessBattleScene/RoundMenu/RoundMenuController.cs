@@ -449,16 +449,16 @@ namespace ChessBattleScene.RoundMenu
             bool isValid = false;
             switch (actionId)
             {
-                case 1:
+                case (int)MatchOperationActionID.Move:
                     isValid = elfAction.IsElfMoveOpValid(targetElf, targetPos);
 
                     break;
-                case 4:
+                case (int)MatchOperationActionID.Punch:
                     break;
-                case 2:
+                case (int)MatchOperationActionID.Jump:
                     isValid = elfAction.IsElfJumpOpValid(targetElf, targetPos);
                     break;
-                case 3:
+                case (int)MatchOperationActionID.GoBack:
                     isValid = elfAction.IsElfGoBackOpValid(targetElf, targetPos);
                     break;
             }
@@ -485,15 +485,15 @@ namespace ChessBattleScene.RoundMenu
 
             switch (actionId)
             {
-                case 1:
+                case (int)MatchOperationActionID.Move:
                     yield return aiController.MoveAction(targetElf, targetPos);
                     break;
-                case 4:
+                case (int)MatchOperationActionID.Punch:
                     yield return aiController.PunchAction(targetElf, targetPos);
                     break;
                 // Jump replays its selection, preview and landing with half-second pauses so the
                 // move is visible, cleaning the board before and after.
-                case 2:
+                case (int)MatchOperationActionID.Jump:
                     mainController.battleMenu.CleanCheckerboard();
                     targetElf.SetSelect();
                     targetElf.ShowOperateRange();
@@ -503,7 +503,7 @@ namespace ChessBattleScene.RoundMenu
                     targetElf.JumpTo(targetPos.x, targetPos.y);
                     mainController.battleMenu.CleanCheckerboard();
                     break;
-                case 3:
+                case (int)MatchOperationActionID.GoBack:
                     // Action 3 pops the elf from the deck slot it belongs to onto the mirrored
                     // position.
                     GameObject deck = mainController.battleMenu.redDeckMenu;
