@@ -890,10 +890,10 @@ namespace ChessBattleScene
 		/// </summary>
 		public int GetBlueTeamElo ()
 		{
-			UserData aud = datacache.battleData.blueTeamUserData;
+			UserData userData = datacache.battleData.blueTeamUserData;
 
-			int level = aud.level;
-			int score = aud.score;
+			int level = userData.level;
+			int score = userData.score;
 
 			return level * 100 + score;
 		}
@@ -905,10 +905,10 @@ namespace ChessBattleScene
 
 		public int GetRedTeamElo ()
 		{
-			UserData aud = datacache.battleData.redTeamUserData;
+			UserData userData = datacache.battleData.redTeamUserData;
 
-			int level = aud.level;
-			int score = aud.score;
+			int level = userData.level;
+			int score = userData.score;
 
 			return level * 100 + score;
 		}
