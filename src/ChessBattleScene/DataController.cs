@@ -191,8 +191,7 @@ namespace ChessBattleScene
 		{
 			int stage = GetStoryModeStage ();
 			int chapter = GetStoryModeChapter ();
-			Common.Stage.StageData data = StageDataController.GetInstance ().GetStageData (chapter, stage);
-			return data;
+			return StageDataController.GetInstance ().GetStageData (chapter, stage);
 		}
 
 		public void SetChapterAndStage (int chapter, int stage)
@@ -494,7 +493,7 @@ namespace ChessBattleScene
 
 			// The rating splits as level * 100 + score, the inverse of GetRedTeamElo. For example,
 			// 1234 gives level 12 and score 34.
-			int fakeLevel = Mathf.FloorToInt ((float)(fakeElo) / 100f);
+			int fakeLevel = Mathf.FloorToInt (fakeElo / 100f);
 			int fakeScore = fakeElo % 100;
 
 			UserData redUserData = new UserData ();
