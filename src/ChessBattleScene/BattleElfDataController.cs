@@ -264,8 +264,6 @@ namespace ChessBattleScene
 		{
 			BattleElfData data = GetElfDataByIndex(team, index);
 
-			List<BattleElfBuffData> buffDataInBattle = new List<BattleElfBuffData>();
-
 			if (data.buff == null || data.buff.Length == 0) {
 
 				return;
@@ -494,8 +492,6 @@ namespace ChessBattleScene
 		/// </summary>
 		public void SetElfDead(Team team, int index)
 		{
-			List<BattleElfData> userdataList = new List<BattleElfData>();
-
 			switch (team)
 			{
 				case Team.Blue:

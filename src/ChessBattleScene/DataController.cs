@@ -562,8 +562,6 @@ namespace ChessBattleScene
 		/// </summary>
 		public List<int> GetRandomElfListFromList (List<int> elfIdList)
 		{
-			List<int> result = new List<int> ();
-
 			List<int> one = new List<int> ();
 			List<int> two = new List<int> ();
 			List<int> three = new List<int> ();

@@ -217,7 +217,6 @@ namespace ChessBattleScene.RoundMenu
                 yield break;
             }
 
-            ElfAction elfAction = mainController.battleMenu.elfAction;
             // In both timed modes Blue's timer restarts from full and Red's is reset and stopped,
             // so only the acting team's clock runs.
             if (DataController.GetInstance().IsAnyPvPMode())
@@ -284,8 +283,6 @@ namespace ChessBattleScene.RoundMenu
                 NextRound();
                 yield break;
             }
-
-            ElfAction elfAction = mainController.battleMenu.elfAction;
 
             // Ordinary PvE with computer moves: input is reopened and the AI plays Red
             // immediately.
