@@ -695,8 +695,8 @@ namespace ChessBattleScene
 		/// </summary>
 		public void SetTestData ()
 		{
-			datacache.battleData.blueTeamElf = new BattleElfData[4];
-			datacache.battleData.redTeamElf = new BattleElfData[4];
+			datacache.battleData.blueTeamElf = new BattleElfData[Config.BattleElfNumberIncludeKing];
+			datacache.battleData.redTeamElf = new BattleElfData[Config.BattleElfNumberIncludeKing];
 
 			datacache.battleData.blueTeamElf [0] = new BattleElfData ();
 			datacache.battleData.blueTeamElf [1] = new BattleElfData ();
@@ -1111,7 +1111,7 @@ namespace ChessBattleScene
 
 			List<Common.Datacache.ElfData> selfMatchElfList = datacache.GetPlayElfDataList (true);
 
-			datacache.battleData.blueTeamElf = new BattleElfData[4];
+			datacache.battleData.blueTeamElf = new BattleElfData[Config.BattleElfNumberIncludeKing];
 			for (int i = 0; i < selfMatchElfList.Count; i++) {
 				if (selfMatchElfList [i] == null) {
 					datacache.battleData.blueTeamElf [i] = null;
@@ -1139,7 +1139,7 @@ namespace ChessBattleScene
 				datacache.battleData.blueTeamElf [i] = elfData;
 			}
 
-			datacache.battleData.redTeamElf = new BattleElfData[4];
+			datacache.battleData.redTeamElf = new BattleElfData[Config.BattleElfNumberIncludeKing];
 			for (int i = 0; i < redElfIdList.Count; i++) {
 				// An id of -1 marks an empty slot and leaves it null.
 				if (redElfIdList [i] == -1) { // -1 không có gì
@@ -1203,7 +1203,7 @@ namespace ChessBattleScene
 			Debug.Log ("round : " + datacache.battleData.round);
 
 			// 藍隊
-			datacache.battleData.blueTeamElf = new BattleElfData[4];
+			datacache.battleData.blueTeamElf = new BattleElfData[Config.BattleElfNumberIncludeKing];
 			List<PlayerElfData> blueTeamPlayerList = new List<PlayerElfData> ();
 			PlayerElfData blue01 = new PlayerElfData (pvpLocalPlayer.elf01TypeId, pvpLocalPlayer.elf01Name);
 			PlayerElfData blue02 = new PlayerElfData (pvpLocalPlayer.elf02TypeId, pvpLocalPlayer.elf02Name);
@@ -1244,7 +1244,7 @@ namespace ChessBattleScene
 			}
 
 			// 紅隊
-			datacache.battleData.redTeamElf = new BattleElfData[4];
+			datacache.battleData.redTeamElf = new BattleElfData[Config.BattleElfNumberIncludeKing];
 			List<PlayerElfData> redTeamPlayerList = new List<PlayerElfData> ();
 			PlayerElfData red01 = new PlayerElfData (pvpOpponentPlayer.elf01TypeId, pvpOpponentPlayer.elf01Name);
 			PlayerElfData red02 = new PlayerElfData (pvpOpponentPlayer.elf02TypeId, pvpOpponentPlayer.elf02Name);
