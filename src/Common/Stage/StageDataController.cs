@@ -3,6 +3,7 @@ using UnityEngine;
 
 using Common.FileIO;
 using Common.Datacache;
+using Base;
 
 namespace Common.Stage {
     // 關卡控制器
@@ -817,8 +818,8 @@ namespace Common.Stage {
         /// </summary>
         public int GetStartTalkContentLength(int chapterIndex, int stageIndex) {
             // 特殊處理：AI玩家
-            if (chapterIndex == 1000000 &&
-                stageIndex == 1000000) {
+            if (chapterIndex == Config.aiChallengeChapterCode &&
+                stageIndex == Config.aiChallengeStageCode) {
                 // 1000000 for both chapter and stage is the AI battle key used throughout this
                 // class. Its story is empty, so the answer is 0 without touching the table.
                 return 0;
@@ -841,8 +842,8 @@ namespace Common.Stage {
         /// </summary>
         public int GetEndTalkContentLength(int chapterIndex, int stageIndex) {
             // 特殊處理：AI玩家
-            if (chapterIndex == 1000000 &&
-                stageIndex == 1000000) {
+            if (chapterIndex == Config.aiChallengeChapterCode &&
+                stageIndex == Config.aiChallengeStageCode) {
                 return 0;
             }
 
@@ -857,8 +858,8 @@ namespace Common.Stage {
         // 取得開始前的故事說明 - 指定章節、關卡、故事文字INDEX
         public string GetStartTalkContent(int chapterIndex, int stageIndex, int contentIndex) {
             // 特殊處理：AI玩家
-            if (chapterIndex == 1000000 &&
-                stageIndex == 1000000) {
+            if (chapterIndex == Config.aiChallengeChapterCode &&
+                stageIndex == Config.aiChallengeStageCode) {
                 // The AI battle has no story, so every line index gives an empty string.
                 return string.Empty;
             }
@@ -890,8 +891,8 @@ namespace Common.Stage {
         // 取得結束後的故事說明
         public string GetEndTalkContent(int chapterIndex, int stageIndex, int contentIndex) {
             // 特殊處理：AI玩家
-            if (chapterIndex == 1000000 &&
-                stageIndex == 1000000) {
+            if (chapterIndex == Config.aiChallengeChapterCode &&
+                stageIndex == Config.aiChallengeStageCode) {
                 // The AI battle has no closing story.
                 return string.Empty;
             }
@@ -921,8 +922,8 @@ namespace Common.Stage {
         // 取得關卡資料
         public StageData GetStageData(int chapterIndex, int stageIndex) {
             // 特殊處理：AI玩家
-            if (chapterIndex == 1000000 &&
-                stageIndex == 1000000) {
+            if (chapterIndex == Config.aiChallengeChapterCode &&
+                stageIndex == Config.aiChallengeStageCode) {
                 // Returns the shared, lazily built AI stage rather than an entry from the table.
                 return GetAIStageData();
             }
@@ -952,8 +953,8 @@ namespace Common.Stage {
             }
 
             aiStageData = new StageData();
-            aiStageData.chapter = 1000000;
-            aiStageData.stage = 1000000;
+            aiStageData.chapter = Config.aiChallengeChapterCode;
+            aiStageData.stage = Config.aiChallengeStageCode;
             // This stage gives no gold reward.
             aiStageData.goldReward = 0;
             aiStageData.playerUseSpecificElf = true;
@@ -1006,8 +1007,8 @@ namespace Common.Stage {
         // 取得關卡勝利模式
         public VictoryMode GetVictoryMode(int chapterIndex, int stageIndex) {
             // 特殊處理：AI玩家
-            if (chapterIndex == 1000000 &&
-                stageIndex == 1000000) {
+            if (chapterIndex == Config.aiChallengeChapterCode &&
+                stageIndex == Config.aiChallengeStageCode) {
                 // The AI battle is always won by killing the king.
                 return VictoryMode.KillKing;
             }
@@ -1026,8 +1027,8 @@ namespace Common.Stage {
         // 檢查章節與關卡是否有效
         public bool CheckIndex(int chapterIndex, int stageIndex) {
             // 特殊處理：AI玩家
-            if (chapterIndex == 1000000 &&
-                stageIndex == 1000000) {
+            if (chapterIndex == Config.aiChallengeChapterCode &&
+                stageIndex == Config.aiChallengeStageCode) {
                 // The AI key counts as valid even though no table entry exists for it. Callers
                 // that pass this check must not index the table with it, as the methods above
                 // avoid doing.

@@ -3,6 +3,7 @@ using System.IO;
 using UnityEngine;
 
 using Common.FileIO;
+using Base;
 
 namespace Common.Story {
     // 故事資料
@@ -164,7 +165,7 @@ namespace Common.Story {
         // 取得章節名稱
         public string GetChapterTitle(int chapter) {
             // 特殊處理：AI玩家
-            if (chapter == 1000000) {
+            if (chapter == Config.aiChallengeChapterCode) {
                 // The AI key gets a fixed title that is not stored in the data.
                 return "AI挑戰";
             }
@@ -179,8 +180,8 @@ namespace Common.Story {
         // 取得關卡名稱
         public string GetStageTitle(int chapter, int stage) {
             // 特殊處理：AI玩家
-            if (chapter == 1000000 &&
-                stage == 1000000) {
+            if (chapter == Config.aiChallengeChapterCode &&
+                stage == Config.aiChallengeStageCode) {
                 // Needs both values to equal 1000000. A chapter of 1000000 with any other stage
                 // falls through and returns empty.
                 return "隨機貢丸模式";
