@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Common.FileIO;
 using Common.Api;
+using Base;
 
 namespace Common.Datacache
 {
@@ -355,7 +356,7 @@ namespace Common.Datacache
             int[] elfPlayList = gameData.preference.elfPlayList;
             
             // A list of any other length is reset to three empty slots and saved.
-            if(elfPlayList.Length != 3)
+            if(elfPlayList.Length != Config.BattleElfNumber)
             {
                 SetElfPlayList(-1,-1,-1);
                 SavePreferenceToFile();
@@ -571,7 +572,7 @@ namespace Common.Datacache
             {
                 ElfData kingData = new ElfData();
                 kingData.name = string.Empty;
-                kingData.typeId = 0;
+                kingData.typeId = Config.KingElfId;
                 playElfDataList.Add(kingData);
             }
 
