@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Base;
 using Common.Datacache;
 using UnityEngine;
 
@@ -64,9 +65,9 @@ namespace Common.Tool
             }
             if (team == Team.Red)
             {
-                return new PositionData(2, 6);
+                return new PositionData(Config.MiddleBattleBoardColumnIndex, Config.MaxBattleBoardRowIndex);
             }
-            return new PositionData(2, 0);
+            return new PositionData(Config.MiddleBattleBoardColumnIndex, 0);
         }
     }
 }
