@@ -998,8 +998,8 @@ namespace Common.Stage {
             aiStageData.tipData.hintText = new string[0];
 
             // 設置空的貢丸
-            aiStageData.playerStageElfData = new BattleElfData[4];
-            aiStageData.enemyStageElfData = new BattleElfData[4];
+            aiStageData.playerStageElfData = new BattleElfData[Config.BattleElfNumberIncludeKing];
+            aiStageData.enemyStageElfData = new BattleElfData[Config.BattleElfNumberIncludeKing];
 
             return aiStageData;
         }
