@@ -123,12 +123,12 @@ namespace Common.AStar
                     {
                         continue;
                     }
-                    float neighbourCostToEnd = current.gCost + GetDistance(current, neighbour);
+                    float neighbourCostFromStart = current.gCost + GetDistance(current, neighbour);
                     // Accepts a cheaper route or a node not yet opened; a node left over from an
                     // earlier search may still hold a stale gCost.
-                    if(neighbourCostToEnd < neighbour.gCost || !open.Contains(neighbour))
+                    if(neighbourCostFromStart < neighbour.gCost || !open.Contains(neighbour))
                     {
-                        neighbour.gCost = neighbourCostToEnd;
+                        neighbour.gCost = neighbourCostFromStart;
                         neighbour.hCost = GetDistance(neighbour, target);
                         neighbour.parent = current;
 
@@ -204,22 +204,22 @@ namespace Common.AStar
 
         private AStarNode GetNeighbourNode(AStarNode adjPos, AStarNode currentNodePos)
         {
-            AStarNode obj = null;
+            AStarNode neighbour = null;
 
             AStarNode adjNode = GetNode(adjPos.x, adjPos.y);
             if (adjNode != null)
             {
                 if (!adjNode.isObstacle)
                 {
-                    obj = adjNode;
+                    neighbour = adjNode;
                 }
                 else if(!ignoreObstacleTarget && target.Equals(adjNode))
                 {
-                    obj = adjNode;
+                    neighbour = adjNode;
                 }
             }
 
-            return obj;
+            return neighbour;
         }
 
         private AStarNode GetNode(int x, int y)
