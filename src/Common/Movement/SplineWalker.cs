@@ -168,8 +168,8 @@ public class SplineWalker : MonoBehaviour {
       {
         height=150;
       }
-      GameObject gameObject = SplinePainter.GetInstance().PaintParabola(start, end, height);
-      BezierSpline aBezier = gameObject.GetComponent<BezierSpline> ();
+      GameObject splineObject = SplinePainter.GetInstance().PaintParabola(start, end, height);
+      BezierSpline aBezier = splineObject.GetComponent<BezierSpline> ();
       this.Move(aBezier, pLookForward, pDurition, pMode);
     }
     public void MoveLinear(GameObject start, GameObject end, bool pLookForward, float pDurition, SplineWalkerMode pMode)
@@ -177,8 +177,8 @@ public class SplineWalker : MonoBehaviour {
       Vector3 startLocalPosition = start.transform.localPosition;
       Vector3 endLocalPosition = start.transform.InverseTransformPoint(end.transform.position);
 
-      GameObject gameObject = SplinePainter.GetInstance().PaintLinear(start, end);
-      BezierSpline aBezier = gameObject.GetComponent<BezierSpline> ();
+      GameObject splineObject = SplinePainter.GetInstance().PaintLinear(start, end);
+      BezierSpline aBezier = splineObject.GetComponent<BezierSpline> ();
       this.Move(aBezier, pLookForward, pDurition, pMode);
     }
     public void SetPositionByObject(GameObject target)
