@@ -56,7 +56,7 @@ public class SplineWalker : MonoBehaviour {
       duration = 0;
       progress = 0f;
       lookForward = false;
-      goingForward = true;;
+      goingForward = true;
       mode = SplineWalkerMode.Once;
     }
 
@@ -174,9 +174,6 @@ public class SplineWalker : MonoBehaviour {
     }
     public void MoveLinear(GameObject start, GameObject end, bool pLookForward, float pDurition, SplineWalkerMode pMode)
     {
-      Vector3 startLocalPosition = start.transform.localPosition;
-      Vector3 endLocalPosition = start.transform.InverseTransformPoint(end.transform.position);
-
       GameObject splineObject = SplinePainter.GetInstance().PaintLinear(start, end);
       BezierSpline aBezier = splineObject.GetComponent<BezierSpline> ();
       this.Move(aBezier, pLookForward, pDurition, pMode);
