@@ -31,7 +31,7 @@ namespace Common.Layout {
 		/// past the starting height.
 		/// </summary>
 		public void AutoFixHeight() {
-			int column = System.Convert.ToInt16(System.Math.Ceiling(((float)this.gameObject.transform.childCount / columnCount)));
+			int rowCount = System.Convert.ToInt16(System.Math.Ceiling(((float)this.gameObject.transform.childCount / columnCount)));
 			float padingTop = gameObject.GetComponent<GridLayoutGroup>().padding.top;
 			float padingBottom = gameObject.GetComponent<GridLayoutGroup>().padding.bottom;
 			float height = gameObject.GetComponent<GridLayoutGroup>().cellSize.y;
@@ -39,7 +39,7 @@ namespace Common.Layout {
 
 			// AutoAdjust must set columnCount first; zero columns would make the division
 			// infinite.
-			float newHeight = ((height + spacing) * column) - spacing - offestY + padingTop + padingBottom;
+			float newHeight = ((height + spacing) * rowCount) - spacing - offestY + padingTop + padingBottom;
 			if (originHeight < newHeight) {
 				this.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(originWidth, newHeight);
 			}
