@@ -69,8 +69,8 @@ namespace Base
 		/// </summary>
 		public static string GetPvPGameVersionCode()
 		{
-			string prev = "elrizo.magicball.";
-			return prev + Version;
+			string prefix = "elrizo.magicball.";
+			return prefix + Version;
 		}
 
 		/// <summary>
