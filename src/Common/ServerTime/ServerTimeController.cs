@@ -67,8 +67,7 @@ namespace Common.ServerTime
             DateTime now = DateTime.UtcNow;
             // Seconds since 1970-01-01 UTC; Convert.ToInt32 throws OverflowException once this
             // exceeds int range.
-            int sinceEpoch = Convert.ToInt32((now - since).TotalSeconds);
-            return sinceEpoch;
+            return Convert.ToInt32((now - since).TotalSeconds);
         }
     }
 }

@@ -202,8 +202,7 @@ namespace Common.Story {
         public string GetStageCode(int chapter, int stage) {
             // No validation is done here, so any pair is formatted. For example, (0, 3) gives
             // "0-3" and the AI key gives "1000000-1000000".
-            string stageCode = chapter.ToString() + "-" + stage.ToString();
-            return stageCode;
+            return chapter.ToString() + "-" + stage.ToString();
         }
     }
 }
