@@ -16,26 +16,26 @@ public class SplinePainter: MonoBehaviour
     /// </summary>
     public GameObject PaintLinear(GameObject a, GameObject b)
     {
-        GameObject swapSpline = GetSpline();
-        BezierSpline spline = swapSpline.GetComponent<BezierSpline>();
+        GameObject splineObject = GetSpline();
+        BezierSpline spline = splineObject.GetComponent<BezierSpline>();
 
         spline.Reset();
-        Vector3 localA = swapSpline.transform.InverseTransformPoint(a.transform.position);
-        Vector3 localB = swapSpline.transform.InverseTransformPoint(b.transform.position);
+        Vector3 localA = splineObject.transform.InverseTransformPoint(a.transform.position);
+        Vector3 localB = splineObject.transform.InverseTransformPoint(b.transform.position);
         spline.SetControlPoint(0, localA);
         spline.SetControlPoint(1, localA);
         spline.SetControlPoint(3, localB);
         spline.SetControlPoint(2, localB);
-        return swapSpline;
+        return splineObject;
     }
     public GameObject PaintParabola(GameObject a, GameObject b, float height)
     {
-        GameObject swapSpline = GetSpline();
-        BezierSpline spline = swapSpline.GetComponent<BezierSpline>();
+        GameObject splineObject = GetSpline();
+        BezierSpline spline = splineObject.GetComponent<BezierSpline>();
 
         spline.Reset();
-        Vector3 localA = swapSpline.transform.InverseTransformPoint(a.transform.position);
-        Vector3 localB = swapSpline.transform.InverseTransformPoint(b.transform.position);
+        Vector3 localA = splineObject.transform.InverseTransformPoint(a.transform.position);
+        Vector3 localB = splineObject.transform.InverseTransformPoint(b.transform.position);
         Vector3 middle = (localA+localB)/2;
         float rotationNumber = AngleBetweenVector2(new Vector2(localA.x,localA.y),new Vector2(localB.x,localB.y));
         // Raises the midpoint perpendicular to A→B by height*1.414. Example: A=(0,0), B=(100,0),
@@ -62,7 +62,7 @@ public class SplinePainter: MonoBehaviour
         spline.SetControlPoint(1, localC);
         spline.SetControlPoint(3, localB);
         spline.SetControlPoint(2, localD);
-        return swapSpline;
+        return splineObject;
     }
     /// <summary>
     /// Signed angle in degrees from +x to base→target, in -180..180. It is negative only when
@@ -81,9 +81,9 @@ public class SplinePainter: MonoBehaviour
     /// </summary>
     GameObject GetSpline()
     {
-        GameObject protoObj = Instantiate(splinePrefab);
-        protoObj.transform.SetParent(defaultParent.transform, false);
-        return protoObj;
+        GameObject splineObject = Instantiate(splinePrefab);
+        splineObject.transform.SetParent(defaultParent.transform, false);
+        return splineObject;
     }
 }
 }
