@@ -171,9 +171,9 @@ namespace Common.FileIO {
 					System.IO.Directory.CreateDirectory(directoryName);
 				}
 				// A new file gets a trailing newline from WriteLine, an existing one does not.
-				StreamWriter sr = File.CreateText(path);
-				sr.WriteLine(encryptString);
-				sr.Close();
+				StreamWriter writer = File.CreateText(path);
+				writer.WriteLine(encryptString);
+				writer.Close();
 			}
 		}
 
