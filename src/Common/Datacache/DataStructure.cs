@@ -52,15 +52,15 @@ namespace Common.Datacache
 
         public ElfData(){}
 
-        public ElfData(SlotData slotDta)
+        public ElfData(SlotData slotData)
         {
-            this.typeId = slotDta.typeId;
-            this.name = slotDta.name;
+            this.typeId = slotData.typeId;
+            this.name = slotData.name;
         }
 
-        public void Set(SlotData slotDta) {
-            this.typeId = slotDta.typeId;
-            this.name = slotDta.name;
+        public void Set(SlotData slotData) {
+            this.typeId = slotData.typeId;
+            this.name = slotData.name;
         }
     }
 
