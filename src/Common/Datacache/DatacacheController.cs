@@ -363,10 +363,10 @@ namespace Common.Datacache
                 return;
             }
             
-            List<int> getElfTid = new List<int>();
+            List<int> ownedElfTypeIds = new List<int>();
             for(int i=0; i < allGetElf.allElfData.Count; i++)
             {
-                getElfTid.Add(allGetElf.allElfData[i].typeId);
+                ownedElfTypeIds.Add(allGetElf.allElfData[i].typeId);
             }
 
             for(int i=0; i<elfPlayList.Length; i++)
@@ -377,7 +377,7 @@ namespace Common.Datacache
                 { 
                     elfPlayList[i] = -1;
                 }
-                else if(!getElfTid.Contains(elfPlayList[i]))
+                else if(!ownedElfTypeIds.Contains(elfPlayList[i]))
                 {
                     elfPlayList[i] = -1;
                 }                
