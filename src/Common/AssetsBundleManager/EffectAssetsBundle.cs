@@ -44,14 +44,14 @@ namespace Common.AssetsBundleManager
                 {
                     path = FileController.GetInstance().GetStreamingAssetsPath("AssetBundles/effect");
                 }
-                AssetBundle temp = AssetBundle.LoadFromFile(path);
+                AssetBundle loadedBundle = AssetBundle.LoadFromFile(path);
                 // A failed load leaves bundle null, so GetBundle returns null and the next call
                 // tries the load again.
-                if (temp == null)
+                if (loadedBundle == null)
                 {
                     return;
                 }
-                bundle = temp;
+                bundle = loadedBundle;
             }
         }
     }

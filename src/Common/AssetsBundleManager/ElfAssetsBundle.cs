@@ -39,13 +39,13 @@ namespace Common.AssetsBundleManager
                 {
                     path = FileController.GetInstance().GetStreamingAssetsPath("AssetBundles/elf");
                 }
-                AssetBundle temp = AssetBundle.LoadFromFile(path);
+                AssetBundle loadedBundle = AssetBundle.LoadFromFile(path);
                 // On failure bundle stays null and the load is retried on the next GetBundle call.
-                if (temp == null)
+                if (loadedBundle == null)
                 {
                     return;
                 }
-                bundle = temp;
+                bundle = loadedBundle;
             }
         }
     }
