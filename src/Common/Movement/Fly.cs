@@ -41,10 +41,10 @@ public class Fly:MonoBehaviour {
           targetPositionList.Add(targetLocalPosition);
           moveTimeList.Add(moveTime-moveTime/2.5f);
 
-          float sr = Random.Range(0.5f,1.5f);
-          startScale = new Vector3(sr, sr,1);
-          float tr = Random.Range(0.7f,0.8f);
-          targetScale = new Vector3(tr, tr,1);
+          float startScaleFactor = Random.Range(0.5f,1.5f);
+          startScale = new Vector3(startScaleFactor, startScaleFactor,1);
+          float targetScaleFactor = Random.Range(0.7f,0.8f);
+          targetScale = new Vector3(targetScaleFactor, targetScaleFactor,1);
           gameObject.transform.localScale = startScale;
 
           startRotation = new Vector3(0, 0, Random.Range(0f,360f));
