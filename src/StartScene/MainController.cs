@@ -10,6 +10,7 @@ using Common.Loading;
 using Common.Error;
 using Common.Network;
 using Common.ServerTime;
+using Base;
 
 namespace StartScene
 {
@@ -82,7 +83,7 @@ namespace StartScene
                     ApiController.GetInstance().ClearCurrentLoginCertificate();
                     // Clearing the certificate before the scene load stops the next scene from
                     // reusing the expired login.
-                    SceneManager.LoadScene(2);
+                    SceneManager.LoadScene(Config.LoginSceneIndex);
                 }
             }
 
@@ -243,7 +244,7 @@ namespace StartScene
             preLoadMenu.GetComponent<Animator>().Play("Load");
             yield return new WaitForSeconds(1.5f);
             // PvE and PvA both load scene 4; only the loading caption differs.
-            SceneManager.LoadScene(4);
+            SceneManager.LoadScene(Config.BattleSceneIndex);
         }
 
         public IEnumerator BattlePvA()
@@ -256,7 +257,7 @@ namespace StartScene
 
             preLoadMenu.GetComponent<Animator>().Play("Load");
             yield return new WaitForSeconds(1.5f);
-            SceneManager.LoadScene(4);
+            SceneManager.LoadScene(Config.BattleSceneIndex);
         }
 
         public IEnumerator CheckAndFinishLastBattle()

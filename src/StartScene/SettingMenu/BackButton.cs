@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Base;
 
 namespace StartScene.SettingMenu
 {
@@ -7,8 +8,8 @@ namespace StartScene.SettingMenu
     {
         public void OnClicked()
         {
-            // Returns to scene 2, the same scene used after the idle logout.
-            SceneManager.LoadScene(2);
+            // Returns to the login scene, the same scene used after the idle logout.
+            SceneManager.LoadScene(Config.LoginSceneIndex);
         }
     }
 }

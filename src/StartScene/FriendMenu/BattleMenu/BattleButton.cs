@@ -7,6 +7,7 @@ using Common.Api;
 using Common.Error;
 using Common.Network;
 using Common.Datacache;
+using Base;
 
 namespace StartScene.FriendMenu.BattleMenu
 {
@@ -134,8 +135,7 @@ namespace StartScene.FriendMenu.BattleMenu
             DataController.GetInstance().SetFriendMid(friendMid);
 
             AudioController.GetInstance().StopBackgroundMusic();
-            // Scene index 4 in the build settings.
-            SceneManager.LoadScene(4);
+            SceneManager.LoadScene(Config.BattleSceneIndex);
 
             checking = false;
         }

@@ -5,6 +5,7 @@ using PrepareScene;
 using Common.Api;
 using Common.Error;
 using Common.Network;
+using Base;
 
 namespace StartScene.HomeMenu.PvPCheckMenu
 {
@@ -105,7 +106,7 @@ namespace StartScene.HomeMenu.PvPCheckMenu
             DataController.GetInstance().SetSelfPvPID(checkResp.Data.PvPID);
 
             AudioController.GetInstance().StopBackgroundMusic();
-            SceneManager.LoadScene(4);
+            SceneManager.LoadScene(Config.BattleSceneIndex);
             checking = false;
         }
     }
