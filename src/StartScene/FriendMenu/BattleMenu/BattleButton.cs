@@ -112,7 +112,7 @@ namespace StartScene.FriendMenu.BattleMenu
 
             // Only an exact string match allows battle; any other server version opens the update
             // menu.
-            if(serverVersion != "1.0.1.0")
+            if(serverVersion != Config.Version)
             {
                 MainController.GetInstance().updateMenu.Active();
                 MainController.GetInstance().updateMenu.ZoomIn();

@@ -90,7 +90,7 @@ namespace StartScene.HomeMenu.PvPCheckMenu
             }
 
             // Any server version other than this build's opens the update menu.
-            if(serverVersion != "1.0.1.0")
+            if(serverVersion != Config.Version)
             {
                 MainController.GetInstance().updateMenu.Active();
                 MainController.GetInstance().updateMenu.ZoomIn();
