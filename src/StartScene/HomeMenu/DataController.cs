@@ -3,6 +3,7 @@ using Common.Datacache;
 using Common.Tool;
 using Common.Elf_Chess;
 using Common.Level;
+using Base;
 
 namespace StartScene.HomeMenu
 {
@@ -279,8 +280,8 @@ namespace StartScene.HomeMenu
             datacache.battleData = new ChessBattleData();
             datacache.battleData.battleMode = BattleMode.PvE;
             datacache.battleData.pveBattleData = new PvEBattleData();
-            datacache.battleData.pveBattleData.chapter = 1000000;
-            datacache.battleData.pveBattleData.stage = 1000000;
+            datacache.battleData.pveBattleData.chapter = Config.aiChallengeChapterCode;
+            datacache.battleData.pveBattleData.stage = Config.aiChallengeStageCode;
             datacache.battleData.blueTeamUserData = new UserData();
             datacache.battleData.blueTeamUserData.name = datacache.gameData.user.name;
             datacache.battleData.blueTeamUserData.level = datacache.gameData.user.level;
