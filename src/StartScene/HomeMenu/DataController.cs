@@ -358,16 +358,16 @@ namespace StartScene.HomeMenu
             }
             // Slot 3 is always overwritten with this typeId 0 entry, whatever the play list placed
             // there.
-            BattleElfData fly = new BattleElfData();
-            fly.buff = new BattleElfBuffData[0];
-            fly.deckIndex = -1;
-            fly.hpLoss = 0;
-            fly.index = 3;
-            fly.isKonckOut = false;
-            fly.position = Common.Tool.PositionTool.GetInstance().GetBattleElfStartPosition(Team.Blue, 5, true);
-            fly.name = string.Empty;
-            fly.typeId = 0;
-            datacache.battleData.blueTeamElf[3] = fly;
+            BattleElfData king = new BattleElfData();
+            king.buff = new BattleElfBuffData[0];
+            king.deckIndex = -1;
+            king.hpLoss = 0;
+            king.index = 3;
+            king.isKonckOut = false;
+            king.position = Common.Tool.PositionTool.GetInstance().GetBattleElfStartPosition(Team.Blue, 5, true);
+            king.name = string.Empty;
+            king.typeId = Config.KingElfId;
+            datacache.battleData.blueTeamElf[3] = king;
             // Copies the user's progress into the blue team after the creatures are set. This
             // requires that blueTeamUserData already exists.
             UserData userData = datacache.gameData.user;
