@@ -173,7 +173,7 @@ namespace StartScene.HomeMenu
         /// </summary>
         public int GetCurrentFightElfNumber()
         {
-            int num = 0;
+            int number = 0;
             int[] elfPlayList = datacache.GetElfPlayList();
             for(int i = 0; i < elfPlayList.Length; i++)
             {
@@ -181,9 +181,9 @@ namespace StartScene.HomeMenu
                 {
                     continue;
                 }
-                num++;
+                number++;
             }
-            return num;
+            return number;
         }
 
         /// <summary>
