@@ -286,7 +286,7 @@ namespace StartScene
                 yield break;
             }
 
-            int elfOffset = resp.Data.ScoreOffset;
+            int scoreOffset = resp.Data.ScoreOffset;
             // The pending marker is cleared only after the server accepts the result, so a failed
             // request retries on the next launch.
             dataController.clearLastBattleOpponentElo();
@@ -296,7 +296,7 @@ namespace StartScene
             baseUIController.GetComponent<BaseUI.MainController>().Refresh();
             homeMenuController.GetComponent<HomeMenu.MainController>().Refresh();
             // ScoreOffset is passed to the home menu as the Elo change to display.
-            homeMenuController.GetComponent<HomeMenu.MainController>().SetEloAdjustInfoValue(elfOffset);
+            homeMenuController.GetComponent<HomeMenu.MainController>().SetEloAdjustInfoValue(scoreOffset);
 
         }
 
