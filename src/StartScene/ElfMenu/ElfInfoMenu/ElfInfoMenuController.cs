@@ -206,8 +206,8 @@ namespace StartScene.ElfMenu.ElfInfoMenu{
             typeText.GetComponent<Text>().text = eData.typeName;
 
             // Setting elfIcon
-            Sprite sp = bundle.LoadAsset<Sprite>(eData.imagePath);
-            elfIcon.GetComponent<Image>().sprite = sp;
+            Sprite elfIconSprite = bundle.LoadAsset<Sprite>(eData.imagePath);
+            elfIcon.GetComponent<Image>().sprite = elfIconSprite;
             
             // Setting consume
             consumeText.GetComponent<Text>().text = eData.consume.ToString();
