@@ -60,15 +60,13 @@ namespace StartScene.SettingMenu
         public float GetMoveInTime()
         {
             Animator animator = self.GetComponent<Animator>();
-            float time = AnimationTool.GetInstance().GetAnimationTime(animator, "MoveIn");
-            return time;
+            return AnimationTool.GetInstance().GetAnimationTime(animator, "MoveIn");
         }
 
         public float GetMoveOutTime()
         {
             Animator animator = self.GetComponent<Animator>();
-            float time = AnimationTool.GetInstance().GetAnimationTime(animator, "MoveOut");
-            return time;
+            return AnimationTool.GetInstance().GetAnimationTime(animator, "MoveOut");
         }
 
         // Init

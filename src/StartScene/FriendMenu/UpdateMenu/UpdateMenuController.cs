@@ -47,8 +47,7 @@ namespace StartScene.FriendMenu.UpdateMenu
         /// </summary>
         public float GetZoomInTime()
         {
-            float closeTime = Common.Tool.AnimationTool.GetInstance().GetAnimationTime(self.GetComponent<Animator>(), "ZoomIn");
-            return closeTime;
+            return Common.Tool.AnimationTool.GetInstance().GetAnimationTime(self.GetComponent<Animator>(), "ZoomIn");
         }
 
         /// <summary>
@@ -56,8 +55,7 @@ namespace StartScene.FriendMenu.UpdateMenu
         /// </summary>
         public float GetZoomOutTime()
         {
-            float closeTime = Common.Tool.AnimationTool.GetInstance().GetAnimationTime(self.GetComponent<Animator>(), "ZoomOut");
-            return closeTime;
+            return Common.Tool.AnimationTool.GetInstance().GetAnimationTime(self.GetComponent<Animator>(), "ZoomOut");
         }
     }
 }
