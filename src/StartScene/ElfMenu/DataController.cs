@@ -285,13 +285,11 @@ namespace StartScene.ElfMenu{
         {
             // The array is a copy of the list, but its entries are the same objects, so editing
             // them changes this data.
-            SlotData[] temp = playSlots.ToArray();
-            return temp;
+            return playSlots.ToArray();
         }
         public SlotData[] GetRestSlotData()
         {
-            SlotData[] temp = restSlots.ToArray();
-            return temp;
+            return restSlots.ToArray();
         }
         public SlotData GetPlaySlotData(int index)
         {
@@ -411,8 +409,7 @@ namespace StartScene.ElfMenu{
             restSlots.Sort((x , y)=>{
                 int xConsume = ElfDataController.GetInstance().GetElfData(x.typeId).consume;
                 int yConsume = ElfDataController.GetInstance().GetElfData(y.typeId).consume;
-                int result = yConsume.CompareTo(xConsume);
-                return result;
+                return yConsume.CompareTo(xConsume);
             });
             datacache.gameData.preference.elfSortType = 1;
         }
@@ -421,8 +418,7 @@ namespace StartScene.ElfMenu{
             restSlots.Sort((x , y)=>{
                 int xConsume = ElfDataController.GetInstance().GetElfData(x.typeId).consume;
                 int yConsume = ElfDataController.GetInstance().GetElfData(y.typeId).consume;
-                int result = xConsume.CompareTo(yConsume);
-                return result;
+                return xConsume.CompareTo(yConsume);
             });
             datacache.gameData.preference.elfSortType = 2;
         }
@@ -431,8 +427,7 @@ namespace StartScene.ElfMenu{
             restSlots.Sort((x , y)=>{
                 int xLife = ElfDataController.GetInstance().GetElfData(x.typeId).life;
                 int yLife = ElfDataController.GetInstance().GetElfData(y.typeId).life;
-                int result = yLife.CompareTo(xLife);
-                return result;
+                return yLife.CompareTo(xLife);
             });
             datacache.gameData.preference.elfSortType = 3;
         }
@@ -441,8 +436,7 @@ namespace StartScene.ElfMenu{
             restSlots.Sort((x , y)=>{
                 int xLife = ElfDataController.GetInstance().GetElfData(x.typeId).life;
                 int yLife = ElfDataController.GetInstance().GetElfData(y.typeId).life;
-                int result = xLife.CompareTo(yLife);
-                return result;
+                return xLife.CompareTo(yLife);
             });
             datacache.gameData.preference.elfSortType = 4;
         }
@@ -451,8 +445,7 @@ namespace StartScene.ElfMenu{
             restSlots.Sort((x , y)=>{
                 int xAttack = ElfDataController.GetInstance().GetElfData(x.typeId).attack;
                 int yAttack = ElfDataController.GetInstance().GetElfData(y.typeId).attack;
-                int result = yAttack.CompareTo(xAttack);
-                return result;
+                return yAttack.CompareTo(xAttack);
             });
             datacache.gameData.preference.elfSortType = 5;
         }
@@ -461,8 +454,7 @@ namespace StartScene.ElfMenu{
             restSlots.Sort((x , y)=>{
                 int xAttack = ElfDataController.GetInstance().GetElfData(x.typeId).attack;
                 int yAttack = ElfDataController.GetInstance().GetElfData(y.typeId).attack;
-                int result = xAttack.CompareTo(yAttack);
-                return result;
+                return xAttack.CompareTo(yAttack);
             });
             datacache.gameData.preference.elfSortType = 6;
         }
