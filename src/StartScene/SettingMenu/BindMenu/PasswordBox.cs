@@ -24,10 +24,10 @@ namespace StartScene.SettingMenu.BindMenu
         /// </summary>
         void Awake()
         {
-            float TempX = parentBlock.transform.position.x;
-            float TempY = parentBlock.transform.position.y;
-            float TempZ = parentBlock.transform.position.z;
-            parentBlockOriginPosition = new Vector3(TempX, TempY, TempZ);
+            float x = parentBlock.transform.position.x;
+            float y = parentBlock.transform.position.y;
+            float z = parentBlock.transform.position.z;
+            parentBlockOriginPosition = new Vector3(x, y, z);
         }
 
         public void Refresh()
@@ -140,11 +140,11 @@ namespace StartScene.SettingMenu.BindMenu
                 }
             }
             // Set Position
-            float TempX = parentBlock.transform.position.x;
+            float x = parentBlock.transform.position.x;
             // Only y changes; x and z keep the block's current values.
-            float TempY = parentBlock.transform.position.y + moveHeight;
-            float TempZ = parentBlock.transform.position.z;
-            parentBlock.transform.position = new Vector3(TempX, TempY, TempZ);
+            float y = parentBlock.transform.position.y + moveHeight;
+            float z = parentBlock.transform.position.z;
+            parentBlock.transform.position = new Vector3(x, y, z);
 
         }
     }
