@@ -33,7 +33,7 @@ namespace StartScene.FriendMenu.BattleMenu
             int playElfConsume = DataController.GetInstance().GetPlayElfConsume();
 
             // A team is valid only with exactly three elves and total consume of at most 10.
-            if(fightElfNumber != 3 || playElfConsume > 10)
+            if(fightElfNumber != Config.BattleElfNumber || playElfConsume > Config.MaxBattleElfConsume)
             {
                 // Cancels a pending CloseAlert so a quick second tap gets a full alert time.
                 CancelInvoke();

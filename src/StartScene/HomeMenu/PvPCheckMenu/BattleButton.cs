@@ -28,7 +28,7 @@ namespace StartScene.HomeMenu.PvPCheckMenu
             }
 
             // A team is valid only with exactly three elves and total consume of at most 10.
-            if(DataController.GetInstance().GetCurrentFightElfNumber() != 3 || DataController.GetInstance().GetPlayElfConsume() > 10)
+            if(DataController.GetInstance().GetCurrentFightElfNumber() != Config.BattleElfNumber || DataController.GetInstance().GetPlayElfConsume() > Config.MaxBattleElfConsume)
             {
                 CancelInvoke();
                 MainController.GetInstance().pvpCheckMenu.ShowAlert();
