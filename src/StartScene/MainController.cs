@@ -78,7 +78,7 @@ namespace StartScene
                 Debug.Log("unforcusTime " + unforcusTime);
 
                 // 切回來的時候，如果超過 1 小時，就強制登出
-                if(currentTime - unforcusTime > 3600)
+                if(currentTime - unforcusTime > Config.ReloginTimeWhenUnforcus)
                 {
                     ApiController.GetInstance().ClearCurrentLoginCertificate();
                     // Clearing the certificate before the scene load stops the next scene from
