@@ -362,12 +362,12 @@ namespace StartScene.HomeMenu
             king.buff = new BattleElfBuffData[0];
             king.deckIndex = -1;
             king.hpLoss = 0;
-            king.index = 3;
+            king.index = Config.BattleKingIndex;
             king.isKonckOut = false;
             king.position = Common.Tool.PositionTool.GetInstance().GetBattleElfStartPosition(Team.Blue, 5, true);
             king.name = string.Empty;
             king.typeId = Config.KingElfId;
-            datacache.battleData.blueTeamElf[3] = king;
+            datacache.battleData.blueTeamElf[Config.BattleKingIndex] = king;
             // Copies the user's progress into the blue team after the creatures are set. This
             // requires that blueTeamUserData already exists.
             UserData userData = datacache.gameData.user;
