@@ -174,7 +174,6 @@ namespace StartScene.HomeMenu
         public void CheckAndShowUnlockPvPMessage()
         {
             int chapter = DataController.GetInstance().GetChapter();
-            int stage = DataController.GetInstance().GetStage();
             if(chapter > 0)
             {
                 bool isShow = DataController.GetInstance().IsShowUnLockPvP();

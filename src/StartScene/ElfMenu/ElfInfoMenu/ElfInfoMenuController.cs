@@ -169,14 +169,6 @@ namespace StartScene.ElfMenu.ElfInfoMenu{
                 Deactive();
                 return;
             }
-            int currentSlotSibIndex = slotObj.transform.GetSiblingIndex();
-            // 指示当前Slot来源
-            bool currentIsPlayGroup = true;
-            bool isCurrentSlotEmpty = slotMenu.IsSlotInPlayGroup(slotObj);
-            if(isCurrentSlotEmpty)
-            {
-                currentIsPlayGroup = false;
-            }
             // Load asset from bundle.
             AssetBundle bundle = Common.AssetsBundleManager.ElfAssetsBundle.GetBundle();
 

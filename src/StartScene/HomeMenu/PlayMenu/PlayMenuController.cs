@@ -90,7 +90,6 @@ namespace StartScene.HomeMenu.PlayMenu
             nameText.GetComponent<Text>().text = "<color=#724d29>嗨！</color>" + name;
 
             int chapter = DataController.GetInstance().GetChapter();
-            int stage = DataController.GetInstance().GetStage();
             // Chapter 0 means the tutorial: only the stage button is shown, and it is labeled for
             // the lesson.
             if (chapter == 0)
