@@ -93,23 +93,23 @@ namespace ChessBattleScene.BattleMenu
             // back even though both teams run this method.
             if (DataController.GetInstance().IsAnyPvPMode() && MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == Team.Blue)
             {
-                Elf Elf = storedElfObj.GetComponent<Elf>();
-                int elfIndex = Elf.GetIndex();
+                Elf elf = storedElfObj.GetComponent<Elf>();
+                int elfIndex = elf.GetIndex();
                 Common.Network.MatchController.GetInstance().SendOperation(MatchOperationActionID.GoBack, elfIndex, x, y);
             }
 
             //彈出精靈
-            ElfAction Action = MainController.GetInstance().battleMenu.elfAction;
+            ElfAction elfAction = MainController.GetInstance().battleMenu.elfAction;
             // Run on MainController rather than this slot, so the coroutine keeps going if the
             // slot is deactivated while the piece leaves it.
-            MainController.GetInstance().StartCoroutine(Action.PopElfAction(this, x, y));
+            MainController.GetInstance().StartCoroutine(elfAction.PopElfAction(this, x, y));
         }
 
         //show cross and change allowAttacked value
         public void ShowBackRange()
         {
-            ElfGoBack GoBack = MainController.GetInstance().battleMenu.elfGoBack;
-            GoBack.ShowGoBackRange(team);
+            ElfGoBack elfGoBack = MainController.GetInstance().battleMenu.elfGoBack;
+            elfGoBack.ShowGoBackRange(team);
         }
 
         //選取 deck 中的精靈 cross、Hp、Energy display
@@ -133,8 +133,8 @@ namespace ChessBattleScene.BattleMenu
                 {
                     GetComponent<Animator>().Play("Touch");
 
-                    AudioController AC = AudioController.GetInstance();
-                    AC.PlaySound(AC.elfClicked);
+                    AudioController audioController = AudioController.GetInstance();
+                    audioController.PlaySound(audioController.elfClicked);
 
                     MainController.GetInstance().battleMenu.CleanCheckerboard();
 
