@@ -255,8 +255,8 @@ namespace ChessBattleScene.BattleMenu
             // stage even if a victory rule would also hold. When it does not hold, the victory
             // checks still run.
             if(stageData.loseMode == LoseMode.KingDead) {
-                bool isWin = this.gameOverChecker.CheckKingDeadLose();
-                if (isWin) {
+                bool isLost = this.gameOverChecker.CheckKingDeadLose();
+                if (isLost) {
                     return true;
                 }
             }
