@@ -468,7 +468,7 @@ namespace ChessBattleScene.BattleMenu
             }
 
             Team team = target.GetTeam();
-            int elfId = target.GetIndex();
+            int elfIndex = target.GetIndex();
 
             RestDeckMenu deckMenu;
 
@@ -516,7 +516,7 @@ namespace ChessBattleScene.BattleMenu
 
             // The slot index comes from the deck object's sibling order, so the deck objects must
             // be ordered to match the bench slots.
-            BattleElfDataController.GetInstance().SetElfKnockOut(team, elfId, deckObj.transform.GetSiblingIndex());
+            BattleElfDataController.GetInstance().SetElfKnockOut(team, elfIndex, deckObj.transform.GetSiblingIndex());
 
             yield return MainController.GetInstance().Wait(0.2f);
 
@@ -758,7 +758,7 @@ namespace ChessBattleScene.BattleMenu
             }
 
             Team team = elf.GetTeam();
-            int elfId = elf.GetIndex();
+            int elfIndex = elf.GetIndex();
 
             elf.RecordTouchdown();
 
@@ -936,7 +936,7 @@ namespace ChessBattleScene.BattleMenu
 
                 yield return MainController.GetInstance().Wait(0.15f);
                 deckObj.GetComponent<RestDeck>().PutElf(elf.gameObject);
-                BattleElfDataController.GetInstance().SetElfKnockOut(team, elfId, deckObj.transform.GetSiblingIndex());
+                BattleElfDataController.GetInstance().SetElfKnockOut(team, elfIndex, deckObj.transform.GetSiblingIndex());
 
                 yield return MainController.GetInstance().Wait(0.15f);
 
@@ -979,7 +979,7 @@ namespace ChessBattleScene.BattleMenu
                 Object.Destroy(transferEffect);
                 deckObj.GetComponent<RestDeck>().PutElf(elf.gameObject);
 
-                BattleElfDataController.GetInstance().SetElfKnockOut(team, elfId, deckObj.transform.GetSiblingIndex());
+                BattleElfDataController.GetInstance().SetElfKnockOut(team, elfIndex, deckObj.transform.GetSiblingIndex());
             
                 yield return MainController.GetInstance().Wait(0.2f);
 
