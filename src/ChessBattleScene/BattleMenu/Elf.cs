@@ -542,8 +542,7 @@ namespace ChessBattleScene.BattleMenu
          */
         public float GetDeadAnimationTime()
         {
-            float deadTime = AnimationTool.GetInstance().GetAnimationTime(GetComponent<Animator>(), "Dead");
-            return deadTime;
+            return AnimationTool.GetInstance().GetAnimationTime(GetComponent<Animator>(), "Dead");
         }
 
         /*
@@ -776,8 +775,6 @@ namespace ChessBattleScene.BattleMenu
             // timers stop before the action starts.
             if (DataController.GetInstance().IsAnyPvPMode() && MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == Team.Blue)
             {
-                PositionData relativePosition = new PositionData(x, y);
-
                 Debug.Log("send move op");
 
                 MatchController.GetInstance().SendOperation(MatchOperationActionID.Move, this.index, x, y);
@@ -829,8 +826,6 @@ namespace ChessBattleScene.BattleMenu
 
             if (DataController.GetInstance().IsAnyPvPMode() && MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == Team.Blue)
             {
-                PositionData relativePosition = new PositionData(x, y);
-
                 MatchController.GetInstance().SendOperation(MatchOperationActionID.Punch, this.index, x, y);
             }
 
@@ -921,7 +916,6 @@ namespace ChessBattleScene.BattleMenu
 
             if (DataController.GetInstance().IsAnyPvPMode() && MainController.GetInstance().roundMenu.GetCurrentRoundTeam() == Team.Blue)
             {
-                PositionData relativePosition = new PositionData(x, y);
                 MatchController.GetInstance().SendOperation(MatchOperationActionID.Jump, this.index, x, y);
             }
 
@@ -1060,8 +1054,7 @@ namespace ChessBattleScene.BattleMenu
          */
         public float GetTouchAnimationTime()
         {
-            float touchTime = AnimationTool.GetInstance().GetAnimationTime(GetComponent<Animator>(), "Touch");
-            return touchTime;
+            return AnimationTool.GetInstance().GetAnimationTime(GetComponent<Animator>(), "Touch");
         }
 
         /*

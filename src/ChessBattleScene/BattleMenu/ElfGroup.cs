@@ -582,8 +582,7 @@ namespace ChessBattleScene.BattleMenu
             {
                 int index_x = x.GetIndex();
                 int index_y = y.GetIndex();
-                int res = index_x.CompareTo(index_y);
-                return res;
+                return index_x.CompareTo(index_y);
             });
         }
         /// <summary>
