@@ -53,16 +53,16 @@ namespace ChessBattleScene.BattleMenu
             ElfAction elfAction = MainController.GetInstance().battleMenu.elfAction;
             
             PositionData kingPosition;
-            List<PositionData> restPositionList;
-            List<PositionData> elfPositionList;
+            List<PositionData> alliancePositionList;
+            List<PositionData> enemyPositionList;
             RestDeckMenu restDeckMenu;
             if(team == Team.Blue)
             {
                 kingPosition = elfGroup.GetBlueKingPosition();
                 allianceList = elfGroup.GetAllBlueTeamElf();
                 enemyList = elfGroup.GetAllRedTeamElf();
-                restPositionList = elfGroup.GetAllBlueTeamElfPosition();
-                elfPositionList = elfGroup.GetAllRedTeamElfPosition();
+                alliancePositionList = elfGroup.GetAllBlueTeamElfPosition();
+                enemyPositionList = elfGroup.GetAllRedTeamElfPosition();
                 restDeckMenu = MainController.GetInstance().battleMenu.blueDeckMenu.GetComponent<RestDeckMenu>();
             }
             else
@@ -70,8 +70,8 @@ namespace ChessBattleScene.BattleMenu
                 kingPosition = elfGroup.GetRedKingPosition();
                 allianceList = elfGroup.GetAllRedTeamElf();
                 enemyList = elfGroup.GetAllBlueTeamElf();
-                restPositionList = elfGroup.GetAllRedTeamElfPosition();
-                elfPositionList = elfGroup.GetAllBlueTeamElfPosition();
+                alliancePositionList = elfGroup.GetAllRedTeamElfPosition();
+                enemyPositionList = elfGroup.GetAllBlueTeamElfPosition();
                 restDeckMenu = MainController.GetInstance().battleMenu.redDeckMenu.GetComponent<RestDeckMenu>();
             }
 
@@ -92,9 +92,9 @@ namespace ChessBattleScene.BattleMenu
                 }
                 for(int index = 0; index < jumpRangeList[i].Count; index ++)
                 {
-                    // restPositionList[i] is read with the same index as allianceList[i], so both
+                    // alliancePositionList[i] is read with the same index as allianceList[i], so both
                     // lists must have the same order and length.
-                    JumpStep step = CalculateJumpScore(allianceList[i], restPositionList[i], jumpRangeList[i][index], enemyList, restPositionList, elfPositionList);
+                    JumpStep step = CalculateJumpScore(allianceList[i], alliancePositionList[i], jumpRangeList[i][index], enemyList, alliancePositionList, enemyPositionList);
                     // The comparison is strict and the running best starts at 0. A jump scoring 0
                     // or less is therefore never chosen, and on a tie the earlier piece and
                     // landing square are kept.
@@ -175,7 +175,7 @@ namespace ChessBattleScene.BattleMenu
             List<PositionData> touchDownPositions = new List<PositionData>();
             // Touchdown detection is only done by the non-simple AI. It looks for enemy pieces in
             // columns 0 or 4, on row 3 or the row next to it, that have no piece from
-            // restPositionList further along the same column.
+            // alliancePositionList further along the same column.
             if(!isSimple && restElfList.Count > 0)
             {
                 int touchDownY1 = 3;
@@ -192,25 +192,25 @@ namespace ChessBattleScene.BattleMenu
                 }
                 int touchDownX1 = 0;
                 int touchDownX2 = 4;
-                for(int i=0; i<elfPositionList.Count; i++)
+                for(int i=0; i<enemyPositionList.Count; i++)
                 {
-                    if(elfPositionList[i].y == touchDownY1 || elfPositionList[i].y == touchDownY2)
+                    if(enemyPositionList[i].y == touchDownY1 || enemyPositionList[i].y == touchDownY2)
                     {
-                        if(elfPositionList[i].x == touchDownX1 || elfPositionList[i].x == touchDownX2)
+                        if(enemyPositionList[i].x == touchDownX1 || enemyPositionList[i].x == touchDownX2)
                         {
                             bool touchDownInChessboard = false;
-                            int restX = elfPositionList[i].x;
-                            int restY = elfPositionList[i].y;
-                            for(int j=0; j<restPositionList.Count; j++)
+                            int enemyX = enemyPositionList[i].x;
+                            int enemyY = enemyPositionList[i].y;
+                            for(int j=0; j<alliancePositionList.Count; j++)
                             {
-                                int elfX = restPositionList[j].x;
-                                int elfY = restPositionList[j].y;
+                                int elfX = alliancePositionList[j].x;
+                                int elfY = alliancePositionList[j].y;
                                 if(team == Team.Red)
                                 {
                                     // For Red, a piece with a larger y in the same column counts
                                     // as a blocker; for Blue, a smaller y does. One blocker is
                                     // enough, so the loop stops at the first one.
-                                    if(elfX == restX && elfY > restY)
+                                    if(elfX == enemyX && elfY > enemyY)
                                     {
                                         touchDownInChessboard = true;
                                         break;
@@ -218,7 +218,7 @@ namespace ChessBattleScene.BattleMenu
                                 }
                                 else
                                 {
-                                    if (elfX == restX && elfY < restY)
+                                    if (elfX == enemyX && elfY < enemyY)
                                     {
                                         touchDownInChessboard = true;
                                         break;
@@ -229,8 +229,8 @@ namespace ChessBattleScene.BattleMenu
                             {
                                 PositionData pos1 = new PositionData();
                                 PositionData pos2 = new PositionData();
-                                pos1.x = restX;
-                                pos2.x = restX;
+                                pos1.x = enemyX;
+                                pos2.x = enemyX;
                                 if (team == Team.Red)
                                 {
                                     // For Red, the squares to cover are the rows before its goal,
@@ -246,7 +246,7 @@ namespace ChessBattleScene.BattleMenu
                                 // The nearer square is only added for an enemy on touchDownY1; an
                                 // enemy on the second row only adds the far square. The list check
                                 // keeps each square unique.
-                                if(restY == touchDownY1)
+                                if(enemyY == touchDownY1)
                                 {
                                     if(!posTool.IsPositionInList(pos1, touchDownPositions))
                                     {
