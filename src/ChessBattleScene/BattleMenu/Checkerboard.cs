@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Common.Pool;
 using Common.Datacache;
+using Base;
 
 namespace ChessBattleScene.BattleMenu
 {
@@ -15,8 +16,8 @@ namespace ChessBattleScene.BattleMenu
         /// GetGridObject relies on this child order and on the board holding only these children.
         /// </summary>
         public void Init() {
-            for (int i = 6; i >= 0; i--) {
-                for (int j = 0; j < 5; j++) {
+            for (int i = Config.MaxBattleBoardRowIndex; i >= 0; i--) {
+                for (int j = 0; j < Config.BattleBoardColumn; j++) {
                     GameObject grid = this.gridPool.GetObject();
                     grid.transform.SetParent(transform, false);
                     grid.transform.SetAsLastSibling();
@@ -48,15 +49,15 @@ namespace ChessBattleScene.BattleMenu
             if (!this.IsValidGrid(x, y)) {
                 return null;
             }
-            int index = x + (6 - y) * 5;
+            int index = x + (Config.MaxBattleBoardRowIndex - y) * Config.BattleBoardColumn;
             return this.transform.GetChild(index).gameObject;
         }
 
         public bool IsValidGrid(int x, int y) {
-            if (x < 0 || x >= 5) {
+            if (x < 0 || x >= Config.BattleBoardColumn) {
                 return false;
             }
-            if (y < 0 || y >= 7) {
+            if (y < 0 || y >= Config.BattleBoardRow) {
                 return false;
             }
             return true;

@@ -1,3 +1,4 @@
+using Base;
 using Common.Datacache;
 using Common.Pool;
 using System.Collections.Generic;
@@ -35,7 +36,7 @@ namespace ChessBattleScene.BattleMenu
             ElfGroup elfGroup = MainController.GetInstance().battleMenu.GetElfGroup();
 
 
-            for (int x = 0; x < 5; x ++)
+            for (int x = 0; x < Config.BattleBoardColumn; x ++)
             {
                 for(int y = 0; y <= 1; y++)
                 {
@@ -64,9 +65,9 @@ namespace ChessBattleScene.BattleMenu
             List<PositionData> positionRangeList = new List<PositionData>();
             ElfGroup elfGroup = MainController.GetInstance().battleMenu.GetElfGroup();
 
-            for (int x = 0; x < 5; x ++)
+            for (int x = 0; x < Config.BattleBoardColumn; x ++)
             {
-                for (int y = 5; y < 7; y++)
+                for (int y = 5; y < Config.BattleBoardRow; y++)
                 {
                     //处理在3行时，中间的位置（中间位置为剑圣基地）
                     if (x == 2 && y == 6)

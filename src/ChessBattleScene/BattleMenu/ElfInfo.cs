@@ -57,7 +57,7 @@ namespace ChessBattleScene.BattleMenu
 
             // typeId 0 marks the king. It shows the team's name, rank and score instead of a skill
             // line.
-            if(elfData.typeId == 0)
+            if(elfData.typeId == Base.Config.KingElfId)
             {
                 ShowAsKing();
                 nameText.GetComponent<UnityEngine.UI.Text>().text = DataController.GetInstance().GetTeamName(elf.GetTeam());
