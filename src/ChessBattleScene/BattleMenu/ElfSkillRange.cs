@@ -118,13 +118,13 @@ namespace ChessBattleScene.BattleMenu
 					continue;
 				}
 
-				Elf hasElf = elfObj.GetComponent<Elf>();
-				if (hasElf.GetIsKnockOut() || hasElf.GetCurrentLife() <= 0)
+				Elf neighbour = elfObj.GetComponent<Elf>();
+				if (neighbour.GetIsKnockOut() || neighbour.GetCurrentLife() <= 0)
 				{
 					continue;
 				}
 
-				elfList.Add(hasElf);
+				elfList.Add(neighbour);
 			}
 
 			return elfList;
@@ -153,13 +153,13 @@ namespace ChessBattleScene.BattleMenu
 					continue;
 				}
 
-				Elf hasElf = elfObj.GetComponent<Elf>();
-				if (hasElf.GetIsKnockOut() || hasElf.GetCurrentLife() <= 0)
+				Elf neighbour = elfObj.GetComponent<Elf>();
+				if (neighbour.GetIsKnockOut() || neighbour.GetCurrentLife() <= 0)
 				{
 					continue;
 				}
 
-				elfList.Add(hasElf);
+				elfList.Add(neighbour);
 			}
 
 			return elfList;
@@ -186,13 +186,13 @@ namespace ChessBattleScene.BattleMenu
 					continue;
 				}
 
-				Elf hasElf = elfObj.GetComponent<Elf>();
-				if (hasElf.GetIsKnockOut() || hasElf.GetCurrentLife() <= 0)
+				Elf neighbour = elfObj.GetComponent<Elf>();
+				if (neighbour.GetIsKnockOut() || neighbour.GetCurrentLife() <= 0)
 				{
 					continue;
 				}
 
-				elfList.Add(hasElf);
+				elfList.Add(neighbour);
 			}
 
 			return elfList;
@@ -220,13 +220,13 @@ namespace ChessBattleScene.BattleMenu
 					continue;
 				}
 
-				Elf hasElf = elfObj.GetComponent<Elf>();
-				if (hasElf.GetIsKnockOut() || hasElf.GetCurrentLife() <= 0)
+				Elf neighbour = elfObj.GetComponent<Elf>();
+				if (neighbour.GetIsKnockOut() || neighbour.GetCurrentLife() <= 0)
 				{
 					continue;
 				}
 
-				elfList.Add(hasElf);
+				elfList.Add(neighbour);
 			}
 
 			return elfList;
@@ -248,30 +248,30 @@ namespace ChessBattleScene.BattleMenu
 			int count = elfList.Count;
 			for (int i = 0; i < count; i++)
 			{
-				Elf hasElf = elfList[i];
-				if (hasElf.GetIsKnockOut())
+				Elf alliance = elfList[i];
+				if (alliance.GetIsKnockOut())
 				{
 					continue;
 				}
 
-				if (hasElf == elf)
+				if (alliance == elf)
 				{
 					continue;
 				}
 
-				if (hasElf.GetCurrentLife() <= 0)
+				if (alliance.GetCurrentLife() <= 0)
 				{
 					continue;
 				}
 
 				// Leaders are left out. When only the caster and the leader are alive, this
 				// returns null.
-				if (hasElf.IsKing())
+				if (alliance.IsKing())
 				{
 					continue;
 				}
 
-				allianceList.Add(hasElf);
+				allianceList.Add(alliance);
 			}
 
 			int size = allianceList.Count;
@@ -305,22 +305,22 @@ namespace ChessBattleScene.BattleMenu
 			int count = elfList.Count;
 			for (int i = 0; i < count; i++)
 			{
-				Elf hasElf = elfList[i];
-				if (hasElf.GetIsKnockOut())
+				Elf alliance = elfList[i];
+				if (alliance.GetIsKnockOut())
 				{
 					continue;
 				}
 
-				if (hasElf == elf)
+				if (alliance == elf)
 				{
 					continue;
 				}
 
-				if (hasElf.GetCurrentLife() <= 0)
+				if (alliance.GetCurrentLife() <= 0)
 				{
 					continue;
 				}
-				allianceList.Add(hasElf);
+				allianceList.Add(alliance);
 			}
 
 			int size = allianceList.Count;
@@ -353,27 +353,27 @@ namespace ChessBattleScene.BattleMenu
 			int count = elfList.Count;
 			for (int i = 0; i < count; i++)
 			{
-				Elf hasElf = elfList[i];
-				if (hasElf.GetIsKnockOut())
+				Elf alliance = elfList[i];
+				if (alliance.GetIsKnockOut())
 				{
 					continue;
 				}
 
-				if (hasElf == elf)
+				if (alliance == elf)
 				{
 					continue;
 				}
 
-				if (hasElf.GetCurrentLife() <= 0)
+				if (alliance.GetCurrentLife() <= 0)
 				{
 					continue;
 				}
 
 				// Only pieces reported as hurt are kept. When nobody is hurt the result is null,
 				// so callers must handle that.
-				if (hasElf.IsHurt())
+				if (alliance.IsHurt())
 				{
-					allianceList.Add(hasElf);
+					allianceList.Add(alliance);
 				}
 			}
 
