@@ -30,8 +30,7 @@ namespace ChessBattleScene.BattleMenu
         {
             // Real-time seconds ignore Time.timeScale. The wait is at least 1 second and at most
             // delay.
-            float r = Random.Range(1.0f, delay);
-            yield return new WaitForSecondsRealtime(r);
+            yield return new WaitForSecondsRealtime(Random.Range(1.0f, delay));
 
             RunAI(team, isSimple);
         }
