@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Photon.Pun;
 using ChessBattleScene.RoundMenu;
+using Base;
 using Common.Datacache;
 using Common.Network;
 using Common.Effect;
@@ -75,7 +76,7 @@ namespace ChessBattleScene.BattleMenu
             Team team = elf.GetTeam();
             PositionData pos = elf.GetPosition();
 
-            if (team == Team.Blue && pos.y==6)
+            if (team == Team.Blue && pos.y==Config.MaxBattleBoardRowIndex)
             {
                 return true;
             } else if (team == Team.Red && pos.y == 0)
@@ -390,9 +391,9 @@ namespace ChessBattleScene.BattleMenu
             if (team == Team.Blue)
             {
                 deckMenu = MainController.GetInstance().battleMenu.blueDeckMenu.GetComponent<RestDeckMenu>();
-                baseKingGrid = checkerboard.GetGridObject(2, 0).GetComponent<Grid>();
+                baseKingGrid = checkerboard.GetGridObject(Config.MiddleBattleBoardColumnIndex, 0).GetComponent<Grid>();
 
-                if (currentKingPos.x == 2 && currentKingPos.y == 0)
+                if (currentKingPos.x == Config.MiddleBattleBoardColumnIndex && currentKingPos.y == 0)
                 {
                     isKnockOutOnBase = true;
                 }
@@ -400,9 +401,9 @@ namespace ChessBattleScene.BattleMenu
             else
             {
                 deckMenu = MainController.GetInstance().battleMenu.redDeckMenu.GetComponent<RestDeckMenu>();
-                baseKingGrid = checkerboard.GetGridObject(2, 6).GetComponent<Grid>();
+                baseKingGrid = checkerboard.GetGridObject(Config.MiddleBattleBoardColumnIndex, Config.MaxBattleBoardRowIndex).GetComponent<Grid>();
 
-                if (currentKingPos.x == 2 && currentKingPos.y == 6)
+                if (currentKingPos.x == Config.MiddleBattleBoardColumnIndex && currentKingPos.y == Config.MaxBattleBoardRowIndex)
                 {
                     isKnockOutOnBase = true;
                 }
@@ -796,11 +797,11 @@ namespace ChessBattleScene.BattleMenu
 
                 if (team == Team.Blue)
                 {
-                    kingGrid = checkerboard.GetGridObject(2, 0).GetComponent<Grid>();
+                    kingGrid = checkerboard.GetGridObject(Config.MiddleBattleBoardColumnIndex, 0).GetComponent<Grid>();
                 }
                 else
                 {
-                    kingGrid = checkerboard.GetGridObject(2, 6).GetComponent<Grid>();
+                    kingGrid = checkerboard.GetGridObject(Config.MiddleBattleBoardColumnIndex, Config.MaxBattleBoardRowIndex).GetComponent<Grid>();
                 }
 
                 GameObject kingEffect = EffectController.GetInstance().GetEffect("KingSpiritEffect001");
@@ -1196,7 +1197,7 @@ namespace ChessBattleScene.BattleMenu
                     return false;
                 }
 
-                if (pos.y==6 && pos.x==2)
+                if (pos.y==Config.MaxBattleBoardRowIndex && pos.x==Config.MiddleBattleBoardColumnIndex)
                 {
                     return false;
                 }
@@ -1208,7 +1209,7 @@ namespace ChessBattleScene.BattleMenu
                     return false;
                 }
 
-                if (pos.y == 0 && pos.x == 2)
+                if (pos.y == 0 && pos.x == Config.MiddleBattleBoardColumnIndex)
                 {
                     return false;
                 }

@@ -41,7 +41,7 @@ namespace ChessBattleScene.BattleMenu
                 for(int y = 0; y <= 1; y++)
                 {
                     //处理在3行时，中间的位置（中间位置为剑圣基地）
-                    if (x == 2 && y == 0)
+                    if (x == Config.MiddleBattleBoardColumnIndex && y == 0)
                     {
                         continue;
                     }
@@ -70,7 +70,7 @@ namespace ChessBattleScene.BattleMenu
                 for (int y = 5; y < Config.BattleBoardRow; y++)
                 {
                     //处理在3行时，中间的位置（中间位置为剑圣基地）
-                    if (x == 2 && y == 6)
+                    if (x == Config.MiddleBattleBoardColumnIndex && y == Config.MaxBattleBoardRowIndex)
                     {
                         continue;
                     }

@@ -6,6 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
+using Base;
 using Common.Datacache;
 using Common.Elf_Chess;
 using Common.Effect;
@@ -2968,7 +2969,7 @@ namespace ChessBattleScene.BattleMenu
             List<Elf> allElf = elfSkillRange.GetAllElfInGroundExceptSelf(elf);
             Checkerboard checkerboard = MainController.GetInstance().battleMenu.GetCheckerboard();
             // The feather shower is placed on grid cell (2, 6).
-            GameObject topGrid = checkerboard.GetGridObject(2, 6);
+            GameObject topGrid = checkerboard.GetGridObject(Config.MiddleBattleBoardColumnIndex, Config.MaxBattleBoardRowIndex);
 
             AudioController.GetInstance().PlaySound(AudioController.GetInstance().wind);
 
