@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+using Base;
 using Common.Datacache;
 using Common.Tool;
 using Common.Elf_Chess;
@@ -190,7 +191,7 @@ namespace ChessBattleScene.BattleMenu
                     touchDownY2 = 4;
                 }
                 int touchDownX1 = 0;
-                int touchDownX2 = 4;
+                int touchDownX2 = Config.MaxBattleBoardColumnIndex;
                 for(int i=0; i<enemyPositionList.Count; i++)
                 {
                     if(enemyPositionList[i].y == touchDownY1 || enemyPositionList[i].y == touchDownY2)
@@ -235,7 +236,7 @@ namespace ChessBattleScene.BattleMenu
                                     // For Red, the squares to cover are the rows before its goal,
                                     // 5 and 6. Blue uses rows 1 and 0.
                                     pos1.y = 5;
-                                    pos2.y = 6;
+                                    pos2.y = Config.MaxBattleBoardRowIndex;
                                 }
                                 else
                                 {
@@ -669,13 +670,13 @@ namespace ChessBattleScene.BattleMenu
                     {
                         value += 500 + 2 * (currentLife + 3 * attack);
                     }
-                    else if (posY == 6)
+                    else if (posY == Config.MaxBattleBoardRowIndex)
                     {
                         value += 999 + 2 * (currentLife + 3 * attack);
                     }
                     else
                     {
-                        value -= (6-posY) * 2;
+                        value -= (Config.MaxBattleBoardRowIndex-posY) * 2;
                     }
                 }
                 if (value > selectedValue)
