@@ -1,5 +1,7 @@
 namespace Common.Error {
 
+	using Common.Api;
+	using Common.Network;
 	using Common.Tool;
 	using System;
 	using System.Collections;
@@ -100,11 +102,11 @@ namespace Common.Error {
 			string content = string.Empty;
 			retryButton.SetActive(false);
 			switch (status) {
-			case 101:
+			case (int)ApiStatus.Maintain:
 				title = "維護";
 				content = "系統維護中請稍候再試";
 				break;
-			case -1:
+			case (int)NetworkErrorStatus.NetWorkError:
 				// Only status -1 can offer retry, and only when both the caller and the callback
 				// are given; otherwise the button stays hidden.
 				if (retryCallback != null && callbackCaller != null) {
@@ -117,95 +119,95 @@ namespace Common.Error {
 				title = "連線錯誤";
 				content = "無法連上網際網路，\n請檢查網路連線再做重試";
 				break;
-			case -2:
+			case (int)NetworkErrorStatus.DataFormatNoMatch:
 				title = "資料異常";
 				content = "系統未能正確讀取資料";
 				break;
-			case 200:
+			case (int)ApiStatus.BadRequest:
 				title = "傳送資料失敗";
 				content = "伺服器無法正常接受用戶端資料";
 				break;
-			case 201:
+			case (int)ApiStatus.SignInAccountNotFound:
 				title = "用戶資料異常";
 				content = "伺服器無法正常取得用戶資料";
 				break;
-			case 202:
+			case (int)ApiStatus.InvalidAccountAndPassword:
 				title = "帳號或密碼錯誤";
 				content = "你輸入的帳號或密碼不正確";
 				break;
-			case 203:
+			case (int)ApiStatus.MailAlreadySignUp:
 				title = "Mail已被使用";
 				content = "這個Mail已被使用，\n請用其他Mail綁定帳號";
 				break;
-			case 204:
+			case (int)ApiStatus.AccountHasBindMail:
 				title = "帳號已綁定";
 				content = "你的帳號已綁定過Mail，\n無法再次綁定";
 				break;
-			case 208:
+			case (int)ApiStatus.CertificateExpired:
 				title = "登入憑證過期";
 				content = "您的登入時間過久，造成憑證\n過期，請重新啟動應用程式";
 				break;
-			case 206:
+			case (int)ApiStatus.SignInOnOtherDevice:
 				title = "多重登入";
 				content = "您的帳戶已被其他裝置登入";
 				break;
-			case 207:
+			case (int)ApiStatus.SignInTooFrequently:
 				title = "登入次數異常";
 				content = "您在短時間內的登入次數太過\n頻繁，請稍後再試";
 				break;
-			case 209:
+			case (int)ApiStatus.SuspendedAccount:
 				title = "用戶停權";
 				content = "此帳戶已被停權";
 				break;
-			case 210:
+			case (int)ApiStatus.GoldNotEnough:
 				title = "丸幣不足";
 				content = "丸幣不足，無法購買";
 				break;
-			case 211:
+			case (int)ApiStatus.DiamondNotEnough:
 				title = "丸鑽不足";
 				content = "丸鑽不足，無法購買";
 				break;
-			case 212:
+			case (int)ApiStatus.SystemBusy:
 				title = "系統繁忙中";
 				content = "系統目前發生繁忙中，\n請稍後再試";
 				break;
-			case 300:
+			case (int)ApiStatus.SystemError:
 				title = "系統錯誤";
 				content = "很抱歉，系統目前發生錯誤，\n我們會盡快搶修";
 				break;
-			case -3:
+			case (int)NetworkErrorStatus.GooglePlayIAPFailed:
 				title = "GooglePlay訂單異常";
 				content = "伺服器未能正常處理商品訂單\n請檢查網路並重開應用程式\n讓系統自行處理異常的商品訂單\n若仍未獲得商品，但您已成功付款\n請儘速向GooglePlay申辦退款\n造成不便，敬請見諒。";
 				break;
-			case -4:
+			case (int)NetworkErrorStatus.AppleStoreIAPFailed:
 				title = "AppStore訂單異常";
 				content = "伺服器未能正常處理商品訂單\n請檢查網路並重開應用程式\n讓系統自行處理異常的商品訂單\n若仍未獲得商品，但您已成功付款\n請儘速向AppStore申辦退款\n造成不便，敬請見諒。";
 				break;
-			case -5:
+			case (int)NetworkErrorStatus.IAPFailed:
 				title = "訂單異常";
 				content = "伺服器未能正常處理商品訂單\n請檢查網路並重開應用程式\n讓系統自行處理異常的商品訂單\n若仍未獲得商品，但您已成功付款\n請儘速申辦退款\n造成不便，敬請見諒。";
 				break;
-			case 213:
+			case (int)ApiStatus.MailNotFound:
 				title = "找不到這個帳戶";
 				content = "你輸入的帳戶不存在。";
 				break;
-			case 214:
+			case (int)ApiStatus.FriendAlreadyAdd:
 				title = "已是好友";
 				content = "這個帳戶的使用者，\n已經是你的好友了。";
 				break;
-			case 215:
+			case (int)ApiStatus.ReachMaximumFriendNumber:
 				title = "好友數量已達上限";
 				content = "好友數量已達上限，\n無法再增加好友。";
 				break;
-			case 216:
+			case (int)ApiStatus.AccountIsNotYourFriend:
 				title = "帳戶不是你的好友";
 				content = "該帳戶已經不是你的好友。";
 				break;
-			case 103:
+			case (int)ApiStatus.YouDontHaveFriend:
 				title = "沒有好友";
 				content = "這個帳戶目前沒有好友。";
 				break;
-			case 104:
+			case (int)ApiStatus.YouDontHaveBindMail:
 				title = "帳號未綁定";
 				content = "你還沒有綁定帳號。";
 				break;

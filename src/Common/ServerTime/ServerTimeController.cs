@@ -34,7 +34,7 @@ namespace Common.ServerTime
 
             yield return ApiRequst.GetInstance().GetTimeUnix(resp);
 
-            if(resp.Status != 100)
+            if(resp.Status != (int)ApiStatus.OK)
             {
                 errorMenu.ShowError(resp.Status, caller, retryCallback);
 
