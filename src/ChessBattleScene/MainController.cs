@@ -527,7 +527,7 @@ namespace ChessBattleScene
             yield return Common.Api.ApiRequst.GetInstance().PostPvPBattleStart(userId, secret, certificate, pvpMode, opponentElo, resp);
 
             // 如果失敗的話
-            if (resp.Status != 100)
+            if (resp.Status != (int)Common.Api.ApiStatus.OK)
             {
                 // 顯示錯誤畫面
                 Common.Error.ErrorMenu.GetInstance().ShowError(resp.Status, Common.Api.ApiController.GetInstance(), PvPBattleStartRequest);
@@ -952,7 +952,7 @@ namespace ChessBattleScene
             yield return Common.Api.ApiRequst.GetInstance().PostPvPBattleEnd(userId, secret, certificate, pvpMode, state, resp);
 
             // 如果失敗的話
-            if (resp.Status != 100)
+            if (resp.Status != (int)Common.Api.ApiStatus.OK)
             {
                 if (state.Equals("0"))
                 {

@@ -205,7 +205,7 @@ namespace ChessBattleScene.BattleMenu
                 yield return ApiRequst.GetInstance().PostStagePass(accountIdentifier.userID, accountIdentifier.secret, certificate,
                     dataController.GetStoryModeChapter(), dataController.GetStoryModeStage(), resp);
 
-                if (resp.Status != 100)
+                if (resp.Status != (int)ApiStatus.OK)
                 {
                     Common.Error.ErrorMenu.GetInstance().ShowError(resp.Status, ApiController.GetInstance(), PvEVictoryRequest);
                     yield break;
