@@ -278,7 +278,7 @@ namespace StartScene
             yield return ApiRequst.GetInstance().PostPvPBattleEnd(userId, secret, certificate, "1", "1", resp);
             // Status 100 is success; any other stops every coroutine here and on ApiController,
             // leaving the load unfinished behind the error.
-            if(resp.Status != 100)
+            if(resp.Status != (int)ApiStatus.OK)
             {
                 ErrorMenu.GetInstance().ShowError(resp.Status);
                 ApiController.GetInstance().StopAllCoroutines();

@@ -39,9 +39,9 @@ namespace StartScene.CheckTermsMenu{
             yield return Common.Api.ApiRequst.GetInstance().PostTermsAccept(userId, secret, certificate, resp);
             // For these statuses the error stays on screen with no timed close, unlike other
             // failures.
-            if (resp.Status == 101 ||
-                resp.Status == 206 ||
-                resp.Status == 208
+            if (resp.Status == (int)Common.Api.ApiStatus.Maintain ||
+                resp.Status == (int)Common.Api.ApiStatus.SignInOnOtherDevice ||
+                resp.Status == (int)Common.Api.ApiStatus.CertificateExpired
             ) 
             {
                 Common.Error.ErrorMenu.GetInstance().ShowError(resp.Status, null, null);
@@ -51,7 +51,7 @@ namespace StartScene.CheckTermsMenu{
             }
             // Any other non-success status shows the error for 3.5 real seconds, which ignores
             // timeScale, then closes it.
-            if (resp.Status != 100) 
+            if (resp.Status != (int)Common.Api.ApiStatus.OK) 
             {
                 Common.Error.ErrorMenu.GetInstance().ShowError(resp.Status, null, null);
                 Common.Loading.ServerLoadingMenu.GetInstance().Deactive();

@@ -75,14 +75,14 @@ namespace StartScene.NameMenu
             yield return ApiRequst.GetInstance().PostSetUserName(userId, secret, certificate, name, resp);
 
             // 違反規定(含非法字)
-            if(resp.Status == 101 || resp.Status == 206 || resp.Status == 208)
+            if(resp.Status == (int)ApiStatus.Maintain || resp.Status == (int)ApiStatus.SignInOnOtherDevice || resp.Status == (int)ApiStatus.CertificateExpired)
             {
                 Common.Error.ErrorMenu.GetInstance().ShowError(resp.Status);
                 ServerLoadingMenu.GetInstance().Deactive();
                 loading = false;
                 yield break;
             }
-            else if(resp.Status != 100)
+            else if(resp.Status != (int)ApiStatus.OK)
             {
                 Common.Error.ErrorMenu.GetInstance().ShowError(resp.Status);
                 ServerLoadingMenu.GetInstance().Deactive();

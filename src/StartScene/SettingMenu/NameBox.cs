@@ -100,16 +100,16 @@ namespace StartScene.SettingMenu
             ResponseData<PostSetUserNameData> resp = new ResponseData<PostSetUserNameData>();
             yield return ApiRequst.GetInstance().PostSetUserName(userId, secret, certificate, name, resp);
             // Error
-            if (resp.Status == 101
-             || resp.Status == 206
-             || resp.Status == 208)
+            if (resp.Status == (int)ApiStatus.Maintain
+             || resp.Status == (int)ApiStatus.SignInOnOtherDevice
+             || resp.Status == (int)ApiStatus.CertificateExpired)
             {
                 ErrorMenu.GetInstance().ShowError(resp.Status, null, null);
                 ServerLoadingMenu.GetInstance().Deactive();
                 ResetToOriginName();
                 yield break;
             }
-            else if (resp.Status != 100)
+            else if (resp.Status != (int)ApiStatus.OK)
             {
                 ErrorMenu.GetInstance().ShowError(resp.Status, null, null);
                 ServerLoadingMenu.GetInstance().Deactive();

@@ -109,16 +109,16 @@ namespace StartScene.ElfMenu.ElfInfoMenu
             string certificate = ApiController.GetInstance().GetCurrentLoginCertificate();
             ResponseData<PostSetElfNameData> resp = new ResponseData<PostSetElfNameData>();
             yield return ApiRequst.GetInstance().PostSetElfName(userId,secret,certificate,elfTypeId,newName,resp);
-            if (resp.Status == 101 ||
-                resp.Status == 206 ||
-                resp.Status == 208
+            if (resp.Status == (int)ApiStatus.Maintain ||
+                resp.Status == (int)ApiStatus.SignInOnOtherDevice ||
+                resp.Status == (int)ApiStatus.CertificateExpired
             ) 
             {
                 Common.Error.ErrorMenu.GetInstance().ShowError(resp.Status, null, null);
                 ServerLoadingMenu.GetInstance().Deactive();
                 yield break;
             }
-            if (resp.Status != 100) 
+            if (resp.Status != (int)ApiStatus.OK) 
             {
                 Common.Error.ErrorMenu.GetInstance().ShowError(resp.Status, null, null);
                 ServerLoadingMenu.GetInstance().Deactive();

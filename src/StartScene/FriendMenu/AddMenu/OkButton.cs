@@ -65,7 +65,7 @@ namespace StartScene.FriendMenu.AddMenu
 
             // These statuses go to the error menu with no follow-up and are left for the user to
             // dismiss.
-            if(resp.Status == 101 || resp.Status == 206 || resp.Status == 208)
+            if(resp.Status == (int)ApiStatus.Maintain || resp.Status == (int)ApiStatus.SignInOnOtherDevice || resp.Status == (int)ApiStatus.CertificateExpired)
             {
                 ErrorMenu.GetInstance().ShowError(resp.Status, null, null);
                 ServerLoadingMenu.GetInstance().Deactive();
@@ -74,7 +74,7 @@ namespace StartScene.FriendMenu.AddMenu
             }
 
             // Any other non-success shows for 3.5 s and then closes itself.
-            if(resp.Status != 100)
+            if(resp.Status != (int)ApiStatus.OK)
             {
                 ErrorMenu.GetInstance().ShowError(resp.Status, ApiController.GetInstance(), null);
                 ServerLoadingMenu.GetInstance().Deactive();

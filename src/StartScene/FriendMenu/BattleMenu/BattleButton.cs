@@ -70,14 +70,14 @@ namespace StartScene.FriendMenu.BattleMenu
             yield return ApiRequst.GetInstance().PostAccountPvPCheck(userId, secret, certificate, checkResp);
 
             // These statuses, including -1, show an error left for the user to close.
-            if(checkResp.Status == 101 || checkResp.Status == 206 || checkResp.Status == 208 || checkResp.Status == -1)
+            if(checkResp.Status == (int)ApiStatus.Maintain || checkResp.Status == (int)ApiStatus.SignInOnOtherDevice || checkResp.Status == (int)ApiStatus.CertificateExpired || checkResp.Status == (int)NetworkErrorStatus.NetWorkError)
             {
                 ErrorMenu.GetInstance().ShowError(checkResp.Status, null, null);
                 checking = false;
                 yield break;
             }
 
-            if(checkResp.Status != 100)
+            if(checkResp.Status != (int)ApiStatus.OK)
             {
                 ErrorMenu.GetInstance().ShowError(checkResp.Status, null, null);
                 yield return new WaitForSecondsRealtime(3.5f);

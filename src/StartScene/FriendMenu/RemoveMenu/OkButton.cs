@@ -70,7 +70,7 @@ namespace StartScene.FriendMenu.RemoveMenu
             yield return ApiRequst.GetInstance().PostFriendRemove(userId, secret, certificate, mid, resp);
 
             // These statuses show an error left for the user to close.
-            if(resp.Status == 101 || resp.Status == 206 || resp.Status == 208)
+            if(resp.Status == (int)ApiStatus.Maintain || resp.Status == (int)ApiStatus.SignInOnOtherDevice || resp.Status == (int)ApiStatus.CertificateExpired)
             {
                 ErrorMenu.GetInstance().ShowError(resp.Status, null, null);
                 ServerLoadingMenu.GetInstance().Deactive();
@@ -79,7 +79,7 @@ namespace StartScene.FriendMenu.RemoveMenu
             }
 
             // Other failures show for 3.5 s and then close themselves.
-            if(resp.Status != 100)
+            if(resp.Status != (int)ApiStatus.OK)
             {
                 ErrorMenu.GetInstance().ShowError(resp.Status, ApiController.GetInstance(), null);
                 ServerLoadingMenu.GetInstance().Deactive();

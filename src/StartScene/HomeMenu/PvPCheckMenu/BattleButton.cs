@@ -58,14 +58,14 @@ namespace StartScene.HomeMenu.PvPCheckMenu
             ResponseData<PostAccountPvPCheckData> checkResp = new ResponseData<PostAccountPvPCheckData>();
             yield return ApiRequst.GetInstance().PostAccountPvPCheck(accountIdentifier.userID, accountIdentifier.secret, certificate, checkResp);
 
-            if(checkResp.Status == 101 || checkResp.Status == 206 || checkResp.Status == 208 || checkResp.Status == -1)
+            if(checkResp.Status == (int)ApiStatus.Maintain || checkResp.Status == (int)ApiStatus.SignInOnOtherDevice || checkResp.Status == (int)ApiStatus.CertificateExpired || checkResp.Status == (int)NetworkErrorStatus.NetWorkError)
             {
                 ErrorMenu.GetInstance().ShowError(checkResp.Status, null, null);
                 checking = false;
                 yield break;
             }
 
-            if(checkResp.Status != 100)
+            if(checkResp.Status != (int)ApiStatus.OK)
             {
                 ErrorMenu.GetInstance().ShowError(checkResp.Status, null, null);
                 yield return new WaitForSecondsRealtime(3.5f);
