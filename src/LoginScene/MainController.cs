@@ -149,7 +149,7 @@ namespace LoginScene
             yield return ApiRequst.GetInstance().GetServerVersion(serverVersionResp);
 
             //Check Version
-            if (serverVersionResp.Status != 100)
+            if (serverVersionResp.Status != (int)ApiStatus.OK)
             {
                 // show stauts error
                 errorMenu.ShowError(serverVersionResp.Status, this, LoginFromServer);
@@ -176,7 +176,7 @@ namespace LoginScene
             // The client version is hard-coded; any server value that differs, older or newer,
             // blocks login behind the update menu. ApplicationBlockController shows the same
             // Config.Version.
-            if (serverVersionResp.Status == 100 && serverVersion != Config.Version)
+            if (serverVersionResp.Status == (int)ApiStatus.OK && serverVersion != Config.Version)
             {
                 // Show update menu.
                 updateMenu.Active();
@@ -206,7 +206,7 @@ namespace LoginScene
             {
                 ResponseData<GetAccountNewData> accountNewResp = new ResponseData<GetAccountNewData>();
                 yield return ApiRequst.GetInstance().GetAccountNew(accountNewResp);
-                if (accountNewResp.Status != 100)
+                if (accountNewResp.Status != (int)ApiStatus.OK)
                 {
                     // show stauts error
                     errorMenu.ShowError(accountNewResp.Status, this, LoginFromServer);
@@ -220,7 +220,7 @@ namespace LoginScene
                 // Send userid and secret data to server to make sure this pair is valid.
                 ResponseData<object> accountNewConfirmResp = new ResponseData<object>();
                 yield return ApiRequst.GetInstance().PostAccountNewConfirm(accountNewResp.Data.UserID, accountNewResp.Data.Secret, accountNewConfirmResp);
-                if (accountNewConfirmResp.Status != 100)
+                if (accountNewConfirmResp.Status != (int)ApiStatus.OK)
                 {
                     // show stauts error
                     errorMenu.ShowError(accountNewConfirmResp.Status, this, LoginFromServer);
@@ -253,7 +253,7 @@ namespace LoginScene
             yield return ApiRequst.GetInstance().PostAccountLogin(prepareLoginAccount.userID, prepareLoginAccount.secret, loginResp);
             // Status 202 is handled apart from other errors, with the account-missing menu showing
             // the user ID that was tried.
-            if (loginResp.Status == 202)
+            if (loginResp.Status == (int)ApiStatus.InvalidAccountAndPassword)
             {
                 accountMissingErrorMenu.Active();
                 accountMissingErrorMenu.ZoomIn();
@@ -261,7 +261,7 @@ namespace LoginScene
                 yield break;
             }
 
-            if (loginResp.Status != 100)
+            if (loginResp.Status != (int)ApiStatus.OK)
             {
                 errorMenu.ShowError(loginResp.Status, this, LoginFromServer);
                 yield break;
@@ -349,7 +349,7 @@ namespace LoginScene
 
             ResponseData<PostBasicInfoData> basicInfoResp = new ResponseData<PostBasicInfoData>();
             yield return ApiRequst.GetInstance().PostBasicInfo(currentAccount.userID, currentAccount.secret, certificate, basicInfoResp);
-            if (basicInfoResp.Status != 100)
+            if (basicInfoResp.Status != (int)ApiStatus.OK)
             {
                 errorMenu.ShowError(basicInfoResp.Status, this, PreloadFromServer);
                 yield break;
@@ -359,7 +359,7 @@ namespace LoginScene
 
             ResponseData<PostBasicElfData> basicElfResp = new ResponseData<PostBasicElfData>();
             yield return ApiRequst.GetInstance().PostBasicElf(currentAccount.userID, currentAccount.secret, certificate, basicElfResp);
-            if (basicElfResp.Status != 100)
+            if (basicElfResp.Status != (int)ApiStatus.OK)
             {
                 errorMenu.ShowError(basicElfResp.Status, this, PreloadFromServer);
                 yield break;
@@ -371,12 +371,12 @@ namespace LoginScene
             yield return ApiRequst.GetInstance().PostFriendList(currentAccount.userID, currentAccount.secret, certificate, friendListResp);
             // Statuses 103 and 104 still allow login; the friend list is replaced with an empty
             // one and an empty SelfMID.
-            if (friendListResp.Status != 100 && friendListResp.Status != 103 && friendListResp.Status != 104)
+            if (friendListResp.Status != (int)ApiStatus.OK && friendListResp.Status != (int)ApiStatus.YouDontHaveFriend && friendListResp.Status != (int)ApiStatus.YouDontHaveBindMail)
             {
                 errorMenu.ShowError(friendListResp.Status, this, PreloadFromServer);
                 yield break;
             }
-            if (friendListResp.Status == 103 || friendListResp.Status == 104)
+            if (friendListResp.Status == (int)ApiStatus.YouDontHaveFriend || friendListResp.Status == (int)ApiStatus.YouDontHaveBindMail)
             {
                 friendListResp.Data = new PostFriendListData();
                 friendListResp.Data.FriendList = new FriendApiData[0];

@@ -51,14 +51,14 @@ namespace LoginScene.SettingMenu.BindMailBlock
             yield return ApiRequst.GetInstance().PostAccountBindMail(userId, secret, certificate, mail, password, resp);
             // Statuses 101, 206 and 208 leave the error shown for the user to close. Other
             // failures close it automatically after 3.5 s.
-            if (resp.Status == 101 || resp.Status == 206 || resp.Status == 208)
+            if (resp.Status == (int)ApiStatus.Maintain || resp.Status == (int)ApiStatus.SignInOnOtherDevice || resp.Status == (int)ApiStatus.CertificateExpired)
             {
                 ErrorMenu.GetInstance().ShowError(resp.Status, null, null);
                 ServerLoadingMenu.GetInstance().Deactive();
                 loading = false;
                 yield break;
             }
-            if (resp.Status != 100)
+            if (resp.Status != (int)ApiStatus.OK)
             {
                 // 信箱不能有空白等等
                 ErrorMenu.GetInstance().ShowError(resp.Status, null, null);

@@ -42,7 +42,7 @@ namespace LoginScene.SettingMenu.LoginBlock
         {
             ResponseData<PostAccountLoginMailData> resp = new ResponseData<PostAccountLoginMailData>();
             yield return ApiRequst.GetInstance().PostAccountLoginMail(mail, password, resp);
-            if (resp.Status != 100)
+            if (resp.Status != (int)ApiStatus.OK)
             {
                 ErrorMenu.GetInstance().ShowError(resp.Status);
                 ServerLoadingMenu.GetInstance().Deactive();
