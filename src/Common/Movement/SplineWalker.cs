@@ -158,7 +158,8 @@ public class SplineWalker : MonoBehaviour {
     }
     public void MoveParabola(GameObject start, GameObject end, bool pLookForward, float pDurition, SplineWalkerMode pMode)
     {
-      Vector3 startLocalPosition = start.transform.InverseTransformPoint(start.transform.position);
+      // Measured in the start's own space, where the start is the origin.
+      Vector3 startLocalPosition = Vector3.zero;
       Vector3 endLocalPosition = start.transform.InverseTransformPoint(end.transform.position);
       float dis = Vector3.Distance(startLocalPosition, endLocalPosition);
       // PaintParabola multiplies height by 1.414 again, so the arch offset equals the distance, up
@@ -181,8 +182,7 @@ public class SplineWalker : MonoBehaviour {
     public void SetPositionByObject(GameObject target)
     {
       this.Reset();
-      Vector3 position = target.transform.position;
-      gameObject.transform.position = position;
+      gameObject.transform.position = target.transform.position;
     }
 
  }
