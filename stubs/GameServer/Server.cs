@@ -18,7 +18,7 @@ namespace GameServer
         /// <summary>When false (the default), /buy/diamond and /buy/gift answer unpaid (BadRequest). Only a test sets it.</summary>
         public bool AcceptReceipts;
 
-        public string Version = "1.0.1.0";       // the literal LoginScene/MainController.cs and BattleButton.cs accept; Program may set another
+        public string Version = "1.0.1.0";       // Base/Config.Version, which LoginScene/MainController.cs and both BattleButton.cs accept; Program may set another
         public const int StartGold = 1000, StartDiamond = 100;
 
         // Base/Config.cs
